@@ -1,0 +1,8 @@
+using System;
+using UnityEngine;
+
+[Serializable]
+public struct AreaStruct
+{
+    public Vector2 area;
+}

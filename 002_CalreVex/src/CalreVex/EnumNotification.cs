@@ -1,0 +1,25 @@
+namespace CalreVex
+{
+    /// <summary>
+    /// Both enums here start at 1, so zero names no member.
+    /// </summary>
+    public enum NotificationEnum : byte
+    {
+        FreeLuckyWheelOutgame = 1,
+        HeartFullOutgame,
+        DailyLoginOutgame,
+        LoginGame24h,
+        LoginGame48h,
+        LoginGame72h,
+        OnlineOutgame
+    }
+
+    public enum NotificationPopup : byte
+    {
+        Dollar = 1,
+        Gold,
+        Silver,
+        Star,
+        Video
+    }
+}

@@ -1,0 +1,40 @@
+namespace CalreVex
+{
+    public enum SlotType : byte
+    {
+        Empty = 0,
+        Normal
+    }
+
+    public enum SlotBreakCause : byte
+    {
+        None = 0,
+        Combine,
+        Rainbow,
+        Bomb,
+        Rocket,
+        LawnMover,
+        Hammer,
+        Cleaner,
+        ufo,
+    }
+
+    /// <summary>
+    /// One member, Gnome, at 1; a zero value names no member.
+    /// </summary>
+    public enum TreasureType : byte
+    {
+        Gnome = 1
+    }
+
+    /// <summary>
+    /// Starts at 1; zero is not a direction.
+    /// </summary>
+    public enum GravityDirection : byte
+    {
+        TopDown = 1,
+        BottomUp,
+        LeftToRight,
+        RightToLeft
+    }
+}

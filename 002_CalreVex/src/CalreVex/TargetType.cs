@@ -1,0 +1,13 @@
+namespace CalreVex
+{
+    public enum TargetType : byte
+    {
+        /// <summary>
+        /// Starts at 1, so a zero target type names no member.
+        /// </summary>
+        ItemCollection = 1,
+        BlockClearance,
+        EnemyDestroy,
+        GroundClearance
+    }
+}

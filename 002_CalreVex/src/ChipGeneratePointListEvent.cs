@@ -1,0 +1,9 @@
+using UnityEngine;
+
+/// <summary>
+/// Game event carrying a single board cell coordinate.
+/// </summary>
+public class ChipGeneratePointListEvent : GameEvent
+{
+    public Vector2Int point { get; set; }
+}

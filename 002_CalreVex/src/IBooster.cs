@@ -1,0 +1,7 @@
+/// <summary>
+/// Booster applied to a target slot.
+/// </summary>
+public interface IBooster
+{
+    void ExecuteBooster(Slot slot);
+}

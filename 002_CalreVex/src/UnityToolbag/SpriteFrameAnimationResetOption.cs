@@ -1,0 +1,12 @@
+namespace UnityToolbag
+{
+    public enum SpriteFrameAnimationResetOption
+    {
+        /// <summary>
+        /// DontReset is 0, so it is the default option.
+        /// </summary>
+        DontReset,
+        ResetIfNew,
+        ResetAlways
+    }
+}
