@@ -106,5 +106,5 @@ public abstract class BaseSlot : MonoBehaviour
     public abstract bool IsAvaiableForExpandableBlock();
     public abstract bool IsAvaiableForExpandableGround();
     public abstract bool IsAvaiableForLanding();
-    public abstract void Disappear(float disappearTime);
+    public abstract void Disappear(float disappearTime = 0.3f);
 }

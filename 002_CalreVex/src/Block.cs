@@ -85,16 +85,16 @@ public class Block : Item, IBlock
 
             if (Info.itemType == (byte) CalreVex.BlockType.MetalBox)
             {
-                GameController.Instance.TargetController.UpdateTarget((int)TargetType.Type.SourceDestroy, (byte)CalreVex.SourceType.MetalBox, 1);
+                GameController.Instance.TargetController.UpdateTarget((int)TargetType.SourceDestroy, (byte)CalreVex.SourceType.MetalBox, 1);
             }
 
             if (GetBlockType() == CalreVex.BlockType.IvyBranch)
             {
                 // A broken ivy branch lowers the ivy ground under it by one level.
-                if (slot.GroundBlock != null && slot.GroundBlock is IvyGround)
+                if (Slot.GroundBlock != null && Slot.GroundBlock is IvyGround)
                 {
                     GameController.Instance.ExpandableBlockController.BrokenIvyPerTurn++;
-                    ((IvyGround)slot.GroundBlock).LevelDown();
+                    ((IvyGround)Slot.GroundBlock).LevelDown();
                 }
                 else
                 {

@@ -1,7 +1,5 @@
 using System.Collections.Generic;
-using DecorManager;
 using DoozyUI;
-using DoInteract;
 using CalreVex;
 using UnityEngine;
 using UnityEngine.UI;

@@ -6,7 +6,6 @@ using TMPro;
 using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.UI;
-using SolteZa;
 
 /// <summary>
 /// Panel for refilling lives, with one life per rewarded ad or a full refill through the fast
@@ -108,7 +107,7 @@ public class BuyLivesPanelUI : BaseUI
         {
             Singleton<BattleUIController>.Instance.FastPurchasePanel.SetInfo(purchaseInfo, () =>
             {
-                UIManager.ShowUiElement(nameof(PreBattlePanel), "Match3");
+                UIManager.ShowUiElement("PreBattlePanel", "Match3");
             }, PopUpFastPurchaseFailCallback, PopUpFastPurchaseFailCallback);
         }
         else

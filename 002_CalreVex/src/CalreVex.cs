@@ -69,7 +69,7 @@ public class PopupFastPurchase : BaseUI
 		}
 		base.OnInAnimationStart();
 		character.Show(true);
-		CharacterAnim.SetActive(active: true);
+		CharacterAnim.SetActive(value: true);
 		AnimatorControll.SetTrigger(AnimatorParameters.Talk);
 	}
 
@@ -107,13 +107,13 @@ public class PopupFastPurchase : BaseUI
 	{
 		Advertising.LoadRewardedAd();
 		character.Hide(false);
-		CharacterAnim.SetActive(active: false);
+		CharacterAnim.SetActive(value: false);
 	}
 
 	public override void OnOutAnimationFinish()
 	{
 		base.OnOutAnimationFinish();
-		CharacterAnim.SetActive(active: false);
+		CharacterAnim.SetActive(value: false);
 	}
 
 	/// <summary>
@@ -364,7 +364,7 @@ public class PopupFastPurchase : BaseUI
 		// Scene 4 is the only scene whose top bar is hidden on close.
 		if (SerializedSingleton<GameManager>.Instance.currentScene == 4)
 		{
-			Singleton<BattleUIController>.Instance.TopUIPanel.ShowHideAllTopBar(show: false);
+			Singleton<BattleUIController>.Instance.TopUIPanel.ShowHideAllTopBar(isShow: false);
 		}
 		uIElement.Hide(false);
 	}

@@ -26,6 +26,7 @@ public class Chip : Item, IChip
     protected static Vector2 smallSize = new Vector2(0.768f, 0.768f);
 
     private static Vector3 teleportChipOffset = new Vector3(0, 1.28f, 0);
+    public const int normalLayerID = UnityConstants.SortingLayers.Chip, movingEffectlayerID = UnityConstants.SortingLayers.UI, tutorialLayerID = UnityConstants.SortingLayers.Tutorial;
 
     public bool CanAddScore { get; set; }
 
@@ -252,10 +253,14 @@ public class Chip : Item, IChip
     {
     }
 
-    public virtual IEnumerator ExecuteSpecialAbility(bool isActiveByPlayer, ChipType otherChipType = ChipType.None)
+    public virtual IEnumerator ExecuteSpecialAbility(bool isActiveByPlayer = false, ChipType otherChipType = ChipType.None)
     {
         yield return 0;
     }
+
+    public virtual SwipeDirection GetRandomDirection() => SwipeDirection.None;
+
+    public virtual void PreviewClearPath(SwipeDirection direction, bool isActiveByPlayer = false) => Highlight(true);
 
     public virtual bool IsMovable()
     {
@@ -1322,7 +1327,7 @@ public class Chip : Item, IChip
 
     private int nextLandingIndex;
 
-    public void PlayHintAnim()
+    public override void PlayHintAnim()
     {
         animator.SetTrigger(AnimatorParameters.Hint);
     }
@@ -1342,7 +1347,7 @@ public class Chip : Item, IChip
         }
     }
 
-    public void CancelHint()
+    public override void CancelHint()
     {
         if (hintLt != null)
         {

@@ -3,7 +3,6 @@ using Sirenix.OdinInspector;
 using UnityEngine;
 using ValtaRa.Utils;
 using System.Linq;
-using CalreVex.Game.Core;
 
 /// <summary>
 /// Editor-built lookup from player level to the decor items whose RequiredLevel equals that level.

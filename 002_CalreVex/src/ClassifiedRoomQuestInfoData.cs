@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using Sirenix.OdinInspector;
 using UnityEngine;
 
-using CalreVex.Game.Core;
 using ValtaRa.Utils;
 
 /// <summary>

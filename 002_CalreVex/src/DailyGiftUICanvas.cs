@@ -10,7 +10,7 @@ using DoozyUI;
 using CalreVex;
 using System.Linq;
 using ValtaRa.WeightedRandomization;
-using CodeStage.AntiCheat;
+using ObscuredTypes = CodeStage.AntiCheat.ObscuredTypes;
 
 /// <summary>
 /// Daily login calendar: one status byte per day in the player profile, today's reward on show, and

@@ -716,7 +716,7 @@ public class DailyMissionProfile
         return true;
     }
 
-    public bool AddBuyDecorInDayCount(int value)
+    public bool AddBuyDecorInDayCount(int value = 1)
     {
         if (BuyDecorInDayCount + value <= 0) return false;
         BuyDecorInDayCount += value;

@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using Sirenix.OdinInspector;
 using UnityEngine;
 
-using CalreVex.Game.Core;
 
 /// <summary>
 /// Holds the room background sprites as one asset; the property hands out the list itself, not a

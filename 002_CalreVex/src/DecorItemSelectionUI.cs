@@ -358,7 +358,7 @@ public class DecorItemSelectionUI : MonoBehaviour
                 effectNumber.text = (guestEffectInfo.TimeType == 1)
                     ? string.Format("{0}/{1}", guestEffectInfo.Value, textLocal)
                     : string.Format("+{0}", guestEffectInfo.Value);
-                switch (guestEffectInfo.ObjectType)
+                switch ((EffectType)guestEffectInfo.ObjectType)
                 {
                     case EffectType.BUFF_SUN:
                         // Effect names containing "Everyday" use the sun sprite instead of the

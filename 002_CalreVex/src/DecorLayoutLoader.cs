@@ -1,5 +1,4 @@
 using DG.Tweening;
-using GameSheets;
 using UnityEngine;
 using UnityEngine.Events;
 

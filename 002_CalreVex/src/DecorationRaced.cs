@@ -1,6 +1,6 @@
 using System;
 using TMPro;
-using UI.Extensions;
+using UnityEngine.UI.Extensions;
 using UnityEngine;
 
 /// <summary>

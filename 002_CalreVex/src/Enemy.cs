@@ -97,7 +97,7 @@ public class Enemy : Chip
         if (CurrentEnemyData.hp <= 0)
         {
             GameController.Instance.EnemyController.RemoveEnemy(this);
-            GameController.Instance.TargetController.UpdateTarget(TargetType.EnemyDie, Info.itemType, 1);
+            GameController.Instance.TargetController.UpdateTarget((byte)TargetType.EnemyDie, Info.itemType, 1);
             // Only a killing hit destroys the chip.
             base.Destroy(isCountOnTarget, destroyBySpecialItem, true);
         }

@@ -45,7 +45,7 @@ public class EnemyType2 : EnemyType1
             );
         // The jelly belongs to the chip, not the slot, so it is reached through chipTarget.Block.
         block.Slot = null;
-        block.SetInfo((byte)QuestType.Jelly, 1, (byte)BlockColor.None);
+        block.SetInfo((byte)ItemLayer.ChipBlock, 1, (byte)BlockColor.None);
         chipTarget.Block = block;
 
         // A block that sticks to the chip is reparented under it so it follows the chip as it

@@ -62,7 +62,7 @@ public class Ground : Item
         var result = curBreakTime;
         if (curBreakTime <= 0 )
         {
-            Singleton<GameController>.Instance.TargetController.UpdateTarget(ModifierType.TargetCollectGround, Info.itemType);
+            Singleton<GameController>.Instance.TargetController.UpdateTarget(ModifierType.TargetCollectGround, Info.itemType, 1);
             Singleton<GameController>.Instance.TargetController.UpdateTargetText(ModifierType.TargetCollectGround, Info.itemType,1);
             Destroy();
             return result;

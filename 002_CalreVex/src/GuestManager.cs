@@ -1,7 +1,6 @@
 using System.Collections;
 using System.Collections.Generic;
 using com.my.AStarPathfinding;
-using Data;
 using ValtaRa.Extensions;
 using ValtaRa.WeightedRandomization;
 using CalreVex;

@@ -34,7 +34,7 @@ public class GuestPooler : ScriptableObject
     /// Preloads preloadCount instances. Ids with an empty slot in guestList are skipped without a
     /// message.
     /// </summary>
-    public void AddGuestPool(int guestId, int preloadCount)
+    public void AddGuestPool(int guestId, int preloadCount = 1)
     {
         if(guestList[guestId - 1] != null)
         {

@@ -35,6 +35,6 @@ public class Ice : Block
 
     public override void PlayBreakEffect()
     {
-        GameController.Instance.Pooler.InstantiateBlockBreakEffect(BlockType.Ice, transform.position, null as SpecialChip,null as BlockBreakEffect);
+        GameController.Instance.Pooler.InstantiateBlockBreakEffect(BlockType.Ice, transform.position);
     }
 }

@@ -55,6 +55,10 @@ public abstract class Item : MonoBehaviour
 
     public virtual void PlayBreakSound() { }
 
+    public virtual void PlayHintAnim() { }
+
+    public virtual void CancelHint() { }
+
     /// <summary>
     /// The two sorting layer ids here must stay paired with ResetToNormalLayer, or a piece lifted
     /// for a tutorial never returns to its normal layer.

@@ -1,10 +1,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using TormeRo.Extensions;
-using TormeRo.Util;
 using DG.Tweening;
-using Event;
 using ValtaRa.WeightedRandomization;
 using CalreVex;
 using Sirenix.OdinInspector;

@@ -167,7 +167,7 @@ public class LineClearer
     /// Clears a rectangle centred on the cell, but not the cell itself. Example: colCount 5 at col
     /// 4 covers cols 2 to 6. An even count still spans count + 1 cells.
     /// </summary>
-    public void ClearBombArea(int col, int row, int colCount, int rowCount, SlotBreakCause breakCause)
+    public void ClearBombArea(int col, int row, int colCount, int rowCount, SlotBreakCause breakCause = SlotBreakCause.Bomb)
     {
         int fromCol = col - colCount / 2;
         int toCol = col + colCount / 2;

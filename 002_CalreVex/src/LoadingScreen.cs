@@ -18,6 +18,7 @@ using Spine.Unity;
 [Singleton(nameof(LoadingScreen), true)]
 public class LoadingScreen : Singleton<LoadingScreen>
 {
+    public static class SCENE_LIST { public const int MAIN = UnityConstants.Scenes.MainMenu, MATCH3_2 = UnityConstants.Scenes.GamePlay; }
     [SerializeField] Image imageBg;
     AsyncOperation asyncOperation;
     [SerializeField] UIElement uiElement;

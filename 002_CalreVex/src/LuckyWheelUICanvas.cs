@@ -6,8 +6,6 @@ using UnityEngine.UI;
 using CalreVex;
 using TMPro;
 using DG.Tweening;
-using AwaitExtensions;
-using PlayfabManager;
 using ValtaRa.WeightedRandomization;
 using DoozyUI;
 

@@ -1,7 +1,6 @@
 using CalreVex;
 using SuperScrollView;
 using UnityEngine;
-using SolteZa;
 
 /// <summary>
 /// Mailbox screen that feeds the player's mail list into a recycling SuperScrollView list.

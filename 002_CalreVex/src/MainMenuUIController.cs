@@ -513,7 +513,7 @@ public class MainMenuUIController : Singleton<MainMenuUIController>
     }
 
     public void ShowDecorItemSelection(int decorSlotType, int currentItemId,
-         bool isDoingQuest, int quantity = 1, DecorationSlot decorSlotInfo = null)
+         bool isDoingQuest = false, int quantity = 1, DecorationSlot decorSlotInfo = null)
     {
         TrackingManager.TrackEvent(TrackingEvent.Event_View_Decor);
         DecorItemSelectionPanel.ShowPanel();
@@ -782,7 +782,7 @@ public class MainMenuUIController : Singleton<MainMenuUIController>
     void CheckAndShowPopupStart()
     {
         int index = 0;
-        int[] playerDayStatusList = SerializedSingleton<GameManager>.Instance.PlayerProfile.PlayerDayStatusList;
+        byte[] playerDayStatusList = SerializedSingleton<GameManager>.Instance.PlayerProfile.PlayerDayStatusList;
         for (int i = 0; i < playerDayStatusList.Length; i++)
         {
             if (playerDayStatusList[i] == 1)

@@ -334,7 +334,7 @@ public class Match3EffectController
         }
     }
     
-    public void PlayMoveEffect(EffectType type, GameObject effectGo ,Vector3 _startPos, Vector3 _endPos,Action OnFinishEffect, float moveTime , float fadeDuration, float delay = 0)
+    public void PlayMoveEffect(EffectType type, GameObject effectGo ,Vector3 _startPos, Vector3 _endPos,Action OnFinishEffect, float moveTime = 1.5f, float fadeDuration = 0.4f, float delay = 0)
     {
         Vector3 startPos = _startPos;
         Vector3 endPos = _endPos;

@@ -52,7 +52,7 @@ public class Match3TutorialUIPanel : BaseUI
 
     private void GetTutorialStep()
     {
-        Match3Level curLevel = SerializedSingleton<GameManager>.Instance.PlayerProfile.Match3Level;
+        Match3Level curLevel = (Match3Level)(int)SerializedSingleton<GameManager>.Instance.PlayerProfile.Match3Level;
         tutorialData = Singleton<BattleUIController>.Instance.TutorialData;
 
         // Steps load only for a level that has tutorial data and whose tutorial is not marked

@@ -169,7 +169,7 @@ public class MessagePurcharse : BaseUI
     /// Event variant: it clears itemShop, so MoveItemShop and OnReceived later find no items to fly
     /// or grant. The description and item arguments are not used.
     /// </summary>
-    public void SetMessageEvent(string title, string description, List<PairIntLong> item)
+    public void SetMessageEvent(string title, string description = null, List<PairIntLong> item = null)
     {
         itemShop             = new List<PairIntLong>();
         textTitle.text       = title;

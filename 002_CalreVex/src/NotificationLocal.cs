@@ -50,7 +50,7 @@ public class NotificationLocal : MonoBehaviour
             return;
         // Enum values start at 1 and the data list starts at 0, so a value of 0 would index -1 and
         // throw.
-        CalreVex.Notification notificationData = SerializedSingleton<GameManager>.Instance.NotificationData.notifications[(byte)notification - 1];
+        Notification notificationData = SerializedSingleton<GameManager>.Instance.NotificationData.notifications[(byte)notification - 1];
         NotificationContent content = new NotificationContent();
         // Range(0, 2) over ints gives 0 or 1, so title and message text are each used about half
         // the time.
@@ -67,7 +67,7 @@ public class NotificationLocal : MonoBehaviour
     {
         if (!InitCheck())
             return;
-        CalreVex.Notification notificationData = SerializedSingleton<GameManager>.Instance.NotificationData.notifications[(byte)notification - 1];
+        Notification notificationData = SerializedSingleton<GameManager>.Instance.NotificationData.notifications[(byte)notification - 1];
         NotificationContent content = new NotificationContent();
         int random = UnityEngine.Random.Range(0, 2);
         content.title = Application.productName;
@@ -173,7 +173,7 @@ public class NotificationLocal : MonoBehaviour
         var hour = GetHour7hOr11h(3);
         //number 31
         // If no day has been unlocked
-        if (Array.IndexOf(SerializedSingleton<GameManager>.Instance.PlayerProfile.PlayerDayStatusList, DailyGiftStatus.Unlocked) < 0)
+        if (Array.IndexOf(SerializedSingleton<GameManager>.Instance.PlayerProfile.PlayerDayStatusList, (byte)DailyGiftStatus.Unlocked) < 0)
         {
             hour = GetHour7hOr11h(24);
         }

@@ -2,7 +2,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using Facebook.Unity;
-using FbSdk;
 using TMPro;
 using UnityEngine.EventSystems;
 using DG.Tweening;

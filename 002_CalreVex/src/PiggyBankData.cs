@@ -1,7 +1,6 @@
 using Sirenix.OdinInspector;
 using UnityEngine;
 
-using CalreVex.Game.Core;
 using ValtaRa.Utils;
 
 /// <summary>

@@ -247,7 +247,7 @@ public class PlayerDecorationProfile
 		}
 	}
 	private int totalMakeBreakBox;
-	public bool AddBreakBox(int added)
+	public bool AddBreakBox(int added = 1)
 	{
 		if ((TotalMakeBreakBox + added) <= 0)
 		{
@@ -525,7 +525,7 @@ public class PlayerDecorationProfile
 
 	public void GetRoomDecorSlotDict()
 	{
-		RoomData roomData = SerializedSingleton<GameManager>.Instance.RoomData;
+		RoomInfoData roomData = SerializedSingleton<GameManager>.Instance.RoomData;
 		roomDecorSlotDict = new Dictionary<int, Dictionary<int, PlayerDecorSlot>>(roomData.roomInfos.Count);
 
 		foreach (RoomDecorSlotInfo iter in SerializedSingleton<GameManager>.Instance.roomDecorSlotData.roomDecorSlotInfos)

@@ -1004,7 +1004,7 @@ public class PlayerProfile {
         }
     }
     private float totalDollarPaidInGame;
-    public bool AddWatchedVideos (int quatity) {
+    public bool AddWatchedVideos (int quatity = 1) {
         // The call is refused whenever the new total would be zero or less, which includes adding
         // 0 while the count is 0. Nothing is written in that case.
         if ((int)(WatchedVideos + quatity) <= 0) {
@@ -1520,7 +1520,7 @@ public class PlayerProfile {
         return true;
     }
 
-    public bool AddStar (int addedStar) {
+    public bool AddStar (int addedStar = 1) {
         if (starCount + addedStar < 0) {
             return false;
         }

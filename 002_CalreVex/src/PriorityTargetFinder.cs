@@ -263,6 +263,6 @@ public class PriorityTargetFinder
         // the lowest slot at row 2 gives a row from 4 down to 2, ending one row above the lowest
         // slot.
         int randRow = UnityEngine.Random.Range(chip.Slot.Row - 1, bottomSlot.Row - 1);
-        return levelController.GetSlot(chip.Slot.Col, randRow);
+        return levelController.GetNormalSlot(chip.Slot.Col, randRow);
     }
 }

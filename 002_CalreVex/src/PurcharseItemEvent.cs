@@ -1,4 +1,3 @@
-using Extensions;
 using CalreVex;
 using TMPro;
 using UnityEngine;

@@ -21,7 +21,7 @@ public class QuitGamePanel : BaseUI
         // Quitting resets the win streak, the same as losing it.
         SerializedSingleton<GameManager>.Instance.PlayerProfile.WinSeriesEventProfile.ResetWinSeriesEvent();
         TrackingManager.TrackEvent(TrackingEvent.Event_match3_Finish, TrackingParameter.Match3_Level, Singleton<GameController>.Instance.Setting.id, TrackingParameter.Match3_Result, TrackingParameter.Match3_Result_None);
-        Singleton<LoadingScreen>.Instance.LoadScene((int)Scene.MapScene);
+        Singleton<LoadingScreen>.Instance.LoadScene(UnityConstants.Scenes.MainMenu);
         SerializedSingleton<GameManager>.Instance.PlayerProfile.wintList.AddValueToList(5, SerializedSingleton<GameManager>.Instance.PlayerProfile.TutorialProfile.IsTutorialDecorComplete, -1);
     }
 

@@ -115,7 +115,7 @@ public class RightMainUI : MonoBehaviour
         int value = 0;
         for (int i = 0; i < SerializedSingleton<GameManager>.Instance.PlayerProfile.PlayerDayStatusList.Length; i++)
         {
-            WheelStatus status = SerializedSingleton<GameManager>.Instance.PlayerProfile.PlayerDayStatusList[i];
+            WheelStatus status = (WheelStatus)SerializedSingleton<GameManager>.Instance.PlayerProfile.PlayerDayStatusList[i];
             if (status == WheelStatus.CLAIMING)
             {
                 value++;

@@ -145,7 +145,7 @@ public class RocketBoxController
             }
             target = levelController.PriorityTargetFinder.FindTargetSlot();
         }
-        while(target == null || destinationSlot.Contains(target) || target == fireSlot);
+        while(target == null || destinationSlot.Contains(target) || target == fireSlot.Slot);
         if(target == null)
             target = levelController.GetRandomNotEmptySlot();
         if( target != null && !destinationSlot.Contains(target))

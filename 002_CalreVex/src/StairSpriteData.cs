@@ -1,8 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
 using Sirenix.OdinInspector;
-using CalreVex.Game.Core;
-using CalreVex.Game.Utility;
 using DG.Tweening;
 
 /// <summary>

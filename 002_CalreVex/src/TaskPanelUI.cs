@@ -5,7 +5,6 @@ using DoozyUI;
 using ValtaRa.Utils;
 using CalreVex;
 using Polyglot;
-using RoomData;
 using Spine.Unity;
 using TMPro;
 using UnityEngine;

@@ -11,6 +11,16 @@ public class Teleport : Item
 	/// </summary>
 	public CalreVex.TeleportType Type { get { return ( CalreVex.TeleportType )Info.itemType; } }
 
+    public override void Destroy(bool isCountOnTarget = true, bool destroyBySpecialItem = false, bool canAddScore = true,
+        bool isCreateSpecialChip = false, Vector3 specialChipPos = default)
+    {
+        if (Slot != null)
+        {
+            Slot.Teleport = null;
+        }
+        Singleton<GameController>.Instance.Pooler.DestroyItem(this);
+    }
+
     /// <summary>
     /// Particles are stopped and cleared so no effect stays visible after the teleport disappears.
     /// </summary>

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using Sirenix.OdinInspector;
 using UnityEngine;
-using CalreVex.Game.Core;
 
 /// <summary>
 /// Tutorial step strings keyed by tutorial id, stored through Odin so the dictionary is saved.

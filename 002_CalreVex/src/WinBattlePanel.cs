@@ -444,7 +444,7 @@ public class WinBattlePanel : MonoBehaviour
 
     public void GotoMainMenu()
     {
-        Singleton<LoadingScreen>.Instance.LoadScene((int) Scenes.MainMenu);
+        Singleton<LoadingScreen>.Instance.LoadScene(UnityConstants.Scenes.MainMenu);
     }
 	/// <summary>
 	/// Items fly to their targets, then the menu loads 1.5 s later so the motion can finish.

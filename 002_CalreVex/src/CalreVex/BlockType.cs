@@ -39,5 +39,8 @@ namespace CalreVex
         Ufo = 27,
         IvyBranch = 28,
         Mushroom = 29,
+        BombCake, BoxGummy, BoxJelly, BoxLicorice, IceBox, MetalBox, MetalBoxWithHoney, RatanBox, RatanBoxWithIce,
+        WoodBox, WoodBoxWithHoney, WoodBoxWithIce, Fountain = ChipFountain, ExpandableBlock = Honey, GummyGenerator =
+        GummyBallMachine, UFO = Ufo,
     }
 }

@@ -53,5 +53,7 @@ namespace CalreVex
         Gnome = 40,
         Butterfly = 50,
         RocketBox = 51,
+        HorizontalLineBreakChip = HorizontalLineBreaker, BombSmall = BombBreaker, DynamiteBox = Dynamite, TNTBox =
+        TntBarrel, Diamond = DiamondOre, CarrotCookie = Lemonade, VanillaIcecream = PurpleCandleTopping,
     }
 }

@@ -34,6 +34,7 @@ namespace CalreVex
         Ticket,
         Life,
         Booster,
-        BoosterDefault
+        BoosterDefault,
+        PremiumBox,
     }
 }

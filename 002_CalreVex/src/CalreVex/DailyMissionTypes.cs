@@ -25,5 +25,6 @@ namespace CalreVex
         BombBreaker = (byte)ChipType.BombBreaker,
         VerticalLineBreaker = (byte)ChipType.VerticalLineBreaker,
         RainbowBreaker = (byte)ChipType.RainbowBreaker,
+        TwoBomb = BombBreaker,
     }
 }

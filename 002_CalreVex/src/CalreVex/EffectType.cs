@@ -66,5 +66,13 @@ namespace CalreVex
         /// The highest value is 58; the numbering from 1 is contiguous up to here.
         /// </summary>
         InfinityBomb = 58,
+        BUFF_AMOUNT, BUFF_PERIODIC, Bomb2, BonusBarAdded, ChipScoreLineClear, ClaimEmail, Coin, DiamondOrbSmall,
+        Dollar, DollarMove, DollarTransfer, Droper, Energy, GoldMove, Grass, IncreaseStar, MoveCardTicket,
+        MoveChangeX2, MoveRewardBoomingBomb, MoveRewardDollar, MoveRewardGold, MoveRewardHammer, MoveRewardInfinity,
+        MoveRewardRBB, MoveRewardRainbowBallBomb, MoveRewardRainbowBomb, MoveRewardStar, MoveScorePointEffect,
+        PAINTING_I, PAINTING_II, PAINTING_III, ProgressBar, Rainbow, RainbowBomb, RainbowEnergyEffect, ResourceFly,
+        ShopItemCleaner, Stone,
+        // GuestEffectInfo.ObjectType codes (1 sun, 2 gold, 3 dollar), read as EffectType by DecorItemSelectionUI.
+        BUFF_SUN = 1, BUFF_COIN = 2, BUFF_GEM = 3,
     }
 }

@@ -11,7 +11,9 @@ namespace CalreVex
         LoginGame24h,
         LoginGame48h,
         LoginGame72h,
-        OnlineOutgame
+        OnlineOutgame,
+        ContinueFreePlayTutorial, NotComeBackOneDay, NotComeBackThreeDays, NotComeBackTwoDays,
+        NotificationRecoverLive, ReceiveDailyGiftRewards, ReceiveMedalToChest,
     }
 
     public enum NotificationPopup : byte

@@ -16,7 +16,8 @@ namespace CalreVex
         InfinityRocketIII,
         InfinityRainbowI,
         InfinityRainbowII,
-        InfinityRainbowIII
+        InfinityRainbowIII,
+        Infinity_live_5m = InfinityLifeI, Infinity_live_15m = InfinityLifeII, Infinity_live_30m = InfinityLifeIII,
     }
     /// <summary>
     /// Int-backed, unlike the byte enums around it; None is 0.
@@ -36,6 +37,7 @@ namespace CalreVex
         InfinityLive = 1,
         InfinityBomb,
         InfinityRocket,
-        InfinityRainbow
+        InfinityRainbow,
+        MainGame,
     }
 }

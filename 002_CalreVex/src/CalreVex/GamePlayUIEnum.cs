@@ -7,7 +7,8 @@ namespace CalreVex
         Dollar,
         Video,
         Owned,
-        HalloweenSilver
+        HalloweenSilver,
+        Coin = Gold, Gem = Dollar,
     }
 
     public enum TopPanelEnum : byte
@@ -16,7 +17,8 @@ namespace CalreVex
         LifeBar,
         StarBar,
         DollarBar,
-        GoldBar
+        GoldBar,
+        Re_Wind,
     }
 
     /// <summary>
@@ -49,7 +51,8 @@ namespace CalreVex
         /// Vertical and Horizontal come after the four single directions, as 5 and 6.
         /// </summary>
         Vertical,
-        Horizontal
+        Horizontal,
+        Up = ToTop, Down = ToBottom, Left = ToLeft, Right = ToRight,
     }
 
     public enum FindDirection : byte

@@ -10,7 +10,8 @@ namespace CalreVex
         None=0,
         Rocket=1,
         Bomb=2,
-        RainbowBall=3
+        RainbowBall=3,
+        Nuke,
     }
     /// <summary>
     /// Starts at 1, so default(GameStage) is 0 and names no stage.
@@ -55,7 +56,8 @@ namespace CalreVex
     {
         NotFinished = 0,
         Lose,
-        Win
+        Win,
+        Unknown = NotFinished,
     }
     public enum TeleportType:byte
     {

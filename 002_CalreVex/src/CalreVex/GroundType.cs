@@ -9,5 +9,6 @@ namespace CalreVex
         TunerGround1,
         TunerGround2,
         Ivy,
+        Water,
     }
 }

@@ -6,7 +6,8 @@ namespace CalreVex
         Clean,
         Decoration,
         Repair,
-        Conversion
+        Conversion,
+        ChangeRoom,
     }
     public enum QuestUIType : byte
     {

@@ -8,7 +8,8 @@ namespace CalreVex
         Rainbow,
         TwoBomb,
         RainbowBomb,
-        Hammer
+        Hammer,
+        Life,
     }
     public enum RewardStatus : byte
     {

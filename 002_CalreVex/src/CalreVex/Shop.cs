@@ -15,6 +15,8 @@ namespace CalreVex
         Gold,
         Decor,
         PowerUp,
+        PowerUpMusic, PowerUpStarDouble, RainBowBall = Rainbow, RainbowBallBomb = RainbowBomb, ClearOneChip = Hammer,
+        OneCrossBreak = Cleaner,
     }
 
     /// <summary>
@@ -33,7 +35,8 @@ namespace CalreVex
         Dollar3,
         Dollar4,
         Dollar5,
-        Dollar6
+        Dollar6,
+        shop_nganh_vali,
     }
 
     public enum ShopType : byte

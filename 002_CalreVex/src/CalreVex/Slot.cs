@@ -3,7 +3,8 @@ namespace CalreVex
     public enum SlotType : byte
     {
         Empty = 0,
-        Normal
+        Normal,
+        Virtual, Outside,
     }
 
     public enum SlotBreakCause : byte
@@ -17,6 +18,7 @@ namespace CalreVex
         Hammer,
         Cleaner,
         ufo,
+        Normal, EffectChip, Line = Rocket, Dynamite = Bomb, BoosterHammer = Hammer, UfoKillChipEffect = ufo,
     }
 
     /// <summary>

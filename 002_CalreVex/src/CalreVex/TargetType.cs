@@ -8,6 +8,8 @@ namespace CalreVex
         ItemCollection = 1,
         BlockClearance,
         EnemyDestroy,
-        GroundClearance
+        GroundClearance,
+        SourceDestroy, Chip = ItemCollection, ObtainedChip = ItemCollection, GetItemInGem = ItemCollection, Block =
+        BlockClearance, EnemyDie = EnemyDestroy, Ground = GroundClearance,
     }
 }
