@@ -2,7 +2,7 @@ using UnityEngine;
 
 /// <summary>
 /// One live component of type T. Instance is the one that woke first, else one found in the scene,
-/// else a new GameObject named by [Singleton] (or the type name).
+/// else, for a persistent [Singleton], a new GameObject named by it.
 /// </summary>
 public class Singleton<T> : MonoBehaviour where T : MonoBehaviour
 {

@@ -19,7 +19,8 @@ public class SingletonAttribute : Attribute
     }
 
     /// <summary>
-    /// The one in the scene, else a new GameObject carrying T (its Awake registers it).
+    /// The one in the scene, else, for a persistent [Singleton], a new GameObject carrying T (its Awake
+    /// registers it); any other lives only in its scene, so outside it there is none.
     /// </summary>
     internal static T Find<T>() where T : MonoBehaviour
     {
@@ -27,7 +28,7 @@ public class SingletonAttribute : Attribute
         if (found != null)
             return found;
         SingletonAttribute attribute = typeof(T).GetCustomAttribute<SingletonAttribute>();
-        return new GameObject(attribute?.Name ?? typeof(T).Name).AddComponent<T>();
+        return attribute?.Persistent != true ? null : new GameObject(attribute.Name).AddComponent<T>();
     }
 
     /// <summary>

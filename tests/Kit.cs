@@ -1,0 +1,41 @@
+using System;
+using System.IO;
+using System.Reflection;
+using UnityEngine;
+
+// Test set-up shared by the test classes: a fresh engine and save folder, inspector-style field sets.
+static class Kit
+{
+    static string s_Save;
+
+    /// <summary>A clean launch: no objects, scenes, time or prefs, and an empty save folder.</summary>
+    public static string Fresh()
+    {
+        EngineHost.Reset();
+        UnbiasedTime.ResetOffset();
+        if (s_Save != null && Directory.Exists(s_Save)) Directory.Delete(s_Save, true);
+        s_Save = Path.Combine(Path.GetTempPath(), "calrevex_tests_" + Guid.NewGuid().ToString("N"));
+        EngineHost.SavePath = s_Save;
+        return s_Save;
+    }
+
+    /// <summary>Sets a serialized (possibly private, inherited) field as the inspector would.</summary>
+    public static T Set<T>(this T o, string field, object value)
+    {
+        for (var t = o.GetType(); t != null; t = t.BaseType)
+            if (t.GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly) is FieldInfo f)
+            {
+                f.SetValue(o, value);
+                return o;
+            }
+        throw new MissingFieldException(field);
+    }
+
+    public static GameManager Manager(GameConfig config = null, ObjectPooler pooler = null)
+    {
+        var gm = new GameObject("GameManager").AddComponent<GameManager>();
+        gm.gameConfig = config;
+        gm.Pooler = pooler;
+        return gm;
+    }
+}
