@@ -11,15 +11,15 @@ using UnityEngine;
 using UnityEngine.UI;
 using S = UnityConstants.Scenes;
 
-public static class Scenes
+public static partial class Scenes
 {
     public static void Register()
     {
         EngineHost.RegisterScene(S.Scn_Loading, nameof(S.Scn_Loading), Loading);
         EngineHost.RegisterScene(S.First_scene, nameof(S.First_scene), First);
-        EngineHost.RegisterScene(S.Scn_Story, nameof(S.Scn_Story), Story);
-        EngineHost.RegisterScene(S.MainMenu, nameof(S.MainMenu), MainMenu);
-        EngineHost.RegisterScene(S.GamePlay, nameof(S.GamePlay), GamePlay);
+        EngineHost.RegisterScene(S.Scn_Story, nameof(S.Scn_Story), With(S.Scn_Story, Story));
+        EngineHost.RegisterScene(S.MainMenu, nameof(S.MainMenu), With(S.MainMenu, MainMenu));
+        EngineHost.RegisterScene(S.GamePlay, nameof(S.GamePlay), With(S.GamePlay, GamePlay));
         EngineHost.RegisterAsset("guest/GuestPooler", () => ScriptableObject.CreateInstance<GuestPooler>().Set("guestList", new GameObject[0]));
         EngineHost.RegisterAsset("story/AnimationStory", () =>
         {
@@ -116,6 +116,23 @@ public static class Scenes
     {
         MainCamera();
     }
+
+    // The parts of a scene that serve one group of jobs; each is built in its own file.
+    static Action With(int scene, Action build) => () =>
+    {
+        build();
+        AroundLevel(scene);
+        RewardPanels(scene);
+        ShopPanels(scene);
+        EventPanels(scene);
+        StoryTutorialsSettings(scene);
+    };
+
+    static partial void AroundLevel(int scene);
+    static partial void RewardPanels(int scene);
+    static partial void ShopPanels(int scene);
+    static partial void EventPanels(int scene);
+    static partial void StoryTutorialsSettings(int scene);
 
     // ---- helpers ----
     static void MainCamera() => Add<Camera>("Main Camera").gameObject.tag = "MainCamera";
