@@ -73,11 +73,19 @@ static class Program
             case "hold": LeanTouch.SimulateHold(Cell(a[1], a[2]), 1.5f); Wait(2f); break;
             case "screen": Screen(); break;
             case "prefs": Prefs(); break;
+            case "analytics": foreach (var e in UnityEngine.Analytics.Analytics.Recorded) Say($"{e.Key} {string.Join(" ", e.Value.Select(p => $"{p.Key}={p.Value}"))}"); UnityEngine.Analytics.Analytics.Recorded.Clear(); break;
             case "clock":
                 int n = int.Parse(a[1].Substring(1, a[1].Length - 2));
                 char u = a[1][a[1].Length - 1];
+                EngineHost.Pause(true); // the player changes the clock away from the game; running countdowns catch up on return
                 UnbiasedTime.Advance(u == 'd' ? TimeSpan.FromDays(n) : u == 'h' ? TimeSpan.FromHours(n) : TimeSpan.FromMinutes(n));
+                EngineHost.Pause(false);
                 break;
+            case "notifications": foreach (var n1 in EasyMobile.Notifications.PendingLocalNotifications) Say($"{n1.nextTriggerDate:yyyy-MM-dd HH:mm} {n1.content.title}: {n1.content.body}"); break;
+            case "restart": // close and reopen the app: a new process (no listeners of the old one), same save and clock
+                EngineHost.Quit(); EngineHost.Reset();
+                ((System.Collections.IDictionary)typeof(EventManager).GetField("listeners", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(EventManager.Instance)).Clear();
+                Scenes.Register(); EngineHost.Start(); scene = -1; SceneCheck(); break;
             case "quit": EngineHost.Quit(); return false;
             default: Say("unknown command: " + a[0]); break;
         }
@@ -126,12 +134,16 @@ static class Program
         int dot = target.LastIndexOf('.');
         string typeName = target.Substring(0, dot), method = target.Substring(dot + 1);
         var type = typeof(GameManager).Assembly.GetTypes().FirstOrDefault(t => t.FullName == typeName || t.Name == typeName);
-        var comp = type == null ? null : UnityEngine.Object.FindObjectOfType(type);
+        // A profile of the player (not a scene object) is reached through GameManager.PlayerProfile, as the game's code does.
+        object comp = type == null ? null : typeof(Component).IsAssignableFrom(type) ? UnityEngine.Object.FindObjectOfType(type)
+            : type == typeof(PlayerProfile) ? GameManager.Instance?.PlayerProfile
+            : typeof(PlayerProfile).GetProperties().FirstOrDefault(p => p.PropertyType == type)?.GetValue(GameManager.Instance?.PlayerProfile)
+              ?? typeof(PlayerProfile).GetFields().FirstOrDefault(f => f.FieldType == type)?.GetValue(GameManager.Instance?.PlayerProfile);
         if (comp == null) { Say($"no live {typeName}"); return; }
         var m = type.GetMethods(BindingFlags.Public | BindingFlags.Instance)
-            .FirstOrDefault(x => x.Name == method && x.GetParameters().Length == (arg == null ? 0 : 1));
+            .FirstOrDefault(x => x.Name == method && x.GetParameters().Count(p => !p.IsOptional) <= (arg == null ? 0 : 1) && x.GetParameters().Length >= (arg == null ? 0 : 1));
         if (m == null) { Say($"no public {method} on {typeName} taking {(arg == null ? 0 : 1)} argument"); return; }
-        object[] args = arg == null ? new object[0] : new[] { Convert(arg, m.GetParameters()[0].ParameterType) };
+        object[] args = m.GetParameters().Select((p, i) => i == 0 && arg != null ? Convert(arg, p.ParameterType) : p.DefaultValue).ToArray();
         var r = m.Invoke(comp, args);
         if (m.ReturnType != typeof(void) && !(r is System.Threading.Tasks.Task)) Say($"= {r}");
         Wait(step);

@@ -82,39 +82,14 @@ public static partial class Scenes
     // ---- 3: the room and decor hub (what its Awake/Start path dereferences) ----
     static void MainMenu()
     {
-        MainCamera();
-        var ui = Add<MainMenuUIController>("MainMenuUIController")
-            .Set("decorRenderTexture", new RenderTexture(Screen.width, Screen.height, 24));
-        foreach (var f in typeof(MainMenuUIController).GetFields(BindingFlags.Instance | BindingFlags.NonPublic))
-            if (f.Name.StartsWith("Pref_"))
-                f.SetValue(ui, Prefab(f.FieldType, f.Name.Substring(5)));
-        foreach (var f in new[] { "decorItemSelectionUI", "rightMainUI", "bottomMainUI", "progressHoldDecorUI", "questPanelUI", "taskPanelUI",
-                     "playerHudPanel", "popupOnlineEventCompletePanel", "popupNotificationUI", "backToHomeDecorUI" })
-            Own(ui, f);
-        Own(ui.RightMainUI, "slideMenuRightPanel");
-        foreach (var f in new[] { "milestone", "giftsOpenAnim", "giftsPopupAnim", "aninTransform", "aninCanvas" })
-            Many(ui.TaskPanelUI, f, 3);
-        Many(ui.PlayerHudPanel, "hidePos", 5);
-        Many(ui.PlayerHudPanel, "showPos", 5);
-        EngineHost.FillBlanks(ui.gameObject);
-
-        var cam = Add<CameraController>("CameraController");
-        EngineHost.FillBlanks(cam.gameObject);
-        EngineHost.FillBlanks(Add<DecorationController>("DecorationController").Set("cameraController", cam).gameObject);
-        EngineHost.FillBlanks(Add<DecorInputController>("DecorInputController").Set("cameraController", cam).gameObject);
-        var room = Add<DecorationRoom>("Room_1").Set("roomIndex", 1);
-        room.id = 1;
-        var guests = Add<RoomGuestController>("RoomGuestController", room.transform);
-        Many(guests, "entrances", 1);
-        Many(guests, "exits", 1);
-        EngineHost.FillBlanks(room.gameObject);
-        Add<GuestManager>("GuestManager").Set("roomControllerDict", new System.Collections.Generic.List<RoomGuestController> { guests });
+        RoomHub();
     }
 
     // ---- 4: match-3 ----
     static void GamePlay()
     {
         MainCamera();
+        Match3Scene.Build();
     }
 
     // The parts of a scene that serve one group of jobs; each is built in its own file.

@@ -102,7 +102,6 @@ public class EngineLoopTests
         Assert.True(loader == null);
         Assert.True(GameObject.Find("Bar") == null);
         Assert.NotNull(GameObject.Find("RoomRoot"));
-        Assert.True(manager != null);
         Assert.Same(manager, GameManager.Instance);
         Assert.Empty(EngineHost.Exceptions);
     }

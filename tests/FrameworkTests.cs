@@ -11,14 +11,17 @@ using Xunit;
 // Issue 5: the game's own framework classes (events, singletons, processes, FSM, weighted draws).
 public class FrameworkTests
 {
+    sealed class DerivedBuyDecorEvent : TotalBuyDecorItemInDayEvent { }
+
     [Fact]
-    public void DailyMissionHearsOnlyItsOwnEventUntilItStopsListening()
+    public void DailyMissionHearsOnlyItsOwnEventTypeUntilItStopsListening()
     {
         var mission = new BuyDecorInDayDailyMission(new DailyMissionInfo());
         int redraws = 0;
         mission.AddUpdateDailyMissionListener(() => redraws++);
         EventManager.Instance.Raise(new TotalBuyDecorItemInDayEvent { buyDecorItemInDay = 3 });
         EventManager.Instance.Raise(new TotalCollectDecorItemDictInDayEvent { collectDecorItemInDay = 9 });
+        EventManager.Instance.Raise(new DerivedBuyDecorEvent { buyDecorItemInDay = 8 });
         Assert.Equal(3, mission.CurrentValueInDay);
         Assert.Equal(1, redraws);
 

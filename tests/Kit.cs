@@ -12,6 +12,7 @@ static class Kit
     public static string Fresh()
     {
         EngineHost.Reset();
+        EngineHost.DataPath = null;
         UnbiasedTime.ResetOffset();
         if (s_Save != null && Directory.Exists(s_Save)) Directory.Delete(s_Save, true);
         s_Save = Path.Combine(Path.GetTempPath(), "calrevex_tests_" + Guid.NewGuid().ToString("N"));

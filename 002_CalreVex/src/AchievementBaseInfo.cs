@@ -320,7 +320,7 @@ public class MakeRocketAchievement : AchievementBaseInfo
 
     public override void GetTotalByAchievementType()
     {
-        CurrentValue = SerializedSingleton<GameManager>.Instance.PlayerProfile.DecorationProfile.TotalMakeBomb;
+        CurrentValue = SerializedSingleton<GameManager>.Instance.PlayerProfile.DecorationProfile.TotalMakeRocket;
     }
 }
 

@@ -91,10 +91,13 @@ public class BotInfoOnlineEvent
         CurrentPoint = PlayerPrefs.GetInt(PlayerPrefParams.BOT_POINT + pointKey, 0);
     }
 
+    /// <summary>
+    /// Clears the saved entry of a finished league (its name, so the next league creates new bots, and its point); the
+    /// standings in memory stay for the final placing (OnlineEventProfile.SetFinishEvent reads them afterwards).
+    /// </summary>
     public void ResetBotPoint(string nameKey, string pointKey)
     {
-        CurrentPoint = 0;
-        PlayerPrefs.SetString(PlayerPrefParams.BOT_NAME + nameKey, Name ?? string.Empty);
+        PlayerPrefs.DeleteKey(PlayerPrefParams.BOT_NAME + nameKey);
         PlayerPrefs.SetInt(PlayerPrefParams.BOT_POINT + pointKey, 0);
     }
 

@@ -37,7 +37,7 @@ public class CrossBreakChip : Chip
         var tempSlot = Slot;
 
         PlayEffect();
-        Slot.BreakLogic.Break(SlotBreakCause.Normal);
+        Slot.BreakLogic.Break(SlotBreakCause.Normal, true);
         Singleton<GameController>.Instance.LineClearer.ClearLine(tempSlot.Col, tempSlot.Row, SwipeDirection.Horizontal, SlotBreakCause.Rocket);
         Singleton<GameController>.Instance.LineClearer.ClearLine(tempSlot.Col, tempSlot.Row, SwipeDirection.Vertical, SlotBreakCause.Rocket);
 

@@ -50,7 +50,7 @@ public class HorizontalLineBreakChip : Chip
         {
             // Slot is cached because breaking it can clear Slot before the rocket fires.
             Slot curSlot = Slot;
-            Slot.BreakLogic.Break(SlotBreakCause.Normal);
+            Slot.BreakLogic.Break(SlotBreakCause.Normal, true);
 
             // The 0.12 s delay lets the chip's own break play before the row is cleared.
             yield return waitToFireRocket;

@@ -153,7 +153,7 @@ public class LeftMainUICanvas : MonoBehaviour
 
     private void OnRewardVideoPopupEvent(RewardVideoPopupEvent RewardVideoPopupEvent)
     {
-        if (RewardVideoPopupEvent.isCallbackComplete)
+        if (RewardVideoPopupEvent.isCallbackComplete && RewardVideoPopupEvent.rewardSource == RewardSource.StarChest)
         {
             // The chest is emptied only after the reward video popup reports completion, then the
             // display and animation are refreshed to the idle state.

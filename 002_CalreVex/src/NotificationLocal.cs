@@ -165,9 +165,9 @@ public class NotificationLocal : MonoBehaviour
         {
             // Here the result is passed as hours though it is already in seconds, so it is
             // multiplied by 3600 a second time.
-            ScheduleLocalNotification(NotificationEnum.NotComeBackOneDay, GetHour7hOr11h(24), 0, 0);
-            ScheduleLocalNotification(NotificationEnum.NotComeBackTwoDays, GetHour7hOr11h(48), 0, 0);
-            ScheduleLocalNotification(NotificationEnum.NotComeBackThreeDays, GetHour7hOr11h(72), 0, 0);
+            ScheduleLocalNotification(NotificationEnum.NotComeBackOneDay, 0, 0, GetHour7hOr11h(24));
+            ScheduleLocalNotification(NotificationEnum.NotComeBackTwoDays, 0, 0, GetHour7hOr11h(48));
+            ScheduleLocalNotification(NotificationEnum.NotComeBackThreeDays, 0, 0, GetHour7hOr11h(72));
         }
 
         var hour = GetHour7hOr11h(3);

@@ -87,7 +87,7 @@ public class OnlineEventProfile
 
     private void OnlineEventTimeDurationFinish()
     {
-        onlineEventIsRunning = false;
+        OnlineEventIsRunning = false;
         // Runs while the flag is cleared, so a following event whose window is already open is
         // detected and its data set without starting bots.
         CheckStartOnlineEvent((int)baseProfile.Match3Level);
@@ -455,6 +455,7 @@ public class OnlineEventProfile
         // Marks that an event finished while the app was closed, so the result can be shown on
         // open.
         FinishOnlineEventOpenApp = true;
+        OnlineEventIsRunning = false;
         BotLogicProfile.GetLeagueId(OnlineEventType.ToString());
         onlineEventDataScriptable = GameManager.Instance.OnlineEventData.onlineEventDataDict[OnlineEventType];
         BotLogicProfile.GetDataBotInLeagueWhenOpenApp(onlineEventDataScriptable.classifiedBotInfoDic[botLogicProfile.LeagueId], onlineEventDataScriptable.classifiedBot2InfoDic[BotLogicProfile.LeagueId]);

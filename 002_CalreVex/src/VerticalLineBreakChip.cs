@@ -33,7 +33,7 @@ public class VerticalLineBreakChip : Chip
             // The slot is kept because the break below can detach the chip from it before the line
             // is cleared.
             var curSlot = Slot;
-            Slot.BreakLogic.Break(SlotBreakCause.Rocket);
+            Slot.BreakLogic.Break(SlotBreakCause.Rocket, true);
             Singleton<GameController>.Instance.Pooler.InstantiateEffectGo(EffectType.RocketDie, curSlot.transform.position);
             yield return waitSpecialChip;
             PlayEffect(SwipeDirection.Vertical);

@@ -9,7 +9,9 @@ namespace CodeStage.AntiCheat.ObscuredTypes
     public static class ObscuredPrefs
     {
         public static void SetInt(string key, int value) => PlayerPrefs.SetInt(key, value);
-        public static int GetInt(string key, int defaultValue = 0) => PlayerPrefs.GetInt(key, defaultValue);
+        // The toolkit keeps every value as text, so a value saved with SetLong reads back with GetInt (the game relies on it).
+        public static int GetInt(string key, int defaultValue = 0) =>
+            int.TryParse(PlayerPrefs.GetString(key, null), NumberStyles.Integer, CultureInfo.InvariantCulture, out var v) ? v : PlayerPrefs.GetInt(key, defaultValue);
 
         public static void SetFloat(string key, float value) => PlayerPrefs.SetFloat(key, value);
         public static float GetFloat(string key, float defaultValue = 0f) => PlayerPrefs.GetFloat(key, defaultValue);

@@ -247,7 +247,7 @@ namespace DG.Tweening
         internal static T Add<T>(T tween) where T : Tween
         {
             if (!s_Hooked) { s_Hooked = true; EngineHost.OnFrame += Tick; }
-            s_Tweens.Add(tween);
+            if (Time.frameCount < s_Frame) s_Tweens.Clear(); s_Frame = Time.frameCount; s_Tweens.Add(tween);
             return tween;
         }
 

@@ -19,6 +19,10 @@ namespace DoozyUI
         public Vector3 customStartAnchoredPosition;
         public float inAnimationsDuration = 0.5f;
         public float outAnimationsDuration = 0.5f;
+        /// <summary>The inspector's "start hidden": the element counts as hidden until shown.</summary>
+        public bool startHidden;
+        /// <summary>The inspector's choice to turn the object off once hidden; off, a hidden panel keeps listening.</summary>
+        public bool disableWhenHidden = true;
         public UnityEvent OnInAnimationsStart = new UnityEvent();
         public UnityEvent OnInAnimationsFinish = new UnityEvent();
         public UnityEvent OnOutAnimationsStart = new UnityEvent();
@@ -29,7 +33,7 @@ namespace DoozyUI
 
         public Canvas Canvas => GetComponent<Canvas>() ?? gameObject.AddComponent<Canvas>();
 
-        void Awake() => isVisible = true;
+        void Awake() => isVisible = !startHidden;
 
         /// <summary>Activates the element and raises the in-animation events: finish after the in time, or at once.</summary>
         public void Show(bool instantAction = false)
@@ -52,7 +56,7 @@ namespace DoozyUI
             Finish(instant, outAnimationsDuration, () =>
             {
                 OnOutAnimationsFinish.Invoke();
-                if (shouldDisable && !isVisible) gameObject.SetActive(false);
+                if (shouldDisable && disableWhenHidden && !isVisible) gameObject.SetActive(false);
             });
         }
 

@@ -19,7 +19,8 @@ namespace SuperScrollView
 
         private Func<LoopListView2, int, LoopListViewItem2> onGetItemByIndex;
         private readonly List<LoopListViewItem2> shownItems = new List<LoopListViewItem2>();
-        private readonly Dictionary<string, Stack<LoopListViewItem2>> pools = new Dictionary<string, Stack<LoopListViewItem2>>();
+        private readonly Dictionary<string, List<LoopListViewItem2>> pools = new Dictionary<string, List<LoopListViewItem2>>();
+        private int asking = -1;
 
         /// <summary>The item prefabs, as the inspector sets them; NewListViewItem finds one by its prefab's name.</summary>
         public List<ItemPrefabConfData> ItemPrefabDataList => mItemPrefabDataList;
@@ -42,7 +43,8 @@ namespace SuperScrollView
             RefreshAllShownItem();
         }
 
-        /// <summary>Recycles every shown item and asks the callback again for each index.</summary>
+        /// <summary>Recycles every shown item and asks the callback again for each index; an index gets back the row
+        /// object it had, if that one is free.</summary>
         public void RefreshAllShownItem()
         {
             foreach (var item in shownItems) Recycle(item);
@@ -50,6 +52,7 @@ namespace SuperScrollView
             if (onGetItemByIndex == null) return;
             for (int i = 0; i < ItemTotalCount; i++)
             {
+                asking = i;
                 var item = onGetItemByIndex(this, i);
                 if (item == null) continue;
                 item.ItemIndex = i;
@@ -68,7 +71,11 @@ namespace SuperScrollView
         {
             LoopListViewItem2 item = null;
             if (pools.TryGetValue(itemPrefabName, out var pool))
-                while (item == null && pool.Count > 0) item = pool.Pop();
+            {
+                pool.RemoveAll(x => x == null);
+                item = pool.Find(x => x.ItemIndex == asking) ?? (pool.Count > 0 ? pool[0] : null);
+                pool.Remove(item);
+            }
             if (item == null)
             {
                 var conf = mItemPrefabDataList.Find(d => d.mItemPrefab != null && d.mItemPrefab.name == itemPrefabName);
@@ -91,8 +98,8 @@ namespace SuperScrollView
         {
             if (item == null) return;
             item.gameObject.SetActive(false);
-            if (!pools.TryGetValue(item.ItemPrefabName, out var pool)) pools[item.ItemPrefabName] = pool = new Stack<LoopListViewItem2>();
-            pool.Push(item);
+            if (!pools.TryGetValue(item.ItemPrefabName, out var pool)) pools[item.ItemPrefabName] = pool = new List<LoopListViewItem2>();
+            pool.Add(item);
         }
     }
 

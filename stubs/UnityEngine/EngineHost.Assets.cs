@@ -133,8 +133,11 @@ namespace UnityEngine
 
         // ---- JSON with Unity's serialization rules ----
 
-        internal static bool IsSerialized(FieldInfo f) => !f.IsStatic && !f.IsInitOnly && !f.IsDefined(typeof(NonSerializedAttribute), false)
-            && (f.IsPublic || f.IsDefined(typeof(SerializeField), true) || f.GetCustomAttributes(true).Any(a => a.GetType().Name == "OdinSerializeAttribute"));
+        static bool IsOdin(MemberInfo m) => m.GetCustomAttributes(true).Any(a => a.GetType().Name == "OdinSerializeAttribute");
+
+        // Odin also writes [NonSerialized, OdinSerialize] fields and [OdinSerialize] properties.
+        internal static bool IsSerialized(FieldInfo f) => !f.IsStatic && !f.IsInitOnly
+            && (!f.IsDefined(typeof(NonSerializedAttribute), false) && (f.IsPublic || f.IsDefined(typeof(SerializeField), true)) || IsOdin(f));
 
         sealed class UnityContractResolver : DefaultContractResolver
         {
@@ -145,6 +148,9 @@ namespace UnityEngine
                 for (var t = objectType; t != null && t != typeof(object) && t != typeof(Object) && t != typeof(ValueType); t = t.BaseType)
                     foreach (var f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                         if (IsSerialized(f) && seen.Add(f.Name)) list.Add(f);
+                for (var t = objectType; t != null && t != typeof(object) && t != typeof(Object); t = t.BaseType)
+                    foreach (var p in t.GetProperties(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                        if (p.CanWrite && p.GetIndexParameters().Length == 0 && IsOdin(p) && seen.Add(p.Name)) list.Add(p);
                 return list;
             }
 
@@ -152,6 +158,7 @@ namespace UnityEngine
             {
                 var p = base.CreateProperty(member, memberSerialization);
                 p.Readable = p.Writable = true;
+                p.Ignored = false; // [NonSerialized, OdinSerialize] fields are members too
                 return p;
             }
         }

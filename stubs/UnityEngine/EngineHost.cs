@@ -300,8 +300,10 @@ namespace UnityEngine
         /// <summary>Destroys every object and forgets scenes, registered assets, time and loaded prefs (a fresh launch).</summary>
         public static void Reset()
         {
-            foreach (var go in s_Objects.ToArray())
-                if (!go.m_Destroyed && go.m_Transform.m_Parent == null) DestroyNow(go);
+            // Objects an OnDestroy creates on the way out (a singleton found missing) go in a further pass.
+            for (int pass = 0; pass < 3; pass++)
+                foreach (var go in s_Objects.ToArray())
+                    if (!go.m_Destroyed && go.m_Transform.m_Parent == null) DestroyNow(go);
             s_Objects.Clear(); s_Behaviours.Clear(); s_Coroutines.Clear(); s_Invokes.Clear();
             s_PendingDestroy.Clear(); s_Ops.Clear(); s_SceneOps.Clear(); s_Scenes.Clear();
             s_Registered.Clear(); s_Made.Clear(); s_Loaded.Clear(); s_Art.Clear();

@@ -1,0 +1,253 @@
+// Scene 3 (MainMenu), the room and decor hub: the menu panels, the rooms with their decor slots laid out from the
+// room and slot data, the item selection and quest rows, the guests' paths and prefabs, the guest collection's rows,
+// the level-up popup's places, and the decor effects the slots spawn.
+using System;
+using System.Collections.Generic;
+using CalreVex;
+using DoozyUI;
+using Spine.Unity;
+using UnityEngine;
+using UnityEngine.UI;
+
+public static partial class Scenes
+{
+    static void RoomHub()
+    {
+        MainCamera();
+        var ui = Add<MainMenuUIController>("MainMenuUIController")
+            .Set("decorRenderTexture", new RenderTexture(Screen.width, Screen.height, 24));
+        foreach (var f in typeof(MainMenuUIController).GetFields(System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic))
+            if (f.Name.StartsWith("Pref_"))
+            {
+                f.SetValue(ui, Prefab(f.FieldType, f.Name.Substring(5)));
+                if (f.GetValue(ui) is BaseUI popup && popup.UiElement != null) popup.UiElement.startHidden = true;
+            }
+        LevelUpSlots(Get<PopupPlayerLevelInfo>(ui, "Pref_popupPlayerLevelInfo"));
+        GuestpediaRows(Get<GuestpediaUICanvas>(ui, "Pref_guestpediaUICanvas"));
+        foreach (var f in new[] { "decorItemSelectionUI", "rightMainUI", "bottomMainUI", "progressHoldDecorUI", "questPanelUI", "taskPanelUI",
+                     "playerHudPanel", "popupOnlineEventCompletePanel", "popupNotificationUI", "backToHomeDecorUI" })
+            Own(ui, f);
+        Own(ui.RightMainUI, "slideMenuRightPanel");
+        foreach (var f in new[] { "milestone", "giftsOpenAnim", "giftsPopupAnim", "aninTransform", "aninCanvas" })
+            Many(ui.TaskPanelUI, f, 3);
+        Many(ui.PlayerHudPanel, "hidePos", 5);
+        Many(ui.PlayerHudPanel, "showPos", 5);
+        ItemSelection(ui.DecorItemSelectionPanel);
+        QuestRows(ui.QuestPanelUI);
+        var note = ui.PopupNotificationUI;
+        foreach (var f in new[] { "titlePopup", "contentPopup", "buttonTextDict" })
+        {
+            var d = new Dictionary<NotificationPopup, string>();
+            foreach (NotificationPopup k in Enum.GetValues(typeof(NotificationPopup))) d[k] = $"T_NOTI_{f}_{k}";
+            note.Set(f, d);
+        }
+        EngineHost.FillBlanks(ui.gameObject);
+        // the panels and popups of the scene that start hidden
+        foreach (var (owner, f) in new (Component, string)[] { (ui, "dontClickPanel"), (ui, "questPanel"), (ui, "notificationStar"),
+                     (ui.DecorItemSelectionPanel, "uiPanel"), (ui.PopupNotificationUI, "uiPanel"), (ui.PopupOnlineEventCompletePanel, "uIElement"),
+                     (ui.ProgressHoldDecorUI, "uIElement"), (ui.BackToHomeModeUI, "uIElement") })
+            Get<UIElement>(owner, f).isVisible = false;
+        var preBattle = Get<UIElement>(ui, "preStartPanel");
+        preBattle.elementName = "PreBattlePanel";
+        preBattle.elementCategory = "Match3";
+        preBattle.gameObject.SetActive(false);
+        var task = Get<Transform>(ui.BottomMainUI, "btnTask").gameObject.AddComponent<Button>().onClick;
+        task.AddListener(ui.BottomMainUI.BtnTaskClick);
+        task.AddListener(ui.TaskPanelUI.ShowToDoSub);
+
+        var cam = Add<CameraController>("CameraController");
+        EngineHost.FillBlanks(cam.gameObject);
+        var decor = Add<DecorationController>("DecorationController").Set("cameraController", cam);
+        Own(decor, "pointerHandDecor");
+        EngineHost.FillBlanks(decor.gameObject);
+        HubPooler(GameManager.Instance.Pooler);
+        var input = Add<DecorInputController>("DecorInputController").Set("cameraController", cam);
+        input.DecorCamera = input.UiCamera = Camera.main;
+        input.MinimumAge = 1f;
+        input.MaximumMovement = 20f;
+        EngineHost.FillBlanks(input.gameObject);
+
+        var gm = GameManager.Instance;
+        var rooms = new List<RoomGuestController>();
+        foreach (var info in gm.RoomData.roomInfos)
+        {
+            var room = Add<DecorationRoom>("Room_" + info.Id).Set("roomIndex", info.Id);
+            room.id = info.Id;
+            room.transform.position = new Vector3(info.PosX, info.PosY, 0);
+            foreach (var s in gm.roomDecorSlotData.roomDecorSlotInfos)
+                if (s.RoomId == info.Id) Slot(room, s, gm.DecorSlotData.decorSlotInfos[s.DecorSlotType - 1]);
+            rooms.Add(GuestPaths(room));
+            EngineHost.FillBlanks(room.gameObject);
+        }
+        Add<GuestManager>("GuestManager").Set("roomControllerDict", rooms);
+        GuestPrefabs(gm.GuestPooler);
+    }
+
+    /// <summary>A room's guest walks: an entrance on the left, an exit on the right, and a 3 by 2 grid of path nodes.</summary>
+    static RoomGuestController GuestPaths(DecorationRoom room)
+    {
+        var guests = Add<RoomGuestController>("RoomGuestController", room.transform);
+        Many(guests, "entrances", 1);
+        Many(guests, "exits", 1);
+        guests.Entrances[0].localPosition = new Vector3(-8, -4);
+        guests.Exits[0].localPosition = new Vector3(8, -4);
+        var graph = guests.gameObject.AddComponent<com.my.AStarPathfinding.Graph>();
+        for (int y = 0; y < 2; y++)
+            for (int x = 0; x < 3; x++)
+            {
+                graph.AddNewNode(room.transform.position + new Vector3(-6 + 6 * x, -4 + 2 * y));
+                int i = graph.nodeList.Count - 1;
+                if (x > 0) graph.CreateEdge(graph.nodeList[i - 1], graph.nodeList[i]);
+                if (y > 0) graph.CreateEdge(graph.nodeList[i - 3], graph.nodeList[i]);
+            }
+        graph.AutoCalculateCost(true);
+        guests.Set("pathGraph", graph);
+        return guests;
+    }
+
+    /// <summary>One prefab per guest in the guest data, in the guest pooler (the asset has none).</summary>
+    static void GuestPrefabs(GuestPooler pooler)
+    {
+        if (Get<GameObject[]>(pooler, "guestList").Length > 0) return;
+        pooler.Set("guestList", GameManager.Instance.GuestData.guestInfos.ConvertAll(info => EngineHost.MakeAsset(() =>
+        {
+            var guest = new GameObject("Guest_" + info.Id).AddComponent<GuestAIController>();
+            guest.guestInfo = info;
+            var anim = Add<SkeletonAnimation>("skeletonAnimation", guest.transform);
+            anim.skeletonDataAsset = Art<SkeletonDataAsset>("guest/Guest_SkeletonData");
+            guest.Set("skeletonAnimation", anim);
+            EngineHost.FillBlanks(guest.gameObject);
+            return guest.gameObject;
+        })).ToArray());
+    }
+
+    /// <summary>A decor slot as the room layout places it: on the Decor layer, tagged DecorItem, its box the slot size.</summary>
+    static void Slot(DecorationRoom room, RoomDecorSlotInfo info, DecorSlotInfo type)
+    {
+        var slot = Add<DecorationSlot>("Slot_" + info.Id, room.transform)
+            .Set("roomSlotInfo", info).Set("slotTypeInfo", type)
+            .Set("defaultMaterial", Art<Material>("decor_default")).Set("diffuseFlashMaterial", Art<Material>("decor_flash"));
+        slot.gameObject.layer = UnityConstants.Layers.Decor;
+        slot.gameObject.tag = "DecorItem";
+        slot.transform.localPosition = new Vector3(info.PosX, info.PosY, 0);
+        slot.Collider = slot.gameObject.AddComponent<BoxCollider2D>();
+        slot.Collider.size = new Vector2(type.Width, type.Height);
+        EngineHost.FillBlanks(slot.gameObject);
+        slot.SpriteRender.sprite = info.DefaultImage;
+    }
+
+    /// <summary>The level-up popup's two decor and two reward places (its prefab is made once, as an asset).</summary>
+    static void LevelUpSlots(PopupPlayerLevelInfo popup)
+    {
+        if (Get<GameObject[]>(popup, "decorObj").Length > 0) return;
+        EngineHost.MakeAsset(() =>
+        {
+            foreach (var f in new[] { "decorObj", "decorImage", "borderVip", "rewardObj", "rewardImage", "valueReward", "lock_rewardObj", "lock_rewardImage", "lock_valueReward" })
+            {
+                var t = Field(popup.GetType(), f).FieldType.GetElementType();
+                var a = Array.CreateInstance(t, 2);
+                for (int i = 0; i < 2; i++)
+                {
+                    var go = new GameObject(f + i);
+                    go.transform.SetParent(popup.transform, false);
+                    a.SetValue(t == typeof(GameObject) ? go : go.AddComponent(t), i);
+                }
+                popup.Set(f, a);
+            }
+            return popup;
+        });
+    }
+
+    /// <summary>The guest collection's list row ("PrefabGuest"): a team card with three guest places (guest0 ...) that
+    /// open the guest's info, and its claim button (btnClaim).</summary>
+    static void GuestpediaRows(GuestpediaUICanvas pedia)
+    {
+        var list = Get<SuperScrollView.LoopListView2>(pedia, "mLoopListView");
+        if (list.ItemPrefabDataList.Count > 0) return;
+        list.ItemPrefabDataList.Add(new SuperScrollView.ItemPrefabConfData { mItemPrefab = EngineHost.MakeAsset(() =>
+        {
+            var card = Add<GuestpediaCollectionUI>("PrefabGuest");
+            card.gameObject.AddComponent<SuperScrollView.LoopListViewItem2>();
+            card.gameObject.AddComponent<CanvasGroup>();
+            Many(card, "prefabsItems", 3);
+            EngineHost.FillBlanks(card.gameObject);
+            foreach (var item in Get<GuestpediaItemsUI[]>(card, "prefabsItems"))
+            {
+                EngineHost.FillBlanks(item.gameObject);
+                var bg = Get<Button>(item, "bg");
+                bg.name = "guest" + item.name.Substring("prefabsItems".Length);
+                bg.onClick.AddListener(item.ShowItemInfo);
+            }
+            Get<Button>(card, "btnClaim").onClick.AddListener(card.Claim);
+            return card.gameObject;
+        }) });
+    }
+
+    /// <summary>Item rows of the selection panel: each row's toggle (named item0, item1 ...) previews its item; the use
+    /// button confirms, as wired in the scene.</summary>
+    static void ItemSelection(DecorItemSelectionUI sel)
+    {
+        Many(sel, "itemUIList", 3);
+        EngineHost.FillBlanks(sel.gameObject);
+        var group = Get<ExtensionsToggleGroup>(sel, "itemGroupToggle");
+        var rows = Get<List<DecorItemUI>>(sel, "itemUIList");
+        for (int i = 0; i < rows.Count; i++)
+        {
+            var row = rows[i];
+            EngineHost.FillBlanks(row.gameObject);
+            var toggle = row.SelectToggle;
+            toggle.name = "item" + i;
+            toggle.Group = group;
+            toggle.onValueChanged.AddListener(row.OnSelect);
+        }
+        var chose = (ChosePanelDecor)Own(sel, "chosePanelDecor");
+        chose.Set("spButtons", new[] { Art<Sprite>("btn_buy"), Art<Sprite>("btn_use") })
+            .Set("spIconSrice", new[] { Art<Sprite>("icon_dollar"), Art<Sprite>("icon_gold"), Art<Sprite>("icon_video"), Art<Sprite>("icon_silver") });
+        EngineHost.FillBlanks(chose.gameObject);
+        Get<UIButton>(sel, "useButton").OnClick.AddListener(sel.OnItemSelected);
+    }
+
+    /// <summary>Quest rows; each row's "Do it" button (doQuest0, doQuest1 ...) carries out its quest.</summary>
+    static void QuestRows(QuestPanelUI panel)
+    {
+        Many(panel, "questItemUIList", 4);
+        panel.Set("questItemViewMax", 6);
+        foreach (var row in Get<List<QuestItemUI>>(panel, "questItemUIList"))
+        {
+            row.Set("image_default", Art<Sprite>("quest_bg")).Set("image_lock", Art<Sprite>("quest_bg_lock"));
+            EngineHost.FillBlanks(row.gameObject);
+            var button = Get<Button>(row, "doItBut");
+            button.name = "doQuest" + row.name.Substring("questItemUIList".Length);
+            button.onClick.AddListener(row.DoQuest);
+        }
+    }
+
+    /// <summary>The shared pooler (an asset the game fills in the editor) gets what the hub spawns, where it has none:
+    /// every effect (decor smoke, finish blink, firework, star and gold flights), the build timer and the worker.</summary>
+    static void HubPooler(ObjectPooler pooler)
+    {
+        GameObject Make<T>(string name, Action<T> init = null) where T : Component => EngineHost.MakeAsset(() =>
+        {
+            var c = new GameObject(name).AddComponent<T>();
+            init?.Invoke(c);
+            EngineHost.FillBlanks(c.gameObject);
+            return c.gameObject;
+        });
+        var effects = Get<GameObject[]>(pooler, "effectList") ?? new GameObject[0];
+        var types = (EffectType[])Enum.GetValues(typeof(EffectType));
+        Array.Resize(ref effects, Math.Max(effects.Length, (int)types[^1] + 1));
+        foreach (var t in types)
+            if (effects[(int)t] == null)
+                effects[(int)t] = Make<SmokeEffect>(t.ToString(), e => e.Set("effectType", t)
+                    .Set("lifeTime", t == EffectType.DecorFinishBlink || t == EffectType.PaperFirework ? 2f : 0f));
+        pooler.Set("effectList", effects);
+        if (Get<GameObject>(pooler, "RacedSliderTime") == null)
+            pooler.Set("RacedSliderTime", Make<DecorationRaced>("RacedSliderTime"))
+                .Set("WorkerEffectDecor", Make<WorkerDecorEffect>("WorkerDecor", w =>
+                {
+                    var anim = Add<SkeletonAnimation>("spineAnimation", w.transform);
+                    anim.skeletonDataAsset = Art<SkeletonDataAsset>("roombg/Worker_SkeletonData");
+                    w.Set("spineAnimation", anim);
+                }));
+    }
+}

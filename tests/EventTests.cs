@@ -1,0 +1,268 @@
+using System;
+using System.Collections;
+using System.Linq;
+using System.Reflection;
+using CalreVex;
+using UnityEngine;
+using Xunit;
+
+// J34-J39: the events as the room (scene 3) runs them, driven by the profiles' own public methods that a won level calls.
+public class EventTests
+{
+    static PlayerProfile P => GameManager.Instance.PlayerProfile;
+
+    /// <summary>A returning player at match-3 level 20 opens the app (at a device time, if given); reopen: the same save,
+    /// clock and a new process, i.e. no listeners of the earlier one.</summary>
+    static void Open(DateTime? at = null, bool reopen = false)
+    {
+        if (reopen) { EngineHost.Quit(); EngineHost.Reset(); }
+        else
+        {
+            Kit.Fresh();
+            PlayerPrefs.SetInt("tutorialConplete", 1);
+            PlayerPrefs.SetString("playerLastLoginTime", "1700000000");
+            PlayerPrefs.SetInt("star", 3);
+            PlayerPrefs.SetInt("match3Level", 20);
+        }
+        if (at != null) UnbiasedTime.Advance(at.Value - UnbiasedTime.Instance.Now());
+        ((IDictionary)typeof(EventManager).GetField("listeners", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(EventManager.Instance)).Clear();
+        Scenes.Register();
+        EngineHost.Start();
+        EngineHost.RunFor(8);
+    }
+
+    /// <summary>The device clock moves while the app is in the background.</summary>
+    static void Away(TimeSpan t)
+    {
+        EngineHost.Pause(true);
+        UnbiasedTime.Advance(t);
+        EngineHost.Pause(false);
+        EngineHost.RunFor(2);
+    }
+
+    static bool Shown(string name) => GameObject.Find(name) != null;
+
+    static DateTime Next(DateTime from, Func<DateTime, bool> ok)
+    {
+        var d = from.Date.AddHours(12);
+        while (!ok(d)) d = d.AddDays(1);
+        return d;
+    }
+
+    [Fact]
+    public void WinSeriesCountsWinsResetsOnALossEndsOnTimeAndComesBackAfterTheWait()
+    {
+        Open();
+        var ws = P.WinSeriesEventProfile;
+        Assert.True(ws.WinSeriesEventIsRunning);
+        Assert.True(Shown("winSeriesEventObject"));
+        ws.AddWinSeriesEvent();
+        ws.AddWinSeriesEvent();
+        ws.ResetEvent();
+        Assert.Equal(0, ws.NumberWinSeriesBattle);
+        for (int i = 0; i < 9; i++) ws.AddWinSeriesEvent();
+        Assert.Equal(6, ws.NumberWinSeriesBattle); // capped one past the 5 reward entries
+
+        Away(TimeSpan.FromDays(3));
+        Assert.False(ws.WinSeriesEventIsRunning);
+        Assert.True(ws.WinSeriesEventIsFinish);
+        Assert.False(Shown("winSeriesEventObject"));
+        ws.ResetEvent();
+        Assert.Equal(6, ws.NumberWinSeriesBattle); // a finished round keeps its count
+
+        Away(TimeSpan.FromDays(2));
+        Assert.True(ws.WinSeriesEventIsRunning);
+        Assert.Equal(0, ws.NumberWinSeriesBattle);
+        Assert.InRange(ws.WinSeriesEventTimeDutation, 3 * 86400 - 5, 3 * 86400);
+        Assert.True(Shown("winSeriesEventObject"));
+    }
+
+    [Fact]
+    public void WinSeriesStaysClosedBelowItsLevel()
+    {
+        Kit.Fresh();
+        PlayerPrefs.SetInt("tutorialConplete", 1);
+        PlayerPrefs.SetString("playerLastLoginTime", "1700000000");
+        PlayerPrefs.SetInt("match3Level", 14);
+        Open(reopen: true);
+        Assert.False(P.WinSeriesEventProfile.WinSeriesEventIsRunning);
+        P.WinSeriesEventProfile.AddWinSeriesEvent();
+        Assert.Equal(0, P.WinSeriesEventProfile.NumberWinSeriesBattle);
+    }
+
+    [Fact]
+    public void OfflineTowerOpensOnALevelUpPaysItsFloorsClosesAtTheTopAndReopensTheNextDay()
+    {
+        Open();
+        var tower = P.OfflineEventProfileFix;
+        Assert.False(tower.OfflineEventIsRunning);
+        GameManager.Instance.SetNextLevel();
+        EngineHost.RunFor(1);
+        Assert.True(tower.OfflineEventIsRunning);
+
+        long gold = P.GoldCount, dollar = P.DollarCount;
+        tower.AddNumberWinCampain();
+        Assert.Equal(gold, (long)P.GoldCount);
+        tower.AddNumberWinCampain();
+        Assert.Equal(gold + 100, (long)P.GoldCount);
+        tower.AddNumberWinCampain();
+        tower.AddNumberWinCampain();
+        Assert.Equal(dollar + 5, (long)P.DollarCount);
+        tower.AddNumberWinCampain();
+        tower.AddNumberWinCampain();
+        EngineHost.RunFor(1);
+        Assert.Equal(gold + 400, (long)P.GoldCount);
+        Assert.Equal(1, P.PowerUpProfile.GetCurrentPowerUpId(PowerUpType.InfinityLive));
+        Assert.False(tower.OfflineEventIsRunning);
+        Assert.True(tower.IsFinishOfflineEvent);
+        tower.AddNumberWinCampain();
+        Assert.Equal(6, tower.NumberWinCampainMode);
+
+        Away(TimeSpan.FromDays(1));
+        Assert.True(tower.OfflineEventIsRunning);
+        Assert.Equal(0, tower.NumberWinCampainMode);
+    }
+
+    [Fact]
+    public void LeagueCreatesItsBotsCountsRocketsMovesTheBotsAndPromotesTheWinnerWhenItEnds()
+    {
+        var monday = Next(UnbiasedTime.Instance.Now(), d => d.DayOfWeek == DayOfWeek.Monday);
+        Open(monday);
+        var ev = P.OnlineEventsProfile;
+        Assert.True(ev.OnlineEventIsRunning);
+        Assert.Equal(OnlineEventType.FireworkShow, ev.OnlineEventType);
+        var bots = ev.BotLogicProfile.BotListLogicProfile;
+        Assert.Equal(10, bots.Count);
+        Assert.Equal(10, bots[9].InitPlace);
+        var names = GameManager.Instance.BotFixNameInfoData.botFixNameInfos.Select(n => n.BotName)
+            .Concat(GameManager.Instance.BotCombineNameInfoData.botCombineNameInfos.Select(n => n.Prefix + " " + n.Suffix));
+        Assert.All(bots.Take(9), b => Assert.Contains(b.Name, names));
+        Assert.Equal(30, bots[4].CurrentPoint); // a day-by-day bot: day 1 of 3 towards its end rank 90
+
+        ev.AddNumberRocketInBattles(200);
+        ev.AddWinBattleEvent();
+        Assert.Equal(200, ev.NumberRocketInBattles);
+        Assert.Equal(200, bots[9].CurrentPoint);
+        int bot1 = bots[0].CurrentPoint;
+        Away(TimeSpan.FromDays(1));
+        Assert.Equal(60, bots[4].CurrentPoint);
+        Assert.True(bots[0].CurrentPoint > bot1); // its two-hour step came due while away
+
+        Open(monday.AddDays(3), reopen: true);
+        ev = P.OnlineEventsProfile;
+        Assert.False(ev.OnlineEventIsRunning);
+        Assert.Equal(OnlineEventType.None, ev.OnlineEventType);
+        Assert.Equal(1, ev.TopOnlineEvent);
+        Assert.Equal(2, PlayerPrefs.GetInt("FireworkShow"));
+        ev.AddWinBattleEvent(); // no event: no bots to move, nothing counted
+        Assert.Equal(0, ev.WinBattleEvent);
+        Assert.False(Shown("btnOnlineEvent"));
+    }
+
+    [Fact]
+    public void LeagueBotsComeBackAfterARestartWithTheirNamesAndPoints()
+    {
+        var tuesday = Next(UnbiasedTime.Instance.Now(), d => d.DayOfWeek == DayOfWeek.Tuesday);
+        Open(tuesday);
+        var before = P.OnlineEventsProfile.BotLogicProfile.BotListLogicProfile.Select(b => (b.Name, b.CurrentPoint)).ToList();
+        P.OnlineEventsProfile.AddNumberRocketInBattles(7);
+        P.OnlineEventsProfile.AddWinBattleEvent();
+        before = P.OnlineEventsProfile.BotLogicProfile.BotListLogicProfile.Select(b => (b.Name, b.CurrentPoint)).ToList();
+
+        Open(reopen: true);
+        var after = P.OnlineEventsProfile.BotLogicProfile.BotListLogicProfile;
+        Assert.Equal(before.Select(b => b.Name).Take(9), after.Select(b => b.Name).Take(9));
+        Assert.Equal(7, after[9].CurrentPoint);
+        Assert.Equal(10, after[9].InitPlace);
+        for (int i = 4; i < 9; i++) Assert.Equal(before[i].CurrentPoint, after[i].CurrentPoint);
+    }
+
+    [Fact]
+    public void HalloweenStartsByDateOnALevelUpTakesSilverSwitchesTheMusicAndEnds()
+    {
+        var now = UnbiasedTime.Instance.Now();
+        Open(Next(now, d => d.Month == 11 && d.Day == 2));
+        var h = P.DecorHalloweenEventProfile;
+        Assert.False(h.HalloweenEventIsRunning);
+        GameManager.Instance.SetNextLevel();
+        EngineHost.RunFor(1);
+        Assert.True(h.HalloweenEventIsRunning);
+        h.AddHalloweenSilver(120);
+        Assert.Equal(120, h.HalloweenSilver);
+
+        Open(reopen: true);
+        h = P.DecorHalloweenEventProfile;
+        Assert.Equal(120, h.HalloweenSilver);
+        Assert.Equal("HalloweenMusicSoundData", ((SoundData)typeof(SoundController).GetField("soundConfig", BindingFlags.NonPublic | BindingFlags.Instance)
+            .GetValue(SoundController.Instance)).name);
+        Assert.True(Shown("btnHalloweenEvent"));
+        long gold = P.GoldCount;
+        h.AddHalloweenSilverProgress(60);
+        var ui = MainMenuUIController.Instance.HalloweenDecorUI;
+        ui.UiElement.Show(false);
+        ui.GiftRewardUI.OnChangeProgress();
+        EngineHost.RunFor(3);
+        Assert.Equal(gold + 200, (long)P.GoldCount);
+        Assert.Equal(1, PlayerPrefs.GetInt(PlayerPrefParams.HALLOWEEN_REWARD_INDEX + 0));
+
+        Away(TimeSpan.FromDays(6));
+        Assert.True(h.HalloweenEventIsFinish);
+        Assert.False(Shown("btnHalloweenEvent"));
+    }
+
+    [Fact]
+    public void NoHalloweenOutsideItsDays()
+    {
+        var now = UnbiasedTime.Instance.Now();
+        Open(Next(now, d => d.Month == 12 && d.Day == 1));
+        GameManager.Instance.SetNextLevel();
+        EngineHost.RunFor(1);
+        Assert.False(P.DecorHalloweenEventProfile.HalloweenEventIsRunning);
+        P.DecorHalloweenEventProfile.AddHalloweenSilver(50);
+        Assert.Equal(0, P.DecorHalloweenEventProfile.HalloweenSilver);
+    }
+
+    [Fact]
+    public void PowerUpRunsItsHoursOneOfAKindAndSurvivesARestart()
+    {
+        Open();
+        var pu = P.PowerUpProfile;
+        Assert.True(pu.StartPowerUp(2));
+        Assert.False(pu.StartPowerUp(1)); // same type while it runs: a mail instead
+        Assert.Equal(2, pu.GetCurrentPowerUpId(PowerUpType.InfinityLive));
+        Assert.True(pu.StartPowerUp(4));
+        var item = new GameObject("PowerUpItemUI").AddComponent<PowerUpItemUI>();
+        EngineHost.FillBlanks(item.gameObject);
+        EngineHost.RunFor(2);
+        item.SetInfo(PowerUpType.InfinityBomb, 4);
+        EngineHost.RunFor(1.5f);
+        var text = item.GetComponentsInChildren<TMPro.TextMeshProUGUI>().Single();
+        Assert.StartsWith("59:5", text.text);
+
+        Away(TimeSpan.FromHours(2));
+        Assert.Equal(0, pu.GetCurrentPowerUpId(PowerUpType.InfinityBomb));
+        Assert.InRange(pu.GetCurrentTimePowerup(PowerUpType.InfinityLive), 3580, 3600);
+
+        Open(UnbiasedTime.Instance.Now().AddMinutes(30), reopen: true); // closed for half an hour
+        Assert.Equal(2, P.PowerUpProfile.GetCurrentPowerUpId(PowerUpType.InfinityLive));
+        Open(UnbiasedTime.Instance.Now().AddMinutes(31), reopen: true);
+        Assert.Equal(0, P.PowerUpProfile.GetCurrentPowerUpId(PowerUpType.InfinityLive));
+    }
+
+    [Fact]
+    public void NotificationsAreCancelledOnStartAndScheduledOnLeaving()
+    {
+        Open();
+        var pending = EasyMobile.Notifications.PendingLocalNotifications;
+        pending.Add(new EasyMobile.NotificationRequest());
+        Open(reopen: true);
+        Assert.Empty(pending);
+        EngineHost.Quit();
+        var data = GameManager.Instance.NotificationData.notifications;
+        var days = pending.Where(n => n.content.body == Polyglot.Localization.Get(data[8].title) || n.content.body == Polyglot.Localization.Get(data[8].message)).ToList();
+        Assert.Single(days); // NotComeBackOneDay
+        Assert.InRange((days[0].nextTriggerDate - DateTime.Now).TotalHours, 23.9, 36);
+        Assert.Equal(4, pending.Count);
+        Assert.All(pending, n => Assert.Equal(Application.productName, n.content.title));
+    }
+}

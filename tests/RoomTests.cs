@@ -1,0 +1,154 @@
+using CalreVex;
+using CodeStage.AntiCheat.ObscuredTypes;
+using Lean.Touch;
+using TMPro;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using Xunit;
+
+// J13/J14/J15/J17/J18/J19: the room hub (scene 3) as the Host builds it, played through its buttons, rows and slots.
+public class RoomTests
+{
+    static PlayerProfile Player => GameManager.Instance.PlayerProfile;
+
+    /// <summary>A returning player (decor tutorial done) with the given stars and gold, in the room.</summary>
+    static void Boot(int stars = 3, int gold = 500)
+    {
+        Kit.Fresh();
+        ObscuredPrefs.SetLong(PlayerPrefParams.PLAYER_PREF_LAST_LOGIN_TIME, 1700000000);
+        ObscuredPrefs.SetBool(PlayerPrefParams.IS_TUTORIAL_COMPLETE, true);
+        ObscuredPrefs.SetInt(PlayerPrefParams.STAR_COUNT, stars);
+        ObscuredPrefs.SetInt(PlayerPrefParams.GOLD_COUNT, gold);
+        Scenes.Register();
+        EngineHost.Start();
+        EngineHost.RunFor(12);
+        Assert.Equal(UnityConstants.Scenes.MainMenu, UnityEngine.SceneManagement.SceneManager.GetActiveScene().buildIndex);
+    }
+
+    static void Tap(string name, float wait = 0.1f)
+    {
+        var go = GameObject.Find(name);
+        foreach (var h in go.GetComponentsInChildren<IPointerClickHandler>())
+            if (((Component)h).gameObject == go) h.OnPointerClick(new PointerEventData());
+        EngineHost.RunFor(wait);
+    }
+
+    /// <summary>The hub's popup queue at start: the daily gift, collected; its reward popup, taken; then a tip, closed.</summary>
+    static void ClearPopups()
+    {
+        Object.FindObjectOfType<DailyGiftUICanvas>().GotoX2Reward();
+        EngineHost.RunFor(2);
+        Object.FindObjectOfType<RewardVideoPopup>().OnTapReceived();
+        EngineHost.RunFor(3);
+        Tap("tipPopup(Clone)/close", 2);
+    }
+
+    /// <summary>The first room quest still open: its row's button, then the item row chosen in the panel it opens.</summary>
+    static void DoQuestWith(string itemRow)
+    {
+        Tap("btnTask", 1);
+        Tap("doQuest0", 2);
+        Tap(itemRow);
+        Tap("useButton", 10);
+    }
+
+    static string Text(string name) => GameObject.Find(name).GetComponent<TMP_Text>().text;
+
+    [Fact]
+    public void TheHubShowsItsPopupsOneAfterAnother()
+    {
+        Boot();
+        var ui = MainMenuUIController.Instance;
+        Assert.True(Object.FindObjectOfType<DailyGiftUICanvas>().UiElement.isVisible);
+        Object.FindObjectOfType<DailyGiftUICanvas>().GotoX2Reward();
+        EngineHost.RunFor(2);
+        Assert.False(Object.FindObjectOfType<DailyGiftUICanvas>().UiElement.isVisible);
+        Assert.True(Object.FindObjectOfType<RewardVideoPopup>().UiElement.isVisible);
+        Assert.False(ui.TipPopup.UiElement.isVisible);
+        Object.FindObjectOfType<RewardVideoPopup>().OnTapReceived();
+        EngineHost.RunFor(3);
+        Assert.Equal(600, (long)Player.GoldCount);
+        Assert.True(ui.TipPopup.UiElement.isVisible);
+        Tap("tipPopup(Clone)/close", 2);
+        Assert.False(ui.TipPopup.UiElement.isVisible);
+        Assert.Empty(ui.ManagerQueueAction);
+    }
+
+    [Fact]
+    public void DecoratingASlotBuysTheItemBuildsItAndSavesTheSlot()
+    {
+        Boot();
+        ClearPopups();
+        DoQuestWith("item0");
+        var slot = Player.DecorationProfile.RoomDecorSlotDict[1][1];
+        Assert.Equal((DecorSlotState.Decorated, 1), (slot.State, slot.CurItemId));
+
+        LeanTouch.SimulateHold(Camera.main.WorldToScreenPoint(new Vector3(-1, -2)), 1.5f);
+        EngineHost.RunFor(2);
+        Assert.True(DecorationController.Instance.IsDecorMode);
+        Tap("item2");
+        Tap("useButton", 1);
+        Assert.Equal(600, (long)Player.GoldCount);
+        Assert.Equal("T_NOTI_titlePopup_Gold", Text("popupNotificationUI/txtTitle"));
+
+        Tap("item1");
+        Tap("useButton", 5);
+        Assert.Equal(500, (long)Player.GoldCount);
+        Assert.Equal((DecorSlotState.StateRaced, 2), (slot.State, slot.CurItemId));
+        Assert.Equal(1, Player.DecorationProfile.DecorItemDict[1].RemainingQuantity);
+        EngineHost.RunFor(65);
+        Assert.Equal(DecorSlotState.Decorated, slot.State);
+        Assert.True(Object.FindObjectOfType<PopupPlayerLevelInfo>().UiElement.isVisible);
+        Assert.Equal(5, (long)Player.Exp);
+        Assert.Equal(2, (int)Player.PlayerLevel);
+        Assert.Equal(DecorSlotState.Unlock, Player.DecorationProfile.RoomDecorSlotDict[1][3].State);
+    }
+
+    [Fact]
+    public void RoomQuestsSpendStarsMoveToTheNextRoomAndTooFewStarsAreRefused()
+    {
+        Boot();
+        ClearPopups();
+        DoQuestWith("item0");
+        Assert.Equal(2, (int)Player.StarCount);
+        DoQuestWith("item0");
+        Assert.Equal(0, (int)Player.StarCount);
+        Assert.Equal(2, (int)Player.DecorationProfile.CurQuestRoomId);
+        Assert.True(ObscuredPrefs.GetBool(PlayerPrefParams.QUEST_STATUS + 2));
+
+        Tap("btnTask", 1);
+        Tap("doQuest0", 1);
+        Assert.Equal(0, (int)Player.StarCount);
+        Assert.Equal("T_NOTI_titlePopup_Star", Text("popupNotificationUI/txtTitle"));
+        Tap("btnConfirm", 1);
+        Assert.Contains(Object.FindObjectsOfType<DoozyUI.UIElement>(), e => e.elementName == "PreBattlePanel" && e.isVisible);
+    }
+
+    [Fact]
+    public void TheGuestsADecorBringsArriveAndWalkTheRoom()
+    {
+        Boot();
+        ClearPopups();
+        DoQuestWith("item0");
+        Assert.Equal(2, Player.DecorationProfile.GuestCount[1]);
+        EngineHost.RunFor(30);
+        var guests = Object.FindObjectsOfType<GuestAIController>();
+        Assert.NotEmpty(guests);
+        var start = System.Array.ConvertAll(guests, g => g.transform.position);
+        EngineHost.RunFor(10);
+        Assert.Contains(guests, g => g.transform.position != start[System.Array.IndexOf(guests, g)]);
+    }
+
+    [Fact]
+    public void AGuestTeamOnceMetPaysItsBonusInTheGuestCollection()
+    {
+        Boot();
+        ClearPopups();
+        DoQuestWith("item0");
+        Object.FindObjectOfType<SlideMenuRightPanel>().ShowGuestpedia();
+        EngineHost.RunFor(2);
+        Tap("btnClaim", 3);
+        Assert.Equal(5, (long)Player.DollarCount);
+        Assert.Equal(2, Player.DecorationProfile.GuestTeamStatus[1]);
+    }
+}
