@@ -2,7 +2,7 @@
 // slot, block and effect prefabs with the components the code looks up), BattleUIController with its panels,
 // LevelInfoPanelUI and TargetPanel; plus a text view of the board for `screen`.
 using System;
-using System.Collections;
+using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
 using CalreVex;
@@ -16,6 +16,8 @@ public static class Match3Scene
 
     public static void Build()
     {
+        // Runs are reproducible: each match-3 scene starts from the same random state (typed swaps stay valid).
+        UnityEngine.Random.InitState(3);
         var gc = New<GameController>("GameController")
             .Set("match3Config", (Match3Config)EngineHost.LoadAsset("config/Match3 Configuration", typeof(Match3Config)))
             .Set("pooler", Pooler());
@@ -26,15 +28,18 @@ public static class Match3Scene
         ui.Set("loseBattlePanel", lose.GetComponent<UIElement>());
         lose.GetComponent<UIElement>().startHidden = true;
         lose.gameObject.SetActive(false);
-        var boosters = Field<System.Collections.Generic.List<Booster>>(Field<BoosterPanel>(ui, "boosterPanel"), "boosterList");
+        var boosters = Field<List<Booster>>(Field<BoosterPanel>(ui, "boosterPanel"), "boosterList");
         for (int i = 0; i < boosters.Count; i++) boosters[i].Set("type", (BoosterType)(i + 1)); // hammer, cross, multi-line
-        // No tutorial steps: the levels here are played freely.
-        Field<Match3TutorialData>(ui, "tutorialData").Set("tutorialDataDict", new System.Collections.Generic.Dictionary<int, System.Collections.Generic.List<Match3TutorialStepData>>());
+        // No tutorial steps (level 1's tutorial is added by the story/tutorial part of the scene, StoryTutorialsSettings).
+        Field<Match3TutorialData>(ui, "tutorialData").Set("tutorialDataDict", new Dictionary<int, List<Match3TutorialStepData>>());
         Field<WinBattlePanel>(ui, "winBattlePanel").Set("congratSentences", new[] { Art("congrat_great"), Art("congrat_excellent") }).Set("txtMatch", Enumerable.Range(0, 10).Select(i => Text(ui.transform, "txtMatch" + i)).ToArray());
         gc.Set("targetController", info);
         EngineHost.FillBlanks(ui.gameObject);
         Field<TextMeshProUGUI>(lose, "levelTxt").text = "Level {0}";
         EngineHost.FillBlanks(gc.gameObject);
+        var score = New<ScoreBoard>("ScoreBoard");
+        score.Set("stars", Enumerable.Range(0, 3).Select(i => Child<RectTransform>(score.transform, "star" + i)).ToList());
+        EngineHost.FillBlanks(score.gameObject);
         New<BoardView>("Board");
     }
 
@@ -64,8 +69,8 @@ public static class Match3Scene
         p.Set("slotList", new[] { Prefab<EmptySlot>("EmptySlot"), slot });
         var blocks = new GameObject[45];
         blocks[(int)BlockType.Ice] = Prefab<Ice>("Ice", b => b.Set("totalBreakTime", 1).Set("canContainChip", true).Set("canChipDrop", false)
-            .Set("canChipSwap", false).Set("isChipMatchable", true).Set("chipCategoryList", new System.Collections.Generic.List<byte> { 1, 2 }).Set("brokenSpriteList", new System.Collections.Generic.List<Sprite> { Art("ice_1") })
-            .Set("brokenBackSpriteList", new System.Collections.Generic.List<Sprite> { Art("ice_back_1") }));
+            .Set("canChipSwap", false).Set("isChipMatchable", true).Set("chipCategoryList", new List<byte> { 1, 2 }).Set("brokenSpriteList", new List<Sprite> { Art("ice_1") })
+            .Set("brokenBackSpriteList", new List<Sprite> { Art("ice_back_1") }));
         p.Set("blockList", blocks);
         p.Set("blockBreakEffectList", blocks.Select(b => b == null ? null : Plain("Break" + b.name)).ToArray());
         var effects = new GameObject[Enum.GetValues(typeof(EffectType)).Cast<byte>().Max() + 1];
@@ -135,7 +140,7 @@ public static class Match3Scene
             {
                 if (f.IsStatic || !(f.IsPublic || f.IsDefined(typeof(SerializeField), true)) || f.GetValue(c) is UnityEngine.Object o && o) continue;
                 var ft = f.FieldType;
-                var et = ft.IsArray ? ft.GetElementType() : ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(System.Collections.Generic.List<>) ? ft.GetGenericArguments()[0] : null;
+                var et = ft.IsArray ? ft.GetElementType() : ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>) ? ft.GetGenericArguments()[0] : null;
                 if (et != null && typeof(Component).IsAssignableFrom(et) && IsOwn(et) && !et.IsAbstract)
                 {
                     var a = Array.CreateInstance(et, 3);

@@ -11,9 +11,9 @@ public class EventTests
 {
     static PlayerProfile P => GameManager.Instance.PlayerProfile;
 
-    /// <summary>A returning player at match-3 level 20 opens the app (at a device time, if given); reopen: the same save,
+    /// <summary>A returning player (match-3 level 20 unless given) opens the app (at a device time, if given); reopen: the same save,
     /// clock and a new process, i.e. no listeners of the earlier one.</summary>
-    static void Open(DateTime? at = null, bool reopen = false)
+    static void Open(DateTime? at = null, bool reopen = false, int level = 20)
     {
         if (reopen) { EngineHost.Quit(); EngineHost.Reset(); }
         else
@@ -22,7 +22,7 @@ public class EventTests
             PlayerPrefs.SetInt("tutorialConplete", 1);
             PlayerPrefs.SetString("playerLastLoginTime", "1700000000");
             PlayerPrefs.SetInt("star", 3);
-            PlayerPrefs.SetInt("match3Level", 20);
+            PlayerPrefs.SetInt("match3Level", level);
         }
         if (at != null) UnbiasedTime.Advance(at.Value - UnbiasedTime.Instance.Now());
         ((IDictionary)typeof(EventManager).GetField("listeners", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(EventManager.Instance)).Clear();
@@ -80,11 +80,7 @@ public class EventTests
     [Fact]
     public void WinSeriesStaysClosedBelowItsLevel()
     {
-        Kit.Fresh();
-        PlayerPrefs.SetInt("tutorialConplete", 1);
-        PlayerPrefs.SetString("playerLastLoginTime", "1700000000");
-        PlayerPrefs.SetInt("match3Level", 14);
-        Open(reopen: true);
+        Open(level: 14);
         Assert.False(P.WinSeriesEventProfile.WinSeriesEventIsRunning);
         P.WinSeriesEventProfile.AddWinSeriesEvent();
         Assert.Equal(0, P.WinSeriesEventProfile.NumberWinSeriesBattle);
@@ -196,6 +192,12 @@ public class EventTests
         Assert.Equal("HalloweenMusicSoundData", ((SoundData)typeof(SoundController).GetField("soundConfig", BindingFlags.NonPublic | BindingFlags.Instance)
             .GetValue(SoundController.Instance)).name);
         Assert.True(Shown("btnHalloweenEvent"));
+        var decor = SerializedSingleton<DecorationController>.Instance; // the Halloween item (100 silver) is paid in silver
+        Assert.True(decor.BuyDecorItem(8, 1));
+        Assert.Equal(20, h.HalloweenSilver);
+        Assert.Equal(1, P.DecorationProfile.HalloweenDecorItemDict[8].RemainingQuantity);
+        Assert.False(decor.BuyDecorItem(8, 1));
+        Assert.Equal(20, h.HalloweenSilver);
         long gold = P.GoldCount;
         h.AddHalloweenSilverProgress(60);
         var ui = MainMenuUIController.Instance.HalloweenDecorUI;

@@ -14,6 +14,10 @@ static class Kit
         EngineHost.Reset();
         EngineHost.DataPath = null;
         UnbiasedTime.ResetOffset();
+        UnityEngine.Random.InitState(1);
+        // EventManager outlives scenes: listeners of an earlier test's destroyed objects are not left behind.
+        ((System.Collections.IDictionary)typeof(EventManager).GetField("listeners", BindingFlags.NonPublic | BindingFlags.Instance)
+            .GetValue(EventManager.Instance)).Clear();
         if (s_Save != null && Directory.Exists(s_Save)) Directory.Delete(s_Save, true);
         s_Save = Path.Combine(Path.GetTempPath(), "calrevex_tests_" + Guid.NewGuid().ToString("N"));
         EngineHost.SavePath = s_Save;

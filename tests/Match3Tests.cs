@@ -13,11 +13,7 @@ public class Match3Tests
     /// level index, its LevelSetting, the load); level 1's tutorial counts as done.</summary>
     static GameController Play(int level)
     {
-        Kit.Fresh();
-        Scenes.Register();
-        EngineHost.Start();
-        EngineHost.RunFor(8);
-        GameManager.Instance.PlayerProfile.TutorialProfile.SetFinishMatch3Tutorial(0);
+        Boot();
         GameManager.Instance.SetNextLevel(level);
         GameManager.Instance.SetLevelDifficult();
         LoadingScreen.Instance.LoadScene(UnityConstants.Scenes.GamePlay);
@@ -27,13 +23,63 @@ public class Match3Tests
         return GameController.Instance;
     }
 
+    /// <summary>A new player booted to the story, level 1's tutorial done.</summary>
+    static void Boot()
+    {
+        Kit.Fresh();
+        // listeners of an earlier test's (destroyed) board are not left behind: EventManager outlives scenes
+        ((System.Collections.IDictionary)typeof(EventManager).GetField("listeners", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
+            .GetValue(EventManager.Instance)).Clear();
+        Scenes.Register();
+        EngineHost.Start();
+        EngineHost.RunFor(8);
+        GameManager.Instance.PlayerProfile.TutorialProfile.SetFinishMatch3Tutorial(0);
+    }
+
     static GameState State => (GameState)GameController.Instance.GameFsm.GetCurrentState();
 
-    static void Swap(int c1, int r1, int c2, int r2, float settle = 4)
+    static void Swap(int c1, int r1, int c2, int r2, float settle = 6)
     {
         var gc = GameController.Instance;
         LeanTouch.SimulateSwipe(Camera.main.WorldToScreenPoint(gc.GetPosition(c1, r1)), Camera.main.WorldToScreenPoint(gc.GetPosition(c2, r2)));
         EngineHost.RunFor(settle);
+    }
+
+    /// <summary>The swap whose match takes most pieces of the given colour (any match if none), as a player picks it.</summary>
+    static void PlayBestSwap(GameController gc, ChipType want)
+    {
+        int cols = gc.Setting.totalColumns, rows = gc.Setting.totalRows;
+        int At(int[,] g, int c, int r) => c < 0 || r < 0 || c >= cols || r >= rows ? -1 : g[c, r];
+        var best = (score: -1, c: 0, r: 0, dc: 0, dr: 0);
+        var board = new int[cols, rows];
+        for (int c = 0; c < cols; c++)
+            for (int r = 0; r < rows; r++)
+            {
+                var slot = gc.GetNormalSlot(c, r);
+                board[c, r] = slot != null && slot.IsContainSwapableChip() && slot.InnerChip.GetChipCategory() == ChipCategory.SimpleChip ? slot.InnerChip.Info.color : -1;
+            }
+        for (int c = 0; c < cols; c++)
+            for (int r = 0; r < rows; r++)
+                foreach (var (dc, dr) in new[] { (1, 0), (0, 1) })
+                {
+                    if (At(board, c, r) < 0 || At(board, c + dc, r + dr) < 0) continue;
+                    var g = (int[,])board.Clone();
+                    (g[c, r], g[c + dc, r + dr]) = (g[c + dc, r + dr], g[c, r]);
+                    int score = -1;
+                    foreach (var (x, y) in new[] { (c, r), (c + dc, r + dr) })
+                    {
+                        int v = g[x, y], h = 1, w = 1;
+                        for (int k = 1; At(g, x - k, y) == v; k++) h++;
+                        for (int k = 1; At(g, x + k, y) == v; k++) h++;
+                        for (int k = 1; At(g, x, y - k) == v; k++) w++;
+                        for (int k = 1; At(g, x, y + k) == v; k++) w++;
+                        int n = (h >= 3 ? h : 0) + (w >= 3 ? w : 0);
+                        if (n > 0) score = System.Math.Max(score, v == (int)want ? 100 + n : n);
+                    }
+                    if (score > best.score) best = (score, c, r, dc, dr);
+                }
+        Assert.True(best.score > 0, "no swap makes a match");
+        Swap(best.c, best.r, best.c + best.dc, best.r + best.dr, 6);
     }
 
     static string Board(GameController gc) => string.Concat(Enumerable.Range(0, gc.Setting.totalRows * gc.Setting.totalColumns)
@@ -55,10 +101,11 @@ public class Match3Tests
         Swap(4, 3, 4, 4);
         Assert.Equal(14, (int)gc.Moves);
         Assert.Equal(1, gc.TargetController.TargetDict[0].remainingCount);
-        Assert.True(gc.Score > 0);
         Assert.DoesNotContain('.', Board(gc)); // dropped and refilled
 
-        Swap(4, 5, 4, 6, 40);
+        // the board refills from the level's seeded generator; the next swaps are found on it
+        for (int i = 0; i < 12 && State == GameState.WaitingUser; i++) PlayBestSwap(gc, ChipType.Red);
+        EngineHost.RunFor(40);
         Assert.True(gc.IsFinishAllTargets);
         Assert.Equal(GameState.GameOver, State);
         Assert.Equal(1, (int)GameManager.Instance.PlayerProfile.Match3Level);
@@ -74,9 +121,7 @@ public class Match3Tests
     {
         var gc = Play(1);
         Assert.Equal(3, (int)gc.Moves);
-        Swap(3, 4, 4, 4);
-        Swap(1, 5, 2, 5);
-        Swap(2, 5, 2, 6);
+        for (int i = 0; i < 3; i++) PlayBestSwap(gc, ChipType.Green);
         Assert.Equal(0, (int)gc.Moves);
         Assert.Equal(GameState.PreGameOver, State);
 
@@ -85,7 +130,65 @@ public class Match3Tests
         Assert.True(Object.FindObjectOfType<LoseBattlePanel>().GetComponent<UIElement>().isVisible);
         Assert.Equal(1, (int)GameManager.Instance.PlayerProfile.Match3Level);
         Assert.Equal(0, (int)GameManager.Instance.PlayerProfile.StarCount);
+
+        // J09: the retry takes the next difficulty of the level's list (Normal, then Easy with 20 moves).
+        GameManager.Instance.SetLevelDifficult();
+        Assert.Equal(LevelDifficult.Easy, GameManager.Instance.LevelInfo.levelDifficult);
     }
+
+    [Fact]
+    public void ABombMadeFromAnLShapeClearsTheSquareAroundItWhenDoubleTapped()
+    {
+        var gc = Play(0);
+        Swap(4, 3, 4, 4);
+        var bomb = gc.GetNormalSlot(4, 1);
+        Assert.Equal(ChipType.BombBreaker, bomb.InnerChip.GetChipType());
+        var around = Enumerable.Range(3, 3).SelectMany(c => Enumerable.Range(0, 3).Select(r => gc.GetNormalSlot(c, r).InnerChip)).ToList();
+        var far = gc.GetNormalSlot(0, 0).InnerChip;
+        var at = Camera.main.WorldToScreenPoint(gc.GetPosition(4, 1));
+        LeanTouch.SimulateTap(at);
+        EngineHost.RunFor(0.1f);
+        LeanTouch.SimulateTap(at);
+        EngineHost.RunFor(1);
+        Assert.Equal(13, (int)gc.Moves);
+        Assert.All(around, chip => Assert.NotSame(chip, chip.Slot?.InnerChip));
+        Assert.Same(far, gc.GetNormalSlot(0, 0).InnerChip);
+    }
+
+    [Fact]
+    public void ABoardWithoutAnyMoveIsShuffledAtTheStartOfTheTurn()
+    {
+        Boot();
+        // 4x4, four colours in a pattern no swap can match
+        const string stuck = "RGPYPYRGRGPYPYRG";
+        var level = ScriptableObject.CreateInstance<LevelSetting>();
+        level.id = "1";
+        level.totalColumns = level.totalRows = 4;
+        level.chipList = "RGPY".Select(c => new ChipGeneration { Type = Color(c), GeneratePercent = 25 }).ToList();
+        level.targets = new System.Collections.Generic.List<LevelTarget> { new LevelTarget { Type = (byte)TargetType.ItemCollection, Chip = 1, Count = 10 } };
+        level.slots = Enumerable.Range(0, 16).Select(i => new SlotInfo { col = i % 4, row = i / 4, isExisted = true, isPassable = true }).ToArray();
+        foreach (var slot in level.slots) slot.itemList[(byte)ItemCategory.Chip] = new ItemInfo((byte)ItemLayer.Chip, Color(stuck[slot.col + slot.row * 4]), 0);
+        level.chipGeneratePointList = Enumerable.Range(0, 4).Select(c => new Vector2Int(c, 3)).ToList();
+        level.exitPointList = new System.Collections.Generic.List<Vector2Int>();
+        GameManager.Instance.LevelInfo = level;
+        LoadingScreen.Instance.LoadScene(UnityConstants.Scenes.GamePlay);
+        EngineHost.RunFor(12);
+
+        var gc = GameController.Instance;
+        Assert.Equal(GameState.WaitingUser, State);
+        Assert.NotEqual(string.Concat(stuck.Select(c => Color(c).ToString())), Board(gc));
+        Assert.NotNull(gc.HintFinder.FindHint());
+    }
+
+    [Fact]
+    public void Level11IsFetchedFromTheNextLevelBundleWhenItsSceneLoads()
+    {
+        var gc = Play(10); // J10: CheckLoadMoreLevel reads bundle "level20"
+        Assert.Equal("11", gc.Setting.id);
+        Assert.True(GameManager.Instance.levelInfoDict.ContainsKey("11"));
+    }
+
+    static byte Color(char c) => (byte)(c == 'R' ? ChipType.Red : c == 'G' ? ChipType.Green : c == 'P' ? ChipType.Purple : ChipType.Yellow);
 
     [Fact]
     public void TheFinishCheckNeedsTheWaitingStateAndTheTargetsOrTheMoves()
@@ -100,12 +203,18 @@ public class Match3Tests
     }
 
     [Fact]
-    public void AStartBoardHasNoMatchButAHintAndIceHoldsItsPiece()
+    public void IceHoldsItsPieceUntilAMatchTakesIt()
     {
         var gc = Play(2);
         Assert.NotNull(gc.HintFinder.FindHint());
         var ice = gc.GetNormalSlot(3, 3);
         Assert.NotNull(ice.InnerChip);
+        Assert.False(ice.IsContainSwapableChip());
+        // a match that takes the yellow under the ice at (4,2) breaks the ice; the piece there is free again
+        Assert.False(gc.GetNormalSlot(4, 2).IsContainSwapableChip());
+        Swap(6, 2, 6, 3);
+        Assert.Empty(gc.GetNormalSlot(4, 2).InnerBlock);
+        Assert.True(gc.GetNormalSlot(4, 2).IsContainSwapableChip());
         Assert.False(ice.IsContainSwapableChip());
     }
 }

@@ -125,7 +125,7 @@ public class MultiLineBreakChip : Chip
                 // The chip's own slot breaks with a Normal cause instead of Rocket.
                 if (i == curRow)
                 {
-                    slot.InnerChip.Slot.BreakLogic.Break(SlotBreakCause.Normal);
+                    slot.InnerChip.Slot.BreakLogic.Break(SlotBreakCause.Normal, true);
                     continue;
                 }
                 else
@@ -158,7 +158,7 @@ public class MultiLineBreakChip : Chip
             {
                 if (i == curCol)
                 {
-                    slot.InnerChip.Slot.BreakLogic.Break(SlotBreakCause.Normal);
+                    slot.InnerChip.Slot.BreakLogic.Break(SlotBreakCause.Normal, true);
                     continue;
                 }
                 else

@@ -59,7 +59,7 @@ public class RainbowChip : Chip
         animator.SetBool(AnimatorParameters.ConnectChip, false);
         // Breaking the rainbow's slot comes after the clear so it is not counted among the chips
         // of the set.
-        Slot.BreakLogic.Break(SlotBreakCause.Rainbow);
+        Slot.BreakLogic.Break(SlotBreakCause.Rainbow, true);
         yield return Singleton<GameController>.Instance.LineClearer.ExecutePendingSpecialChips();
     }
 

@@ -72,7 +72,7 @@ namespace Lean.Touch
         private static LeanFinger finger;
         private static float clock, lastTapTime = float.NegativeInfinity;
         private static Vector2 lastTapPosition;
-        private static int lastTapCount;
+        private static int lastTapCount, lastFrame;
 
         static LeanTouch() { EngineHost.OnFrame += _ => Tick(Time.unscaledDeltaTime); }
 
@@ -96,6 +96,9 @@ namespace Lean.Touch
 
         private static void Tick(float dt)
         {
+            // A fresh launch (EngineHost.Reset) drops the fingers of the one before.
+            if (Time.frameCount < lastFrame) { gestures.Clear(); current = null; finger = null; lastTapTime = float.NegativeInfinity; }
+            lastFrame = Time.frameCount;
             clock += dt;
             if (current == null)
             {

@@ -1,0 +1,164 @@
+// Around a level (issue 8): scene 3's pre-level panel (auto boosters, Play), the random-booster offer and the
+// buy-lives popup; scene 4's booster toggles (hammer, cross breaker, free switch), the out-of-moves offer, the
+// settings/pause panel and the quit dialog. Buttons are named as the scripts tap them.
+using System;
+using System.Collections.Generic;
+using System.Reflection;
+using DoozyUI;
+using TMPro;
+using UnityEngine;
+using UnityEngine.UI;
+using S = UnityConstants.Scenes;
+
+public static partial class Scenes
+{
+    static partial void AroundLevel(int scene)
+    {
+        if (scene == S.MainMenu) AroundRoom(UnityEngine.Object.FindObjectOfType<MainMenuUIController>());
+        else if (scene == S.GamePlay && UnityEngine.Object.FindObjectOfType<BattleUIController>() is BattleUIController battle) AroundBattle(battle);
+    }
+
+    static void AroundRoom(MainMenuUIController ui)
+    {
+        // The pre-level panel: the room's "PreBattlePanel" element carries PreStartPanel.
+        var element = Get<UIElement>(ui, "preStartPanel");
+        element.startHidden = true;
+        element.disableWhenHidden = false;
+        var pre = element.gameObject.AddComponent<PreStartPanel>();
+        Popup(pre, element);
+        WireOwn(pre, 1);
+        pre.Set("characterSprites", new[] { Art<Sprite>("prebattle_character_event"), Art<Sprite>("prebattle_character") });
+        EngineHost.FillBlanks(pre.gameObject);
+        foreach (var c in pre.GetComponentsInChildren<MonoBehaviour>(true)) EngineHost.FillBlanks(c.gameObject);
+        var boosters = Get<List<AutoBoosterItemUI>>(pre, "boosterList");
+        for (int i = 0; i < boosters.Count; i++) Around<Button>(boosters[i], "autoBooster" + i).onClick.AddListener(boosters[i].OnBoosterChosen);
+        Around<Button>(pre, "btnPlayLevel").onClick.AddListener(pre.Play);
+        Get<UIButton>(pre, "closeBut").OnClick.AddListener(() => element.Hide());
+        Get<Transform>(ui.BottomMainUI, "btnPlay").gameObject.AddComponent<Button>().onClick.AddListener(() => UIManager.ShowUiElement("PreBattlePanel", "Match3"));
+        element.gameObject.SetActive(true); // Start runs once, as in the scene; the element stays hidden until shown
+        EngineHost.MakeAsset(() =>
+        {
+            var lives = Get<BuyLivesPanelUI>(ui, "Pref_buyLivesPanelUI");
+            if (lives.UiElement.elementName == "BuyLivesPanel") return 0;
+            AroundNamed(lives.UiElement, "BuyLivesPanel");
+            Popup(lives, lives.UiElement);
+            Around<Button>(lives, "refillOneLive").onClick.AddListener(lives.OnRefillOneLiveByAds);
+            Around<Button>(lives, "refillAllLives").onClick.AddListener(lives.OnRefillAllLive);
+            var offer = Get<RandomBoosterPanelUI>(ui, "Pref_randomBoosterPanelUI");
+            AroundNamed(offer.UiElement, "RandomBoosterPanel");
+            Popup(offer, offer.UiElement);
+            offer.Set("arrSprite", Array.ConvertAll(new[] { "rocket", "bomb", "rainbow" }, n => Art<Sprite>("random_booster_" + n)));
+            Around<Button>(offer, "buyBoosterByDollar").onClick.AddListener(offer.BuyBoosterByDollar);
+            Around<Button>(offer, "buyBoosterByVideo").onClick.AddListener(offer.BuyBoosterByWatchingVideo);
+            return 0;
+        });
+        Get<Button>(ui.PlayerHudPanel, "liveButton").onClick.AddListener(ui.PlayerHudPanel.ShowbuyLivePanel);
+    }
+
+    static void AroundBattle(BattleUIController battle)
+    {
+        // The three default boosters: toggles of one group, their quantities from the profile.
+        var panel = battle.BoosterPanel;
+        var group = Get<ToggleGroup>(panel, "toggleGroup");
+        group.allowSwitchOff = true; // a chosen booster can be put back
+        var list = Get<List<Booster>>(panel, "boosterList");
+        var names = new[] { "hammer", "crossBreaker", "freeSwitch" };
+        list[2].Set("type", CalreVex.BoosterType.FreeSwitch);
+        for (int i = 0; i < list.Count; i++)
+        {
+            var b = list[i];
+            b.name = names[i];
+            var toggle = b.GetComponent<Toggle>() ?? b.gameObject.AddComponent<Toggle>();
+            toggle.group = group;
+            toggle.onValueChanged.AddListener(b.Select);
+        }
+        panel.Set("defaultBoosters", list.ConvertAll(b => b.transform).ToArray());
+        // The hammer's strike is a Spine animation.
+        var hammer = Get<GameObject[]>(Get<ObjectPooler>(GameController.Instance, "pooler"), "effectList")[(int)CalreVex.EffectType.InGameHammer];
+        if (!hammer.GetComponent<Spine.Unity.SkeletonAnimation>()) EngineHost.MakeAsset(() => hammer.AddComponent<Spine.Unity.SkeletonAnimation>());
+
+        // Out of moves: buy 5 moves (30 s), watch a video, or give up.
+        var end = Get<PreEndPanel>(battle, "preEndPanel");
+        end.UiElement.disableWhenHidden = false;
+        end.gameObject.SetActive(true); // hidden but live, as DoozyUI's "start hidden" leaves it: its Start sets the first price
+        AroundNamed(end.UiElement, "PreEndPanel");
+        Around<Button>(end, "btnMoreMoves").onClick.AddListener(end.AddMoreMoveByDollar);
+        Around<Button>(end, "btnMovesByVideo").onClick.AddListener(end.AddMoveByWatchVideo);
+        Around<Button>(end, "btnGiveUp").onClick.AddListener(end.GoToGameOver);
+
+        // Pause: the settings panel and its quit dialog (an element instantiated by the controller).
+        var settings = Add<BattleSettingPanel>("BattleSettingPanel", battle.transform);
+        var view = Around<UIElement>(settings, "settingsView"); // shown from level 5 on; the pause button stays
+        settings.Set("uiElement", view);
+        foreach (var f in new[] { "soundOn", "soundOff", "musicOn", "musicOff" }) settings.Set(f, Art<Sprite>("setting_" + f));
+        EngineHost.FillBlanks(settings.gameObject);
+        Around<Button>(view, "btnSound").onClick.AddListener(settings.OnSoundClick);
+        Around<Button>(view, "btnMusic").onClick.AddListener(settings.OnMusicClick);
+        Around<Button>(settings, "btnPause").onClick.AddListener(settings.OnQuitButtonClick);
+        if (Get<UIElement>(battle, "quitGamePanelPrefab") is UIElement stray && stray && stray.transform.parent == battle.transform) UnityEngine.Object.DestroyImmediate(stray.gameObject);
+        var quit = (QuitGamePanel)Prefab(typeof(QuitGamePanel), "QuitMatch3Panel");
+        battle.Set("quitGamePanelPrefab", quit.UiElement);
+        EngineHost.MakeAsset(() =>
+        {
+            if (quit.UiElement.elementCategory == "Match3") return 0;
+            AroundNamed(quit.UiElement, "QuitMatch3Panel");
+            Around<Button>(quit, "btnQuitGame").onClick.AddListener(quit.QuitGame);
+            Around<Button>(quit, "btnResume").onClick.AddListener(quit.ResumeGame);
+            return 0;
+        });
+    }
+
+    /// <summary>A panel's element as its prefab sets it: by name in the Match3 category, hidden until shown.</summary>
+    static void AroundNamed(UIElement e, string name)
+    {
+        e.elementName = name;
+        e.elementCategory = "Match3";
+        e.startHidden = true;
+    }
+
+    /// <summary>The element's animation events to the panel, through a relay that copies with the prefab.</summary>
+    static void Popup(BaseUI p, UIElement e)
+    {
+        foreach (var ev in new[] { e.OnInAnimationsStart, e.OnInAnimationsFinish, e.OnOutAnimationsStart, e.OnOutAnimationsFinish }) ev.RemoveAllListeners();
+        var relay = e.gameObject.AddComponent<PopupRelay>();
+        relay.panel = p;
+        relay.element = e;
+        e.OnInAnimationsStart.AddListener(relay.In);
+        e.OnInAnimationsFinish.AddListener(p.OnInAnimationFinish);
+        e.OnOutAnimationsStart.AddListener(relay.Out);
+        e.OnOutAnimationsFinish.AddListener(relay.OutDone);
+        p.Set("uIElement", e);
+    }
+
+    /// <summary>The match-3 scene's way of giving a panel the game's own sub-panels it names (Host/Match3Scene.cs).</summary>
+    static void WireOwn(Component c, int depth) =>
+        typeof(Match3Scene).GetMethod("Wire", BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, new object[] { c, depth });
+
+    static T Around<T>(Component owner, string name) where T : Component => Add<T>(name, owner.transform);
+}
+
+/// <summary>A panel's animation events as DoozyUI raises them: hiding an element that is already hidden plays no
+/// out animation, so the panel's out handlers run only after it was shown.</summary>
+public class PopupRelay : MonoBehaviour
+{
+    public BaseUI panel;
+    public UIElement element;
+    bool shown;
+
+    public void In()
+    {
+        shown = true;
+        panel.OnInAnimationStart();
+    }
+
+    public void Out()
+    {
+        if (shown) panel.OnOutAnimationStart();
+    }
+
+    public void OutDone()
+    {
+        if (shown) panel.OnOutAnimationFinish();
+        shown = element.isVisible;
+    }
+}
