@@ -48,7 +48,9 @@ namespace DG.Tweening
         public void Kill(bool complete = false)
         {
             if (!active) return;
-            if (complete && !this.complete && loops >= 0) Goto(duration * loops);
+            // Safe mode, as in Tick: a failing completion callback is logged and the kill goes on.
+            if (complete && !this.complete && loops >= 0)
+                try { Goto(duration * loops); } catch (Exception e) { Debug.LogException(e); }
             if (!active) return; // the completion above may have auto-killed it
             active = isPlaying = false;
             (this as Sequence)?.KillChildren();
