@@ -23,6 +23,7 @@ public static partial class Scenes
                 if (f.GetValue(ui) is BaseUI popup && popup.UiElement != null) popup.UiElement.startHidden = true;
             }
         LevelUpSlots(Get<PopupPlayerLevelInfo>(ui, "Pref_popupPlayerLevelInfo"));
+        TalkPanel(Get<TalkQuestPanel>(ui, "Pref_talkQuestUIPanel"));
         GuestpediaRows(Get<GuestpediaUICanvas>(ui, "Pref_guestpediaUICanvas"));
         foreach (var f in new[] { "decorItemSelectionUI", "rightMainUI", "bottomMainUI", "progressHoldDecorUI", "questPanelUI", "taskPanelUI",
                      "playerHudPanel", "popupOnlineEventCompletePanel", "popupNotificationUI", "backToHomeDecorUI" })
@@ -156,6 +157,29 @@ public static partial class Scenes
             }
             return popup;
         });
+    }
+
+    /// <summary>The talk quest panel's icon sprites and blur; its in animation places the characters, its end spawns them.</summary>
+    static void TalkPanel(TalkQuestPanel panel)
+    {
+        if (Get<Sprite[]>(panel, "conversionSprites").Length > 0) return;
+        panel.Set("conversionSprites", new[] { Art<Sprite>("talk_icon"), Art<Sprite>("talk_icon_user"), Art<Sprite>("talk_icon_other") })
+            .Set("blurMaterial", Art<Material>("talk_blur"));
+        panel.UiElement.OnInAnimationsStart.AddListener(panel.SetPositionLeftRightCharacterInit);
+        panel.UiElement.OnInAnimationsFinish.AddListener(panel.SpawnCharacterInit);
+    }
+
+    /// <summary>The characters the talk quest data names ("story/Mia" ...): registered before the boot loads it.</summary>
+    static void TalkCharacters()
+    {
+        foreach (var name in new[] { "Mia", "Leo" })
+            EngineHost.RegisterAsset("story/" + name, () =>
+            {
+                var c = Add<CharacterMotion>(name);
+                Add<SkeletonAnimation>("spine", c.transform).skeletonDataAsset = Art<SkeletonDataAsset>("story/" + name + "_SkeletonData");
+                EngineHost.FillBlanks(c.gameObject);
+                return c.gameObject;
+            });
     }
 
     /// <summary>The guest collection's list row ("PrefabGuest"): a team card with three guest places (guest0 ...) that

@@ -20,6 +20,7 @@ public static partial class Scenes
         EngineHost.RegisterScene(S.Scn_Story, nameof(S.Scn_Story), With(S.Scn_Story, Story));
         EngineHost.RegisterScene(S.MainMenu, nameof(S.MainMenu), With(S.MainMenu, MainMenu));
         EngineHost.RegisterScene(S.GamePlay, nameof(S.GamePlay), With(S.GamePlay, GamePlay));
+        TalkCharacters();
         EngineHost.RegisterAsset("guest/GuestPooler", () => ScriptableObject.CreateInstance<GuestPooler>().Set("guestList", new GameObject[0]));
         EngineHost.RegisterAsset("story/AnimationStory", () =>
         {

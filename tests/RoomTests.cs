@@ -12,13 +12,19 @@ public class RoomTests
     static PlayerProfile Player => GameManager.Instance.PlayerProfile;
 
     /// <summary>A returning player (decor tutorial done) with the given stars and gold, in the room.</summary>
-    static void Boot(int stars = 3, int gold = 500)
+    static void Boot(int stars = 3, int gold = 500, bool inRoom2 = false)
     {
         Kit.Fresh();
         ObscuredPrefs.SetLong(PlayerPrefParams.PLAYER_PREF_LAST_LOGIN_TIME, 1700000000);
         ObscuredPrefs.SetBool(PlayerPrefParams.IS_TUTORIAL_COMPLETE, true);
         ObscuredPrefs.SetInt(PlayerPrefParams.STAR_COUNT, stars);
         ObscuredPrefs.SetInt(PlayerPrefParams.GOLD_COUNT, gold);
+        if (inRoom2)
+        {
+            ObscuredPrefs.SetInt(PlayerPrefParams.QUEST_ROOM, 2);
+            ObscuredPrefs.SetBool(PlayerPrefParams.QUEST_STATUS + 1, true);
+            ObscuredPrefs.SetBool(PlayerPrefParams.QUEST_STATUS + 2, true);
+        }
         Scenes.Register();
         EngineHost.Start();
         EngineHost.RunFor(12);
@@ -122,6 +128,23 @@ public class RoomTests
         Assert.Equal("T_NOTI_titlePopup_Star", Text("popupNotificationUI/txtTitle"));
         Tap("btnConfirm", 1);
         Assert.Contains(Object.FindObjectsOfType<DoozyUI.UIElement>(), e => e.elementName == "PreBattlePanel" && e.isVisible);
+    }
+
+    [Fact]
+    public void ATalkQuestSpendsItsStarPlaysItsLinesAndCompletes()
+    {
+        Boot(stars: 2, inRoom2: true);
+        ClearPopups();
+        Tap("btnTask", 1);
+        Tap("doQuest1", 8);
+        Assert.Equal(1, (int)Player.StarCount);
+        Assert.Equal("The kitchen is a mess. Who can help me?", Text("txtConversion"));
+        Tap("btnTapContinue", 3);
+        Assert.Equal("Leave it to me. It will shine again!", Text("txtConversion"));
+        Tap("btnTapContinue", 3);
+        Tap("btnTapContinue", 3);
+        Assert.False(MainMenuUIController.Instance.TalkQuestPanel.UiElement.isVisible);
+        Assert.True(ObscuredPrefs.GetBool(PlayerPrefParams.QUEST_STATUS + 4));
     }
 
     [Fact]
