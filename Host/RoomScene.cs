@@ -24,6 +24,8 @@ public static partial class Scenes
             }
         LevelUpSlots(Get<PopupPlayerLevelInfo>(ui, "Pref_popupPlayerLevelInfo"));
         TalkPanel(Get<TalkQuestPanel>(ui, "Pref_talkQuestUIPanel"));
+        var guestShow = Get<GuestBeginShow>(ui, "Pref_guestBeginShow"); // its intro is localized into the typed text
+        Get<Polyglot.LocalizedTextMeshProUGUI>(guestShow, "textLocal").Set("text", Get<TMPro.TextMeshProUGUI>(guestShow, "textInfo"));
         GuestpediaRows(Get<GuestpediaUICanvas>(ui, "Pref_guestpediaUICanvas"));
         foreach (var f in new[] { "decorItemSelectionUI", "rightMainUI", "bottomMainUI", "progressHoldDecorUI", "questPanelUI", "taskPanelUI",
                      "playerHudPanel", "popupOnlineEventCompletePanel", "popupNotificationUI", "backToHomeDecorUI" })
@@ -82,6 +84,28 @@ public static partial class Scenes
         }
         Add<GuestManager>("GuestManager").Set("roomControllerDict", rooms);
         GuestPrefabs(gm.GuestPooler);
+        GuestRewards();
+    }
+
+    /// <summary>The side panel of VIP guests' rewards: three rows, each guest picture a button (guestReward0 ...) that
+    /// takes the reward; a row's hide end records it (not the pooled rows' first hide).</summary>
+    static void GuestRewards()
+    {
+        var panel = Add<GuestEffectUIPanel>("GuestEffectUIPanel").Set("displayedItemMax", 3);
+        Many(panel, "effectRewardItemList", 3);
+        var rows = Get<List<GuestEffectRewardItemUI>>(panel, "effectRewardItemList");
+        for (int i = 0; i < rows.Count; i++)
+        {
+            var row = rows[i];
+            row.gameObject.AddComponent<RectTransform>();
+            EngineHost.FillBlanks(row.gameObject);
+            var pic = Get<Image>(row, "guestImg");
+            pic.name = "guestReward" + i;
+            pic.gameObject.AddComponent<Button>().onClick.AddListener(row.ReceiveReward);
+            Get<UIElement>(row, "uiElement").OnOutAnimationsFinish.AddListener(() => { if (row.GuestInfo != null) row.OnFinishHiding(); });
+        }
+        panel.Set("itemUIPrefab", rows[0]);
+        EngineHost.FillBlanks(panel.gameObject);
     }
 
     /// <summary>A room's guest walks: an entrance on the left, an exit on the right, and a 3 by 2 grid of path nodes.</summary>
