@@ -26,7 +26,7 @@ public static partial class Scenes
         element.disableWhenHidden = false;
         var pre = element.gameObject.AddComponent<PreStartPanel>();
         Popup(pre, element);
-        WireOwn(pre, 1);
+        Match3Scene.Wire(pre, 1);
         pre.Set("characterSprites", new[] { Art<Sprite>("prebattle_character_event"), Art<Sprite>("prebattle_character") });
         EngineHost.FillBlanks(pre.gameObject);
         foreach (var c in pre.GetComponentsInChildren<MonoBehaviour>(true)) EngineHost.FillBlanks(c.gameObject);
@@ -129,10 +129,6 @@ public static partial class Scenes
         e.OnOutAnimationsFinish.AddListener(relay.OutDone);
         p.Set("uIElement", e);
     }
-
-    /// <summary>The match-3 scene's way of giving a panel the game's own sub-panels it names (Host/Match3Scene.cs).</summary>
-    static void WireOwn(Component c, int depth) =>
-        typeof(Match3Scene).GetMethod("Wire", BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, new object[] { c, depth });
 
     static T Around<T>(Component owner, string name) where T : Component => Add<T>(name, owner.transform);
 }

@@ -23,19 +23,19 @@ public static class Match3Scene
             .Set("pooler", Pooler());
         var ui = New<BattleUIController>("UIController");
         Wire(ui, 2);
-        var info = Field<LevelInfoPanelUI>(ui, "levelInfoIUPanel");
+        var info = Scenes.Get<LevelInfoPanelUI>(ui, "levelInfoIUPanel");
         var lose = Child(ui, "loseBattlePanel", typeof(LoseBattlePanel), 1);
         ui.Set("loseBattlePanel", lose.GetComponent<UIElement>());
         lose.GetComponent<UIElement>().startHidden = true;
         lose.gameObject.SetActive(false);
-        var boosters = Field<List<Booster>>(Field<BoosterPanel>(ui, "boosterPanel"), "boosterList");
+        var boosters = Scenes.Get<List<Booster>>(Scenes.Get<BoosterPanel>(ui, "boosterPanel"), "boosterList");
         for (int i = 0; i < boosters.Count; i++) boosters[i].Set("type", (BoosterType)(i + 1)); // hammer, cross, multi-line
         // No tutorial steps (level 1's tutorial is added by the story/tutorial part of the scene, StoryTutorialsSettings).
-        Field<Match3TutorialData>(ui, "tutorialData").Set("tutorialDataDict", new Dictionary<int, List<Match3TutorialStepData>>());
-        Field<WinBattlePanel>(ui, "winBattlePanel").Set("congratSentences", new[] { Art("congrat_great"), Art("congrat_excellent") }).Set("txtMatch", Enumerable.Range(0, 10).Select(i => Text(ui.transform, "txtMatch" + i)).ToArray());
+        Scenes.Get<Match3TutorialData>(ui, "tutorialData").Set("tutorialDataDict", new Dictionary<int, List<Match3TutorialStepData>>());
+        Scenes.Get<WinBattlePanel>(ui, "winBattlePanel").Set("congratSentences", new[] { Art("congrat_great"), Art("congrat_excellent") }).Set("txtMatch", Enumerable.Range(0, 10).Select(i => Text(ui.transform, "txtMatch" + i)).ToArray());
         gc.Set("targetController", info);
         EngineHost.FillBlanks(ui.gameObject);
-        Field<TextMeshProUGUI>(lose, "levelTxt").text = "Level {0}";
+        Scenes.Get<TextMeshProUGUI>(lose, "levelTxt").text = "Level {0}";
         EngineHost.FillBlanks(gc.gameObject);
         var score = New<ScoreBoard>("ScoreBoard");
         score.Set("stars", Enumerable.Range(0, 3).Select(i => Child<RectTransform>(score.transform, "star" + i)).ToList());
@@ -133,7 +133,7 @@ public static class Match3Scene
 
     /// <summary>Each unset serialized field of the game's own component types gets a child carrying it (lists
     /// three), down to the given depth, as the panels a scene holds under its UI root.</summary>
-    static void Wire(Component c, int depth)
+    internal static void Wire(Component c, int depth)
     {
         for (var t = c.GetType(); t != null && t != typeof(MonoBehaviour); t = t.BaseType)
             foreach (var f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
@@ -177,22 +177,6 @@ public static class Match3Scene
         if (depth > 0) Wire(c, depth - 1);
         return c;
     }
-
-    static FieldInfo FieldInfo(Type t, string name)
-    {
-        for (; t != null; t = t.BaseType)
-            if (t.GetField(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly) is FieldInfo f)
-                return f;
-        throw new MissingFieldException(name);
-    }
-
-    static T Set<T>(this T o, string field, object value)
-    {
-        FieldInfo(o.GetType(), field).SetValue(o, value);
-        return o;
-    }
-
-    static V Field<V>(object o, string field) => (V)FieldInfo(o.GetType(), field).GetValue(o);
 }
 
 /// <summary>The Host's text view of the board: one line a row, top row first, a letter per chip

@@ -184,7 +184,7 @@ public static partial class Scenes
 
     static T Art<T>(string path) where T : UnityEngine.Object => (T)EngineHost.LoadAsset(path, typeof(T));
 
-    static FieldInfo Field(Type t, string name)
+    internal static FieldInfo Field(Type t, string name)
     {
         for (; t != null; t = t.BaseType)
             if (t.GetField(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly) is FieldInfo f)
@@ -193,11 +193,11 @@ public static partial class Scenes
     }
 
     /// <summary>Sets a serialized field as the inspector would.</summary>
-    static T Set<T>(this T o, string field, object value)
+    internal static T Set<T>(this T o, string field, object value)
     {
         Field(o.GetType(), field).SetValue(o, value);
         return o;
     }
 
-    static V Get<V>(object o, string field) => (V)Field(o.GetType(), field).GetValue(o);
+    internal static V Get<V>(object o, string field) => (V)Field(o.GetType(), field).GetValue(o);
 }

@@ -2,6 +2,7 @@ using System;
 using System.IO;
 using System.Reflection;
 using UnityEngine;
+using UnityEngine.EventSystems;
 
 // Test set-up shared by the test classes: a fresh engine and save folder, inspector-style field sets.
 static class Kit
@@ -42,5 +43,15 @@ static class Kit
         gm.gameConfig = config;
         gm.Pooler = pooler;
         return gm;
+    }
+
+    /// <summary>Clicks the active object NAME as the event system would (every click handler on the object itself); false when there is none.</summary>
+    public static bool Click(string name)
+    {
+        var go = GameObject.Find(name);
+        if (go == null) return false;
+        foreach (var h in go.GetComponentsInChildren<IPointerClickHandler>())
+            if (((Component)h).gameObject == go) h.OnPointerClick(new PointerEventData());
+        return true;
     }
 }

@@ -23,10 +23,7 @@ public class RewardTests
 
     static bool Tap(string name, float wait = 0.5f)
     {
-        var go = GameObject.Find(name);
-        if (go == null) return false;
-        foreach (var h in go.GetComponentsInChildren<IPointerClickHandler>())
-            if (((Component)h).gameObject == go) h.OnPointerClick(new PointerEventData());
+        if (!Kit.Click(name)) return false;
         EngineHost.RunFor(wait);
         return true;
     }

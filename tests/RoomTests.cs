@@ -33,9 +33,7 @@ public class RoomTests
 
     static void Tap(string name, float wait = 0.1f)
     {
-        var go = GameObject.Find(name);
-        foreach (var h in go.GetComponentsInChildren<IPointerClickHandler>())
-            if (((Component)h).gameObject == go) h.OnPointerClick(new PointerEventData());
+        Assert.True(Kit.Click(name), name);
         EngineHost.RunFor(wait);
     }
 

@@ -43,9 +43,7 @@ public class ShopTests
 
     static void Tap(string name, float wait = 1)
     {
-        var go = GameObject.Find(name);
-        Assert.True(go != null, name);
-        foreach (var h in go.GetComponentsInChildren<IPointerClickHandler>().Where(h => ((Component)h).gameObject == go)) h.OnPointerClick(new PointerEventData());
+        Assert.True(Kit.Click(name), name);
         EngineHost.RunFor(wait);
     }
 
