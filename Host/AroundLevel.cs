@@ -22,20 +22,8 @@ public static partial class Scenes
     {
         // The pre-level panel: the room's "PreBattlePanel" element carries PreStartPanel.
         var element = Get<UIElement>(ui, "preStartPanel");
-        element.startHidden = true;
-        element.disableWhenHidden = false;
-        var pre = element.gameObject.AddComponent<PreStartPanel>();
-        Popup(pre, element);
-        Match3Scene.Wire(pre, 1);
-        pre.Set("characterSprites", new[] { Art<Sprite>("prebattle_character_event"), Art<Sprite>("prebattle_character") });
-        EngineHost.FillBlanks(pre.gameObject);
-        foreach (var c in pre.GetComponentsInChildren<MonoBehaviour>(true)) EngineHost.FillBlanks(c.gameObject);
-        var boosters = Get<List<AutoBoosterItemUI>>(pre, "boosterList");
-        for (int i = 0; i < boosters.Count; i++) Around<Button>(boosters[i], "autoBooster" + i).onClick.AddListener(boosters[i].OnBoosterChosen);
-        Around<Button>(pre, "btnPlayLevel").onClick.AddListener(pre.Play);
-        Get<UIButton>(pre, "closeBut").OnClick.AddListener(() => element.Hide());
+        PreBattle(element.gameObject.AddComponent<PreStartPanel>(), element);
         Get<Transform>(ui.BottomMainUI, "btnPlay").gameObject.AddComponent<Button>().onClick.AddListener(() => UIManager.ShowUiElement("PreBattlePanel", "Match3"));
-        element.gameObject.SetActive(true); // Start runs once, as in the scene; the element stays hidden until shown
         EngineHost.MakeAsset(() =>
         {
             var lives = Get<BuyLivesPanelUI>(ui, "Pref_buyLivesPanelUI");
@@ -55,8 +43,31 @@ public static partial class Scenes
         Get<Button>(ui.PlayerHudPanel, "liveButton").onClick.AddListener(ui.PlayerHudPanel.ShowbuyLivePanel);
     }
 
+    /// <summary>The pre-level panel, in the room and in match-3 alike (a lost level's Retry shows it): PreStartPanel on
+    /// the "PreBattlePanel" element of the Match3 category, its gift boosters, Play and close wired, its offline tower.</summary>
+    static void PreBattle(PreStartPanel pre, UIElement element)
+    {
+        element.elementName = "PreBattlePanel";
+        element.elementCategory = "Match3";
+        element.startHidden = true;
+        element.disableWhenHidden = false;
+        Popup(pre, element);
+        Match3Scene.Wire(pre, 1);
+        pre.Set("characterSprites", new[] { Art<Sprite>("prebattle_character_event"), Art<Sprite>("prebattle_character") });
+        EngineHost.FillBlanks(pre.gameObject);
+        foreach (var c in pre.GetComponentsInChildren<MonoBehaviour>(true)) EngineHost.FillBlanks(c.gameObject);
+        Match3Scene.OfflineTower(Get<OfflineEventPanel>(pre, "offlineEventTower"));
+        var boosters = Get<List<AutoBoosterItemUI>>(pre, "boosterList");
+        for (int i = 0; i < boosters.Count; i++) Around<Button>(boosters[i], "autoBooster" + i).onClick.AddListener(boosters[i].OnBoosterChosen);
+        Around<Button>(pre, "btnPlayLevel").onClick.AddListener(pre.Play);
+        Get<UIButton>(pre, "closeBut").OnClick.AddListener(() => element.Hide());
+        element.gameObject.SetActive(true); // Start runs once, as in the scene; the element stays hidden until shown
+    }
+
     static void AroundBattle(BattleUIController battle)
     {
+        var pre = Get<PreStartPanel>(battle, "preStartPanel");
+        PreBattle(pre, pre.UiElement);
         // The three default boosters: toggles of one group, their quantities from the profile.
         var panel = battle.BoosterPanel;
         var group = Get<ToggleGroup>(panel, "toggleGroup");

@@ -7,8 +7,10 @@ using System.Linq;
 using System.Reflection;
 using CalreVex;
 using DoozyUI;
+using Spine.Unity;
 using TMPro;
 using UnityEngine;
+using UnityEngine.UI;
 
 public static class Match3Scene
 {
@@ -35,6 +37,7 @@ public static class Match3Scene
         Scenes.Get<WinBattlePanel>(ui, "winBattlePanel").Set("congratSentences", new[] { Art("congrat_great"), Art("congrat_excellent") }).Set("txtMatch", Enumerable.Range(0, 10).Select(i => Text(ui.transform, "txtMatch" + i)).ToArray());
         gc.Set("targetController", info);
         EngineHost.FillBlanks(ui.gameObject);
+        WinGifts(Scenes.Get<WinBattlePanel>(ui, "winBattlePanel"));
         Scenes.Get<TextMeshProUGUI>(lose, "levelTxt").text = "Level {0}";
         EngineHost.FillBlanks(gc.gameObject);
         var score = New<ScoreBoard>("ScoreBoard");
@@ -56,6 +59,8 @@ public static class Match3Scene
         chips[(int)ChipType.CrossBreaker] = ChipPrefab<CrossBreakChip>(ChipType.CrossBreaker);
         chips[(int)ChipType.BombBreaker] = ChipPrefab<BombChip>(ChipType.BombBreaker);
         chips[(int)ChipType.RainbowBreaker] = ChipPrefab<RainbowChip>(ChipType.RainbowBreaker);
+        chips[(int)ChipType.Dynamite] = ChipPrefab<BombChip>(ChipType.Dynamite); // a T/L of six (Combine.SetSpecialChip)
+        chips[(int)ChipType.TntBarrel] = ChipPrefab<BombChip>(ChipType.TntBarrel); // of seven or more
         p.Set("chipList", chips);
         p.Set("chipBreakEffectList", chips.Select((c, i) => c == null ? null : Plain("Break" + c.name)).ToArray());
         var slot = Prefab<Slot>("Slot", s =>
@@ -77,7 +82,9 @@ public static class Match3Scene
         foreach (EffectType t in Enum.GetValues(typeof(EffectType)))
             effects[(int)t] = t == EffectType.TurnerEffect || t == EffectType.RollingPinEffect || t == EffectType.CleanerEffect
                 ? Prefab<SpecialChipEffect>(t.ToString(), e => e.Set("type", t))
-                : t == EffectType.AutoAimRocket ? Prefab<AutoAimRocketEffect>(t.ToString()) : Plain(t.ToString(), true);
+                : t == EffectType.AutoAimRocket ? Prefab<AutoAimRocketEffect>(t.ToString())
+                : t == EffectType.RainbowLight ? Prefab<RainbowLightEffect>(t.ToString(), e => e.Set("effectType", t).Set("_renderer", e.GetComponent<SpriteRenderer>()))
+                : Plain(t.ToString(), true);
         p.Set("effectList", effects);
         p.Set("chipScoreText", Prefab<ItemScore>("ChipScore"));
         p.Set("slotHighlight", Plain("SlotHighlight"));
@@ -124,6 +131,49 @@ public static class Match3Scene
     }
 
     static Sprite Art(string name) => (Sprite)EngineHost.LoadAsset("match3/" + name, typeof(Sprite));
+
+    // ---- the offline event's tower and gifts ----
+
+    /// <summary>The win panel's offline event part: its tower, a gift per milestone on the progress bar and the gift that
+    /// opens in the reward panel (its Spine "export" cues the rewards), the reward panel's tap wired to TapGift.</summary>
+    static void WinGifts(WinBattlePanel win)
+    {
+        OfflineTower(Scenes.Get<OfflineEventPanel>(win, "offlineEventTower"));
+        int n = GameManager.Instance.OfflineEventInfoData.offlineEventInfos.Count;
+        var reward = Scenes.Get<GameObject>(win, "rewardPanel").transform;
+        var opening = ScriptableObject.CreateInstance<SkeletonDataAsset>();
+        opening.animations.Add(new SkeletonDataAsset.AnimationInfo { name = "export", duration = 1f, events = new[] { 0.5f } });
+        win.Set("giftsAnim", Enumerable.Range(0, n).Select(i => Child<SkeletonGraphic>(win.transform, "gift" + i)).ToArray())
+            .Set("giftsOpenAnim", Enumerable.Range(0, n).Select(i =>
+            {
+                var g = Child<SkeletonGraphic>(reward, "giftOpen" + i);
+                g.skeletonDataAsset = opening;
+                g.gameObject.SetActive(false);
+                return g;
+            }).ToArray());
+        var tap = Scenes.Get<Button>(win, "btnTapGift");
+        tap.transform.SetParent(reward, false);
+        tap.onClick.AddListener(win.TapGift);
+    }
+
+    /// <summary>An OfflineEventPanel as the scene holds it: a dot per win up to the last milestone, a gift box per
+    /// milestone (its place, canvas, button and Spine gift), the reached/unreached star and dot sprites, the tower's
+    /// Spine starting on its ground floor.</summary>
+    internal static void OfflineTower(OfflineEventPanel tower)
+    {
+        var infos = GameManager.Instance.OfflineEventInfoData.offlineEventInfos;
+        EngineHost.FillBlanks(tower.gameObject);
+        var dots = Enumerable.Range(0, infos[infos.Count - 1].Match).Select(i => Child<DotItem>(tower.transform, "dot" + i)).ToList();
+        foreach (var d in dots) EngineHost.FillBlanks(d.gameObject);
+        var boxes = Enumerable.Range(0, infos.Count).Select(i => Child<RectTransform>(tower.transform, "btnGiftBox" + i)).ToArray();
+        tower.Set("dotListImage", dots).Set("giftList", boxes)
+            .Set("imgCanvas", boxes.Select(b => b.gameObject.AddComponent<Canvas>()).ToArray())
+            .Set("btnGiftBox", boxes.Select(b => b.gameObject.AddComponent<Button>()).ToArray())
+            .Set("giftsAnim", boxes.Select(b => Child<SkeletonGraphic>(b, "gift")).ToArray())
+            .Set("Star", new[] { Art("offline_star_off"), Art("offline_star_on") })
+            .Set("Dots", new[] { Art("offline_dot_off"), Art("offline_dot_on") });
+        Scenes.Get<SkeletonGraphic>(tower, "towerAnim").startingAnimation = AnimatorParameters.Level + 0;
+    }
 
     // ---- scene objects ----
 
@@ -180,7 +230,7 @@ public static class Match3Scene
 }
 
 /// <summary>The Host's text view of the board: one line a row, top row first, a letter per chip
-/// (R G P Y K B colours, H/V rockets, M multi-line, X cross, O bomb, W rainbow; lower case under a block, . empty).</summary>
+/// (R G P Y K B colours, H/V rockets, M multi-line, X cross, O bomb, D dynamite, T TNT, W rainbow; lower case under a block, . empty).</summary>
 public class BoardView : MonoBehaviour
 {
     TextMeshProUGUI text;
@@ -211,6 +261,6 @@ public class BoardView : MonoBehaviour
     {
         ChipType.Red => 'R', ChipType.Green => 'G', ChipType.Purple => 'P', ChipType.Yellow => 'Y', ChipType.Pink => 'K', ChipType.Blue => 'B',
         ChipType.HorizontalLineBreaker => 'H', ChipType.VerticalLineBreaker => 'V', ChipType.MultiLineBreaker => 'M',
-        ChipType.CrossBreaker => 'X', ChipType.BombBreaker => 'O', ChipType.RainbowBreaker => 'W', _ => '?',
+        ChipType.CrossBreaker => 'X', ChipType.BombBreaker => 'O', ChipType.Dynamite => 'D', ChipType.TntBarrel => 'T', ChipType.RainbowBreaker => 'W', _ => '?',
     };
 }
