@@ -163,7 +163,8 @@ public static class Match3Scene
     {
         var infos = GameManager.Instance.OfflineEventInfoData.offlineEventInfos;
         EngineHost.FillBlanks(tower.gameObject);
-        var dots = Enumerable.Range(0, infos[infos.Count - 1].Match).Select(i => Child<DotItem>(tower.transform, "dot" + i)).ToList();
+        var dots = Scenes.Get<List<DotItem>>(tower, "dotListImage");
+        while (dots.Count < infos[infos.Count - 1].Match) dots.Add(Child<DotItem>(tower.transform, "dotListImage" + dots.Count));
         foreach (var d in dots) EngineHost.FillBlanks(d.gameObject);
         var boxes = Enumerable.Range(0, infos.Count).Select(i => Child<RectTransform>(tower.transform, "btnGiftBox" + i)).ToArray();
         tower.Set("dotListImage", dots).Set("giftList", boxes)

@@ -1,6 +1,6 @@
 // Issue 13's parts of the scenes: the story's localized logo (2); in the room hub (3) the settings, tip and decor
-// tutorial prefabs' content and the developer panels (MenuMenuHack, TestLevelPanel, HackCanvas); in match-3 (4) the
-// first level's tutorial and its panel prefab.
+// tutorial prefabs' content and the developer panels (MenuMenuHack, HackCanvas); in match-3 (4) the first level's
+// tutorial and its panel prefab, and the developer panels that act on a level (TestLevelPanel, HackCanvas).
 using System.Collections.Generic;
 using DoozyUI;
 using Polyglot;
@@ -24,7 +24,14 @@ public static partial class Scenes
                 logo.gameObject.AddComponent<LocalizedSpriteRenderer>().Set("imageUI", logo).Set("key", "logo");
             }
             else if (scene == S.GamePlay)
+            {
                 Match3Tutorial();
+                // TestLevelPanel's NextLevel reloads "GamePlay" without the loading screen: it acts from this scene.
+                var test = Add<TestLevelPanel>("TestLevelPanel");
+                EngineHost.FillBlanks(test.gameObject);
+                LevelChoice(Get<Dropdown>(test, "levelDropdown"), 2);
+                Cheats(); // its win/lose cheats act on the level
+            }
             else if (scene == S.MainMenu)
             {
                 var ui = Object.FindObjectOfType<MainMenuUIController>();
@@ -40,14 +47,17 @@ public static partial class Scenes
                 // The inspector's preset entries (the Host types nothing): gold, dollars, stars, silver, videos, room.
                 foreach (var (f, v) in new[] { ("goldInput", "500"), ("dollarInput", "50"), ("starInput", "2"), ("silverInput", "10"), ("videoInput", "1"), ("cheatRoom", "2") })
                     Get<InputField>(hack, f).text = v;
-                var test = Add<TestLevelPanel>("TestLevelPanel");
-                EngineHost.FillBlanks(test.gameObject);
-                LevelChoice(Get<Dropdown>(test, "levelDropdown"), 2);
-                var cheat = Add<HackCanvas>("HackCanvas");
-                EngineHost.FillBlanks(cheat.gameObject);
-                LevelChoice(Get<Dropdown>(cheat, "levelDropdown"), 2);
-                Get<InputField>(cheat, "match3LevelInput").text = "3";
+                Cheats();
             }
+        }
+
+        /// <summary>HackCanvas, its level dropdown and level input preset as in the scene.</summary>
+        static void Cheats()
+        {
+            var cheat = Add<HackCanvas>("HackCanvas");
+            EngineHost.FillBlanks(cheat.gameObject);
+            LevelChoice(Get<Dropdown>(cheat, "levelDropdown"), 2);
+            Get<InputField>(cheat, "match3LevelInput").text = "3";
         }
 
         /// <summary>Level 1's match-3 tutorial (BattleUIController's Match3TutorialData) and the panel prefab that plays

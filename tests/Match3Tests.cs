@@ -114,6 +114,7 @@ public class Match3Tests
         Object.FindObjectOfType<WinBattlePanel>().BtnContinueClick();
         EngineHost.RunFor(10);
         Assert.Equal(UnityConstants.Scenes.MainMenu, SceneManager.GetActiveScene().buildIndex);
+        Assert.Empty(EngineHost.Exceptions);
     }
 
     [Fact]
@@ -216,5 +217,25 @@ public class Match3Tests
         Assert.Empty(gc.GetNormalSlot(4, 2).InnerBlock);
         Assert.True(gc.GetNormalSlot(4, 2).IsContainSwapableChip());
         Assert.False(ice.IsContainSwapableChip());
+    }
+
+    [Fact]
+    public void ATOrLOfSixMakesDynamiteAndTheLevelGoesOnUntilItFires()
+    {
+        var gc = Play(1);
+        Swap(2, 2, 3, 2); // six purples: an L whose corner is (2,1)
+        Assert.Equal(ChipType.Dynamite, gc.GetNormalSlot(2, 1).InnerChip.GetChipType());
+        Assert.Equal(2, (int)gc.Moves);
+        Assert.Equal(GameState.WaitingUser, State);
+        var around = Enumerable.Range(1, 3).SelectMany(c => Enumerable.Range(0, 3).Select(r => gc.GetNormalSlot(c, r).InnerChip)).ToList();
+        var at = Camera.main.WorldToScreenPoint(gc.GetPosition(2, 1));
+        LeanTouch.SimulateTap(at);
+        EngineHost.RunFor(0.1f);
+        LeanTouch.SimulateTap(at);
+        EngineHost.RunFor(4);
+        Assert.Equal(1, (int)gc.Moves);
+        Assert.All(around, chip => Assert.NotSame(chip, chip.Slot?.InnerChip));
+        Assert.Equal(GameState.WaitingUser, State);
+        Assert.Empty(EngineHost.Exceptions);
     }
 }
