@@ -217,4 +217,28 @@ public class Match3Tests
         Assert.True(gc.GetNormalSlot(4, 2).IsContainSwapableChip());
         Assert.False(ice.IsContainSwapableChip());
     }
+
+    [Fact]
+    public void ASavePastTheLastShippedLevelBootsAndPlaysTheLevelTheCycleGives()
+    {
+        Kit.Fresh();
+        PlayerPrefs.SetInt("tutorialConplete", 1);
+        PlayerPrefs.SetString("playerLastLoginTime", "1700000000");
+        PlayerPrefs.SetInt("match3Level", 24); // level 25: 20 levels ship (MaximunMatch3Level), so level 5 replays
+        Scenes.Register();
+        EngineHost.Start();
+        EngineHost.RunFor(8);
+        Assert.Equal(UnityConstants.Scenes.MainMenu, SceneManager.GetActiveScene().buildIndex);
+        Assert.Equal("5", GameManager.Instance.LevelInfo.id);
+
+        GameManager.Instance.SetLevelDifficult();
+        LoadingScreen.Instance.LoadScene(UnityConstants.Scenes.GamePlay);
+        EngineHost.RunFor(12);
+        var gc = GameController.Instance;
+        Assert.Equal(GameState.WaitingUser, State);
+        Assert.Equal("5", gc.Setting.id);
+        int moves = gc.Moves;
+        PlayBestSwap(gc, ChipType.Red);
+        Assert.Equal(moves - 1, (int)gc.Moves);
+    }
 }
