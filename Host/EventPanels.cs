@@ -30,6 +30,17 @@ public static partial class Scenes
         left.Set("halloweenDecorUI", Panel<HalloweenDecorUI>("HalloweenDecorUI", p =>
         {
             Many(p, "itemUIList", 1);
+            EngineHost.FillBlanks(p.gameObject);
+            // the item row's toggle (selectToggle) picks the item and shows the buy panel (hidden until then), whose
+            // button (useButton, named btnBuyDecor) buys it
+            var row = Get<System.Collections.Generic.List<DecorItemUI>>(p, "itemUIList")[0];
+            row.SelectToggle.onValueChanged.AddListener(row.OnSelectItem);
+            var chose = Get<GameObject>(p, "chosePanel");
+            chose.SetActive(false);
+            var buy = Get<DoozyUI.UIButton>(p, "useButton");
+            buy.name = "btnBuyDecor";
+            buy.transform.SetParent(chose.transform, false);
+            buy.OnClick.AddListener(p.OnBuyDecorItem);
             var gift = (GiftRewardUI)Own(p, "giftRewardUI");
             Many(gift, "giftsAnim", 3);
             Many(gift, "btnTapGift", 3);
@@ -39,7 +50,6 @@ public static partial class Scenes
             Many(reward, "Items", 3);
             EngineHost.FillBlanks(reward.gameObject);
             Get<GameObject>(reward, "btnContinue").AddComponent<Button>().onClick.AddListener(reward.TapBackground);
-            Click(p, "btnBuyDecor", p.OnBuyDecorItem);
         }));
         EngineHost.FillBlanks(left.gameObject);
         Get<GameObject>(left, "winSeriesEventObject").AddComponent<Button>().onClick.AddListener(left.ShowWinSeriesEventPanel);

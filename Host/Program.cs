@@ -75,21 +75,29 @@ static class Program
             case "prefs": Prefs(); break;
             case "analytics": foreach (var e in UnityEngine.Analytics.Analytics.Recorded) Say($"{e.Key} {string.Join(" ", e.Value.Select(p => $"{p.Key}={p.Value}"))}"); UnityEngine.Analytics.Analytics.Recorded.Clear(); break;
             case "clock":
-                int n = int.Parse(a[1].Substring(1, a[1].Length - 2));
-                char u = a[1][a[1].Length - 1];
                 EngineHost.Pause(true); // the player changes the clock away from the game; running countdowns catch up on return
-                UnbiasedTime.Advance(u == 'd' ? TimeSpan.FromDays(n) : u == 'h' ? TimeSpan.FromHours(n) : TimeSpan.FromMinutes(n));
+                UnbiasedTime.Advance(ClockStep(a[1]));
                 EngineHost.Pause(false);
                 break;
             case "notifications": foreach (var n1 in EasyMobile.Notifications.PendingLocalNotifications) Say($"{n1.nextTriggerDate:yyyy-MM-dd HH:mm} {n1.content.title}: {n1.content.body}"); break;
-            case "restart": // close and reopen the app: a new process (no listeners of the old one), same save and clock
+            case "restart": // close and reopen the app: a new process (no listeners of the old one), same save and clock,
+                            // the clock moved forward by the step given (restart +1d) while the app is closed
                 EngineHost.Quit(); EngineHost.Reset();
+                if (a.Length > 1) UnbiasedTime.Advance(ClockStep(a[1]));
                 ((System.Collections.IDictionary)typeof(EventManager).GetField("listeners", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(EventManager.Instance)).Clear();
                 Scenes.Register(); EngineHost.Start(); scene = -1; SceneCheck(); break;
             case "quit": EngineHost.Quit(); return false;
             default: Say("unknown command: " + a[0]); break;
         }
         return true;
+    }
+
+    /// <summary>A clock step: +Nd, +Nh or +Nm.</summary>
+    static TimeSpan ClockStep(string s)
+    {
+        int n = int.Parse(s.Substring(1, s.Length - 2));
+        char u = s[s.Length - 1];
+        return u == 'd' ? TimeSpan.FromDays(n) : u == 'h' ? TimeSpan.FromHours(n) : TimeSpan.FromMinutes(n);
     }
 
     static int scene = -1;
@@ -118,15 +126,39 @@ static class Program
         return Camera.main.WorldToScreenPoint(world);
     }
 
+    /// <summary>NAME, or NAME#k: the k-th (from 1) object the player sees by that name or path (as GameObject.Find
+    /// matches it), in the order Find takes them.</summary>
     static void Tap(string name)
     {
-        var go = GameObject.Find(name);
-        if (go == null) { Say($"no active object {name}"); return; }
+        int hash = name.LastIndexOf('#'), k = 1;
+        if (hash > 0 && int.TryParse(name.Substring(hash + 1), out k)) name = name.Substring(0, hash);
+        else k = 1;
+        var path = name.TrimStart('/').Split('/');
+        var go = UnityEngine.Object.FindObjectsOfType<GameObject>().Where(g => g.name == path[^1] && Seen(g) && OnPath(g.transform, path, name.StartsWith("/")))
+            .Skip(k - 1).FirstOrDefault();
+        if (go == null) { Say($"no active object {name}" + (k > 1 ? $" #{k}" : "")); return; }
         // As the event system does: every click handler on the object (Button, Toggle, DoozyUI UIButton) gets the click.
         var handlers = go.GetComponentsInChildren<IPointerClickHandler>().Where(h => ((Component)h).gameObject == go).ToList();
         if (handlers.Count == 0) { Say($"{name} is not a button"); return; }
         foreach (var h in handlers) h.OnPointerClick(new PointerEventData { position = Input.mousePosition });
         Wait(step);
+    }
+
+    static bool OnPath(Transform t, string[] path, bool fromRoot)
+    {
+        int i = path.Length - 1;
+        while (i > 0 && t.parent != null && t.parent.name == path[i - 1]) { t = t.parent; i--; }
+        return i == 0 && (!fromRoot || t.parent == null);
+    }
+
+    /// <summary>Active, and not inside a DoozyUI element that is hidden (one that stays on when hidden keeps its objects
+    /// active): what the player sees.</summary>
+    static bool Seen(GameObject go)
+    {
+        if (!go.activeInHierarchy) return false;
+        for (var t = go.transform; t != null; t = t.parent)
+            if (t.GetComponent<DoozyUI.UIElement>() is DoozyUI.UIElement e && !e.isVisible) return false;
+        return true;
     }
 
     static void Call(string target, string arg)
@@ -163,8 +195,9 @@ static class Program
     static void Dump(Transform t, int depth)
     {
         var go = t.gameObject;
-        if (!go.activeSelf) return;
+        if (!go.activeSelf || go.GetComponent<DoozyUI.UIElement>() is DoozyUI.UIElement e && !e.isVisible) return;
         var parts = new List<string>();
+        if (go.GetComponent<Camera>() is Camera cam && cam.CompareTag("MainCamera")) parts.Add(FormattableString.Invariant($"at=({t.position.x:0.##}, {t.position.y:0.##})"));
         if (go.GetComponent<TMP_Text>() is TMP_Text tmp) parts.Add($"text=\"{tmp.text?.Replace("\n", "\\n")}\"");
         if (go.GetComponent<Text>() is Text txt) parts.Add($"text=\"{txt.text?.Replace("\n", "\\n")}\"");
         if (go.GetComponent<Slider>() is Slider sl) parts.Add("value=" + sl.value.ToString("0.###", Inv));

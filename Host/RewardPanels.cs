@@ -133,7 +133,7 @@ public static partial class Scenes
         menu.btnShowMore.AddComponent<Button>().onClick.AddListener(menu.StartMoving);
     }
 
-    /// <summary>The task panel's daily-mission tab: its tab button and the mission list (DailyMissionUI).</summary>
+    /// <summary>The task panel's daily-mission tab: its tab button and the mission list (DailyMissionUI), redrawn as it shows.</summary>
     static void DailyMissions(TaskPanelUI task)
     {
         Add<Button>("BtnDailyMission", task.transform).onClick.AddListener(task.ShowDailyMission);
@@ -144,6 +144,7 @@ public static partial class Scenes
         e.elementName = "DailyMissionPanel";
         e.elementCategory = "Match3";
         var list = go.AddComponent<DailyMissionUI>();
+        e.OnInAnimationsStart.AddListener(list.OnAnimationStart); // each show redraws the rows (their counts and claim)
         EngineHost.FillBlanks(go);
         var row = EngineHost.MakeAsset(() => ListRow<DailyMissionItemUI>("DailyItem", r =>
             r.Set("image_default", Art<Sprite>("mission_bg")).Set("image_lock", Art<Sprite>("mission_bg_lock"))));

@@ -3,10 +3,13 @@
 // the level-up popup's places, and the decor effects the slots spawn.
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using CalreVex;
 using DoozyUI;
+using Lean.Touch;
 using Spine.Unity;
 using UnityEngine;
+using UnityEngine.Events;
 using UnityEngine.UI;
 
 public static partial class Scenes
@@ -58,7 +61,15 @@ public static partial class Scenes
         task.AddListener(ui.BottomMainUI.BtnTaskClick);
         task.AddListener(ui.TaskPanelUI.ShowToDoSub);
 
+        // The camera's follow point (the virtual camera follows it), kept within the rooms' positions.
         var cam = Add<CameraController>("CameraController");
+        var point = Add<Transform>("fingerPoint", cam.transform);
+        var vcam = Add<Cinemachine.CinemachineVirtualCamera>("virtualCamera", cam.transform);
+        vcam.Follow = point;
+        var rooms = GameManager.Instance.RoomData.roomInfos;
+        cam.Set("virtualCamera", vcam).Set("fingerPoint", point)
+            .Set("fingerClampMin", new Vector2(rooms.Min(r => r.PosX), rooms.Min(r => r.PosY)))
+            .Set("fingerClampMax", new Vector2(rooms.Max(r => r.PosX), rooms.Max(r => r.PosY)));
         EngineHost.FillBlanks(cam.gameObject);
         var decor = Add<DecorationController>("DecorationController").Set("cameraController", cam);
         Own(decor, "pointerHandDecor");
@@ -69,9 +80,17 @@ public static partial class Scenes
         input.MinimumAge = 1f;
         input.MaximumMovement = 20f;
         EngineHost.FillBlanks(input.gameObject);
+        // The room's up and down swipes, wired in the scene to the input's handlers (private, as the scene allows).
+        foreach (var (angle, handler) in new[] { (0f, "FocusRoomUp"), (180f, "FocusRoomDown") })
+        {
+            var swipe = input.gameObject.AddComponent<LeanFingerSwipe>();
+            swipe.CheckAngle = true;
+            swipe.Angle = angle;
+            swipe.OnSwipe.AddListener((UnityAction<LeanFinger>)Delegate.CreateDelegate(typeof(UnityAction<LeanFinger>), input, handler));
+        }
 
         var gm = GameManager.Instance;
-        var rooms = new List<RoomGuestController>();
+        var guestRooms = new List<RoomGuestController>();
         foreach (var info in gm.RoomData.roomInfos)
         {
             var room = Add<DecorationRoom>("Room_" + info.Id).Set("roomIndex", info.Id);
@@ -79,33 +98,36 @@ public static partial class Scenes
             room.transform.position = new Vector3(info.PosX, info.PosY, 0);
             foreach (var s in gm.roomDecorSlotData.roomDecorSlotInfos)
                 if (s.RoomId == info.Id) Slot(room, s, gm.DecorSlotData.decorSlotInfos[s.DecorSlotType - 1]);
-            rooms.Add(GuestPaths(room));
+            guestRooms.Add(GuestPaths(room));
             EngineHost.FillBlanks(room.gameObject);
         }
-        Add<GuestManager>("GuestManager").Set("roomControllerDict", rooms);
+        Add<GuestManager>("GuestManager").Set("roomControllerDict", guestRooms);
         GuestPrefabs(gm.GuestPooler);
         GuestRewards();
     }
 
-    /// <summary>The side panel of VIP guests' rewards: three rows, each guest picture a button (guestReward0 ...) that
-    /// takes the reward; a row's hide end records it (not the pooled rows' first hide).</summary>
+    /// <summary>The side panel of VIP guests' rewards: three rows, each its own UIElement (a taken reward's hide hides
+    /// the row), each guest picture a button (guestReward0 ...) that takes the reward; a row's hide end records it (not
+    /// the pooled rows' first hide). The rows come first, so that their Start runs before the panel's hides them.</summary>
     static void GuestRewards()
     {
-        var panel = Add<GuestEffectUIPanel>("GuestEffectUIPanel").Set("displayedItemMax", 3);
-        Many(panel, "effectRewardItemList", 3);
-        var rows = Get<List<GuestEffectRewardItemUI>>(panel, "effectRewardItemList");
-        for (int i = 0; i < rows.Count; i++)
+        var go = new GameObject("GuestEffectUIPanel");
+        var rows = new List<GuestEffectRewardItemUI>();
+        for (int i = 0; i < 3; i++)
         {
-            var row = rows[i];
+            var row = Add<GuestEffectRewardItemUI>("effectRewardItemList" + i, go.transform);
             row.gameObject.AddComponent<RectTransform>();
+            var e = row.gameObject.AddComponent<UIElement>();
+            row.Set("uiElement", e);
             EngineHost.FillBlanks(row.gameObject);
             var pic = Get<Image>(row, "guestImg");
             pic.name = "guestReward" + i;
             pic.gameObject.AddComponent<Button>().onClick.AddListener(row.ReceiveReward);
-            Get<UIElement>(row, "uiElement").OnOutAnimationsFinish.AddListener(() => { if (row.GuestInfo != null) row.OnFinishHiding(); });
+            e.OnOutAnimationsFinish.AddListener(() => { if (row.GuestInfo != null) row.OnFinishHiding(); });
+            rows.Add(row);
         }
-        panel.Set("itemUIPrefab", rows[0]);
-        EngineHost.FillBlanks(panel.gameObject);
+        go.AddComponent<GuestEffectUIPanel>().Set("displayedItemMax", 3).Set("effectRewardItemList", rows).Set("itemUIPrefab", rows[0]);
+        EngineHost.FillBlanks(go);
     }
 
     /// <summary>A room's guest walks: an entrance on the left, an exit on the right, and a 3 by 2 grid of path nodes.</summary>

@@ -90,8 +90,11 @@ public static partial class Scenes
         ShopButton(shop, "shopClose", shop.gameObject.AddComponent<HideOnClick>().Hide);
     }
 
+    // The message, the fast purchase and the piggy/offer panel start their show on their own object: each stays on
+    // when hidden, so that it opens again.
     static void ShopMessage(MessagePurcharse msg)
     {
+        msg.UiElement.disableWhenHidden = false;
         ShopSlots(msg, 4, ("listItem", typeof(GameObject)), ("imageSprite", typeof(Image)), ("imageInfinityIcon", typeof(Image)), ("textValue", typeof(TextMeshProUGUI)));
         ShopButton(msg, "purchaseOk", msg.MoveItemShop);
     }
@@ -99,11 +102,13 @@ public static partial class Scenes
     static void ShopFast(PopupFastPurchase fast)
     {
         ShopNamed(fast.UiElement, "PopupFastPurchase");
+        fast.UiElement.disableWhenHidden = false;
         ShopButton(fast, "fastPurchaseClose", fast.Close);
     }
 
     static void ShopPiggy(PiggyBankUI piggy)
     {
+        piggy.UiElement.disableWhenHidden = false;
         ShopSlots(piggy, 3, ("backgroundPanel", typeof(GameObject)));
         piggy.Set("titleSprite", new[] { Art<Sprite>("title_special_offer"), Art<Sprite>("title_first_purchase") });
         foreach (var (f, n) in new[] { ("purcharseItems", 4), ("bonusItemsList", 2), ("reviewItemList", 4) })

@@ -51,7 +51,7 @@ public static partial class Scenes
         }
 
         /// <summary>Level 1's match-3 tutorial (BattleUIController's Match3TutorialData) and the panel prefab that plays
-        /// it: a greeting closed by a tap, then a swap of two highlighted pieces; a skip button ends it.</summary>
+        /// it: a greeting closed by a tap, then a swap of two highlighted pieces; a skip button on the step panel ends it.</summary>
         static void Match3Tutorial()
         {
             var ui = Object.FindObjectOfType<BattleUIController>();
@@ -68,7 +68,12 @@ public static partial class Scenes
                 var text = Add<TextMeshProUGUI>("instructionTxt", info.transform);
                 p.Set("instructionPanel", info).Set("instructionTxt", text).Set("localizedInstructionTxt", text.gameObject.AddComponent<LocalizedTextMeshProUGUI>().Set("text", text));
                 p.Set("pointArrow", Add<TutorialMoveAnim>("pointArrow", p.transform)).Set("swapHand", Add<TutorialMoveAnim>("swapHand", p.transform));
-                Wire(p, "BtnSkip", p.SkipTutComplete);
+                // the panel a step shows (hidden until the first step, and once the tutorial ends), with the skip button
+                var steps = Add<UIElement>("tutorialPanel", p.transform);
+                steps.startHidden = true;
+                steps.gameObject.SetActive(false);
+                p.Set("tutorialPanel", steps);
+                Wire(steps, "BtnSkip", p.SkipTutComplete);
                 EngineHost.FillBlanks(p.gameObject);
                 return p;
             }));
