@@ -1,6 +1,6 @@
-// Scene 3 (MainMenu), the room and decor hub: the menu panels, the rooms with their decor slots laid out from the
-// room and slot data, the item selection and quest rows, the guests' paths and prefabs, the guest collection's rows,
-// the level-up popup's places, and the decor effects the slots spawn.
+// Scene 3 (MainMenu), the room and decor hub: the menu panels, the camera and the room's up/down swipes, the rooms
+// with their decor slots laid out from the room and slot data, the item selection and quest rows, the guests' paths
+// and prefabs, the guest collection's rows, the level-up popup's places, and the decor effects the slots spawn.
 using System;
 using System.Collections.Generic;
 using System.Linq;

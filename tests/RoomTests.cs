@@ -172,4 +172,44 @@ public class RoomTests
         Assert.Equal(5, (long)Player.DollarCount);
         Assert.Equal(2, Player.DecorationProfile.GuestTeamStatus[1]);
     }
+
+    [Fact]
+    public void AnUpOrDownSwipeMovesBetweenRoomsAndReleasesTheRoomTutorialsHoldOnThePopups()
+    {
+        Boot();
+        ClearPopups();
+        DoQuestWith("item0");
+        DoQuestWith("item0");
+        EngineHost.RunFor(3);
+        var ui = MainMenuUIController.Instance;
+        Assert.Equal(20, Camera.main.transform.position.y, 2); // room 2, its unlock tutorial holding the queue
+        Assert.True(ui.TutorialControllUI.UiElement.isVisible);
+        Assert.False(Object.FindObjectOfType<PopupPlayerLevelInfo>().UiElement.isVisible);
+
+        LeanTouch.SimulateSwipe(new Vector2(540, 1200), new Vector2(540, 700)); // down
+        EngineHost.RunFor(2);
+        Assert.Equal(0, Camera.main.transform.position.y, 2);
+        Assert.False(ui.TutorialControllUI.gameObject.activeSelf);
+        Assert.True(Object.FindObjectOfType<PopupPlayerLevelInfo>().UiElement.isVisible); // the next in the queue
+
+        LeanTouch.SimulateSwipe(new Vector2(540, 700), new Vector2(540, 1200)); // up
+        EngineHost.RunFor(2);
+        Assert.Equal(20, Camera.main.transform.position.y, 2);
+    }
+
+    [Fact]
+    public void AVipGuestsRewardRowPaysOnceAndGoes()
+    {
+        Boot(gold: 4900);
+        ClearPopups();
+        Assert.False(Kit.Click("guestReward0")); // no guest yet, no row
+        DoQuestWith("item2"); // the royal sofa brings the VIP star
+        Object.FindObjectOfType<GuestBeginShow>().TabClose();
+        EngineHost.RunFor(2);
+        Tap("guestReward0", 4);
+        Assert.False(Kit.Click("guestReward0"));
+        EngineHost.RunFor(2);
+        Assert.Equal(10, (long)Player.GoldCount);
+        Assert.Equal(0, Player.DecorationProfile.GuestEffectRewardDict[2]);
+    }
 }

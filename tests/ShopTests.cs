@@ -199,4 +199,20 @@ public class ShopTests
         Assert.Equal(dollars + 120, (long)Player.DollarCount);
         Assert.Contains(Analytics.Recorded, e => e.Key == TrackingEvent.Event_IAP && (string)e.Value[TrackingParameter.Buy_Place] == TrackingParameter.Match3_Shop);
     }
+
+    [Fact]
+    public void ASecondFastPurchaseOpensAgain()
+    {
+        Boot(gold: 600);
+        var info = GameManager.Instance.FastPurchaseInfoData.GetFastPurchaseInfo(ShopItemType.Rainbow, MoneyType.Gold);
+        for (int i = 1; i <= 2; i++)
+        {
+            Menu.PopupFastPurchaseUI.SetInfo(info);
+            EngineHost.RunFor(1);
+            Assert.True(Menu.PopupFastPurchaseUI.UiElement.isVisible);
+            Tap("buttonsIap", 4);
+            Assert.Equal(i * info.Count, (int)Player.BoosterGiftList[(int)BoosterGifType.RainbowBall]);
+        }
+        Assert.Equal(0, (long)Player.GoldCount);
+    }
 }
