@@ -66,10 +66,10 @@ public static partial class Scenes
         var point = Add<Transform>("fingerPoint", cam.transform);
         var vcam = Add<Cinemachine.CinemachineVirtualCamera>("virtualCamera", cam.transform);
         vcam.Follow = point;
-        var rooms = GameManager.Instance.RoomData.roomInfos;
+        var infos = GameManager.Instance.RoomData.roomInfos;
         cam.Set("virtualCamera", vcam).Set("fingerPoint", point)
-            .Set("fingerClampMin", new Vector2(rooms.Min(r => r.PosX), rooms.Min(r => r.PosY)))
-            .Set("fingerClampMax", new Vector2(rooms.Max(r => r.PosX), rooms.Max(r => r.PosY)));
+            .Set("fingerClampMin", new Vector2(infos.Min(r => r.PosX), infos.Min(r => r.PosY)))
+            .Set("fingerClampMax", new Vector2(infos.Max(r => r.PosX), infos.Max(r => r.PosY)));
         EngineHost.FillBlanks(cam.gameObject);
         var decor = Add<DecorationController>("DecorationController").Set("cameraController", cam);
         Own(decor, "pointerHandDecor");
@@ -90,7 +90,7 @@ public static partial class Scenes
         }
 
         var gm = GameManager.Instance;
-        var guestRooms = new List<RoomGuestController>();
+        var rooms = new List<RoomGuestController>();
         foreach (var info in gm.RoomData.roomInfos)
         {
             var room = Add<DecorationRoom>("Room_" + info.Id).Set("roomIndex", info.Id);
@@ -98,10 +98,10 @@ public static partial class Scenes
             room.transform.position = new Vector3(info.PosX, info.PosY, 0);
             foreach (var s in gm.roomDecorSlotData.roomDecorSlotInfos)
                 if (s.RoomId == info.Id) Slot(room, s, gm.DecorSlotData.decorSlotInfos[s.DecorSlotType - 1]);
-            guestRooms.Add(GuestPaths(room));
+            rooms.Add(GuestPaths(room));
             EngineHost.FillBlanks(room.gameObject);
         }
-        Add<GuestManager>("GuestManager").Set("roomControllerDict", guestRooms);
+        Add<GuestManager>("GuestManager").Set("roomControllerDict", rooms);
         GuestPrefabs(gm.GuestPooler);
         GuestRewards();
     }

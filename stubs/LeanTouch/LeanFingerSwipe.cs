@@ -11,7 +11,6 @@ namespace Lean.Touch
     {
         [Serializable] public class FingerEvent : UnityEvent<LeanFinger> { }
 
-        public bool IgnoreIsOverGui;
         public bool CheckAngle;
         public float Angle;
         public float AngleThreshold = 90f;
@@ -23,7 +22,6 @@ namespace Lean.Touch
 
         private void FingerSwipe(LeanFinger finger)
         {
-            if (IgnoreIsOverGui && finger.IsOverGui) return;
             if (CheckAngle)
             {
                 var swipe = finger.SwipeScreenDelta;
