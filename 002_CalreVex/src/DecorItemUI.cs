@@ -74,8 +74,7 @@ public class DecorItemUI : MonoBehaviour
     }
     /// <summary>
     /// Fills the row from base info only; the price is the event price times the number of room
-    /// slots, e.g. 50 with 3 slots shows 150. The VIP check uses the data stored by the other
-    /// SetInfo.
+    /// slots, e.g. 50 with 3 slots shows 150.
     /// </summary>
     public void SetInfo( DecorItemInfo  itemData, int index, System.Action<int> selectedCallback)
     {
@@ -89,7 +88,7 @@ public class DecorItemUI : MonoBehaviour
         priceTxt.text = (itemData.eventPrice * itemData.RoomDecorSlots.Count).ToString();
         itemIconImg.sprite = itemData.Icon;
         guestVipIcon.enabled = false;
-        EnableGuestVipIcon(this.itemData);
+        EnableGuestVipIcon(itemData);
     }
     public void RefreshUI()
     {
@@ -135,15 +134,15 @@ public class DecorItemUI : MonoBehaviour
                     priceTxt.text = (itemData.GetPrice() * quantity).ToString();
                 }
             }
-            EnableGuestVipIcon(itemData);
+            EnableGuestVipIcon(itemData.BaseInfo);
         }
 
         selectToggle.IsOn = IsSelected;
     }
 
-    private void EnableGuestVipIcon(PlayerDecorItem itemData)
+    private void EnableGuestVipIcon(DecorItemInfo itemData)
     {
-        foreach (var guestInfo in itemData.BaseInfo.Guests)
+        foreach (var guestInfo in itemData.Guests)
         {
 
             // Same 1-based guest key lookup as in the selection panel.

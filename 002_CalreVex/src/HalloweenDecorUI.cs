@@ -180,7 +180,7 @@ public class HalloweenDecorUI : BaseUI
                 }
 
                 MainMenuUIController.Instance.ShowDecorItemSelection(selectedSlot.RoomSlotInfo.DecorSlotType,
-                    decorItemList[selectedIndex].Id, false, playerDecorItem.BaseInfo.RoomDecorSlots.Count, null);
+                    selectedSlot.CurrentItemInfo.Id, false, playerDecorItem.BaseInfo.RoomDecorSlots.Count, null);
                 SerializedSingleton<DecorationController>.Instance.PreviewSelectedSlot(decorItemList[selectedIndex].Id);
                 MainMenuUIController.Instance.DecorItemSelectionPanel.UIPanel.Show(false);
                 MainMenuUIController.Instance.DecorItemSelectionPanel.SetSelectIndex();
