@@ -32,12 +32,7 @@ public static partial class Scenes
             Popup(lives, lives.UiElement);
             Around<Button>(lives, "refillOneLive").onClick.AddListener(lives.OnRefillOneLiveByAds);
             Around<Button>(lives, "refillAllLives").onClick.AddListener(lives.OnRefillAllLive);
-            var offer = Get<RandomBoosterPanelUI>(ui, "Pref_randomBoosterPanelUI");
-            AroundNamed(offer.UiElement, "RandomBoosterPanel");
-            Popup(offer, offer.UiElement);
-            offer.Set("arrSprite", Array.ConvertAll(new[] { "rocket", "bomb", "rainbow" }, n => Art<Sprite>("random_booster_" + n)));
-            Around<Button>(offer, "buyBoosterByDollar").onClick.AddListener(offer.BuyBoosterByDollar);
-            Around<Button>(offer, "buyBoosterByVideo").onClick.AddListener(offer.BuyBoosterByWatchingVideo);
+            RandomBooster(Get<RandomBoosterPanelUI>(ui, "Pref_randomBoosterPanelUI"));
             return 0;
         });
         Get<Button>(ui.PlayerHudPanel, "liveButton").onClick.AddListener(ui.PlayerHudPanel.ShowbuyLivePanel);
@@ -64,10 +59,24 @@ public static partial class Scenes
         element.gameObject.SetActive(true); // Start runs once, as in the scene; the element stays hidden until shown
     }
 
+    /// <summary>The random-booster offer that Play opens above the tutorial levels when no booster is chosen.</summary>
+    static void RandomBooster(RandomBoosterPanelUI offer)
+    {
+        AroundNamed(offer.UiElement, "RandomBoosterPanel");
+        Popup(offer, offer.UiElement);
+        offer.Set("arrSprite", Array.ConvertAll(new[] { "rocket", "bomb", "rainbow" }, n => Art<Sprite>("random_booster_" + n)));
+        Around<Button>(offer, "buyBoosterByDollar").onClick.AddListener(offer.BuyBoosterByDollar);
+        Around<Button>(offer, "buyBoosterByVideo").onClick.AddListener(offer.BuyBoosterByWatchingVideo);
+    }
+
     static void AroundBattle(BattleUIController battle)
     {
         var pre = Get<PreStartPanel>(battle, "preStartPanel");
         PreBattle(pre, pre.UiElement);
+        // The offer in this scene too: a lost level's Retry plays through the pre-level panel.
+        var offer = Add<RandomBoosterPanelUI>("RandomBoosterPanel", battle.transform);
+        EngineHost.FillBlanks(offer.gameObject);
+        RandomBooster(offer);
         // The three default boosters: toggles of one group, their quantities from the profile.
         var panel = battle.BoosterPanel;
         var group = Get<ToggleGroup>(panel, "toggleGroup");
