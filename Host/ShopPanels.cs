@@ -112,6 +112,7 @@ public static partial class Scenes
             foreach (var item in Get<PurcharseItemEvent[]>(piggy, f)) EngineHost.FillBlanks(item.gameObject);
         }
         Get<Button>(piggy, "buyButton").onClick.AddListener(piggy.OnPurchase);
+        Get<Button>(piggy, "btnBuyandClaim").onClick.AddListener(piggy.OnPurchase);
         ShopButton(piggy, "piggyClose", piggy.gameObject.AddComponent<HideOnClick>().Hide);
     }
 

@@ -225,9 +225,9 @@ public class BotLogicProfile
          int playerDownLeageCount = fireworkShowInfos[leagueId - 1].DownLeageCount;
          if (leagueId == 1)
          {
-             if (placePlayer <= playerUpLeageCount)
+             if (placePlayer < playerUpLeageCount)
              {
-                 PlayerUpLeague(placePlayer, baseProfile, onlineEventKey);
+                 PlayerUpLeague(placePlayer + 1, baseProfile, fireworkShowInfos, onlineEventKey);
              }
          }
          else if (leagueId >= fireworkShowInfos.Count)
@@ -242,9 +242,9 @@ public class BotLogicProfile
          }
          else
          {
-             if (placePlayer <= playerUpLeageCount)
+             if (placePlayer < playerUpLeageCount)
              {
-                 PlayerUpLeague(placePlayer, baseProfile, onlineEventKey);
+                 PlayerUpLeague(placePlayer + 1, baseProfile, fireworkShowInfos, onlineEventKey);
                  // A promotion ends the check so a player in a small league can't also be demoted
                  // in the same call.
                  return;
@@ -263,27 +263,27 @@ public class BotLogicProfile
      /// range. The league rises even when no reward bracket matches. The reward is read from the
      /// current league before the increment.
      /// </summary>
-     private void PlayerUpLeague(int playerPlace, PlayerProfile baseProfile, string onlineEventKey)
+     private void PlayerUpLeague(int playerPlace, PlayerProfile baseProfile, List<FireworkShowInfo> fireworkShowInfos, string onlineEventKey)
      {
          if (playerPlace == SerializedSingleton<GameManager>.Instance.gameConfig.TOP1_ONLINE_EVENT)
          {
-             List<PairIntLong> placeRewardList = SerializedSingleton<GameManager>.Instance.PlayerProfile.OnlineEventsProfile.OnlineEventDataScripable.fireworkShowInfos[LeagueId - 1].FirstPlaceReward;
+             List<PairIntLong> placeRewardList = fireworkShowInfos[LeagueId - 1].FirstPlaceReward;
              SetRewardPlayerUpLeague(baseProfile, placeRewardList);
          }
          else if (playerPlace == SerializedSingleton<GameManager>.Instance.gameConfig.TOP2_ONLINE_EVENT)
          {
-             List<PairIntLong> placeRewardList = SerializedSingleton<GameManager>.Instance.PlayerProfile.OnlineEventsProfile.OnlineEventDataScripable.fireworkShowInfos[LeagueId - 1].SecondPlaceReward;
+             List<PairIntLong> placeRewardList = fireworkShowInfos[LeagueId - 1].SecondPlaceReward;
              SetRewardPlayerUpLeague(baseProfile, placeRewardList);
          }
          else if (playerPlace == SerializedSingleton<GameManager>.Instance.gameConfig.TOP3_ONLINE_EVENT)
          {
-             List<PairIntLong> placeRewardList = SerializedSingleton<GameManager>.Instance.PlayerProfile.OnlineEventsProfile.OnlineEventDataScripable.fireworkShowInfos[LeagueId - 1].ThirdPlaceReward;
+             List<PairIntLong> placeRewardList = fireworkShowInfos[LeagueId - 1].ThirdPlaceReward;
              SetRewardPlayerUpLeague(baseProfile, placeRewardList);
          }
          else if (playerPlace >= SerializedSingleton<GameManager>.Instance.gameConfig.top4OnlineEvent[0] &&
                   playerPlace <= SerializedSingleton<GameManager>.Instance.gameConfig.top4OnlineEvent[1])
          {
-             List<PairIntLong> placeRewardList = SerializedSingleton<GameManager>.Instance.PlayerProfile.OnlineEventsProfile.OnlineEventDataScripable.fireworkShowInfos[LeagueId - 1].FourToTenPlaceReward;
+             List<PairIntLong> placeRewardList = fireworkShowInfos[LeagueId - 1].FourToTenPlaceReward;
              SetRewardPlayerUpLeague(baseProfile, placeRewardList);
          }
          // The field is changed directly and saved to the per-event key, not through the LeagueId

@@ -450,17 +450,16 @@ public class DailyMissionProfile
             }
 
             ResetBoosterChipInDayCount();
-            // These writes go to the fields, not the properties, so no progress event is raised
-            // for the reset to zero.
-            watchVideoInDayCount = 0;
-            buyDecorInDayCount = 0;
-            collectDecorInDayCount = 0;
-            useBoosterInDayCount = 0;
-            collectGuestInDayCount = 0;
-            collectVipGuestInDayCount = 0;
+            // The properties save the zeros; they raise no progress event for a count of zero.
+            WatchVideoInDayCount = 0;
+            BuyDecorInDayCount = 0;
+            CollectDecorInDayCount = 0;
+            UseBoosterInDayCount = 0;
+            CollectGuestInDayCount = 0;
+            CollectVipGuestInDayCount = 0;
             dailyMissionRewardCompleteCount = 0;
             DailyMissionLastTime = TimeUtils.ConvertToTimeInSecondLong(currentDateTime);
-            winBattleInDayCount = 0;
+            WinBattleInDayCount = 0;
 
             // Assigned last, after the statuses for the new ids are stored. The setter persists
             // the byte array.

@@ -65,6 +65,7 @@ public class GameOverAction : FSMAction
             SerializedSingleton<GameManager>.Instance.PlayerProfile.DailyMissionProfile.AddWinBattleInDayCount(1);
             SerializedSingleton<GameManager>.Instance.PlayerProfile.OfflineEventProfileFix.AddNumberWinCampain(1);
             SerializedSingleton<GameManager>.Instance.PlayerProfile.OnlineEventsProfile.AddWinBattleEvent(1);
+            SerializedSingleton<GameManager>.Instance.PlayerProfile.DecorHalloweenEventProfile.AddHalloweenSilverProgress(1);
             SerializedSingleton<GameManager>.Instance.PlayerProfile.LiveProfile.AddLive(1);
             
             //Add bonus gold to temp amount

@@ -163,8 +163,6 @@ public class NotificationLocal : MonoBehaviour
         }
         else
         {
-            // Here the result is passed as hours though it is already in seconds, so it is
-            // multiplied by 3600 a second time.
             ScheduleLocalNotification(NotificationEnum.NotComeBackOneDay, 0, 0, GetHour7hOr11h(24));
             ScheduleLocalNotification(NotificationEnum.NotComeBackTwoDays, 0, 0, GetHour7hOr11h(48));
             ScheduleLocalNotification(NotificationEnum.NotComeBackThreeDays, 0, 0, GetHour7hOr11h(72));

@@ -230,6 +230,21 @@ public class PiggyBankUI : BaseUI
 
                     break;
                 }
+            case PurchaseEventPanelEnum.FirstTimePurchase:
+                {
+                    piggyBankPanel.Hide(true);
+                    specialOfferFirsTimePurchasePanel.Show(true);
+                    imgTitle.sprite = titleSprite[1];
+                    btnBuyandClaim.gameObject.SetActive(false);
+                    int index = SerializedSingleton<GameManager>.Instance.PlayerProfile.PiggyBankEventProfile.FirstTimePurcharseIndex;
+                    firstTimePurchase = SerializedSingleton<GameManager>.Instance.timePurchaseData.firstTimePurchases[index].Items;
+                    for (int i = 0; i < firstTimePurchase.Count; i++)
+                    {
+                        purcharseItems[i].SetInfo((int)firstTimePurchase[i].Key, firstTimePurchase[i].Value);
+                        purcharseItems[i].gameObject.SetActive(true);
+                    }
+                    break;
+                }
             case PurchaseEventPanelEnum.PiggyBank:
                 {
                     // set piggybank panel
@@ -339,6 +354,11 @@ public class PiggyBankUI : BaseUI
                         }
                     }
                     UiElement.Hide(false);
+                    break;
+                }
+            case PurchaseEventPanelEnum.SpecialOffer:
+                {
+                    InAppPurchasing.PurchaseWithId(specialOffer.packageId);
                     break;
                 }
             case PurchaseEventPanelEnum.PiggyBank:

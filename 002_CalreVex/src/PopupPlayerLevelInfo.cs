@@ -43,8 +43,8 @@ public class PopupPlayerLevelInfo : BaseUI
     /// </summary>
     bool isPanelDefault;
     /// <summary>
-    /// Rewards waiting to be claimed; SetReward appends to it, while OnGiftReceived and
-    /// OnOutAnimationStart replace it with a new empty list.
+    /// Rewards waiting to be claimed; SetReward appends to it, while OnGiftReceived replaces it
+    /// with a new empty list once it has paid them.
     /// </summary>
     List<PairIntLong> pairIntLongsAll;
     /// <summary>
@@ -351,8 +351,6 @@ public class PopupPlayerLevelInfo : BaseUI
     {
         // Do super first 
         base.OnOutAnimationStart();
-        // Drops any unclaimed rewards when the popup closes.
-        pairIntLongsAll = new List<PairIntLong>();
     }
 
     public override void OnOutAnimationFinish()

@@ -490,6 +490,7 @@ public class WinBattlePanel : MonoBehaviour
 		SerializedSingleton<GameManager>.Instance.PlayerProfile.DecorHalloweenEventProfile.AddHalloweenSilver(silverCount);
 		// The 1.7 s wait covers the fly effects before the caller goes on.
 		yield return WaitUtils.Wait1p7Sec;
+		SerializedSingleton<GameManager>.Instance.PlayerProfile.ResetDollarAndGoldCache();
 	}
 
 	private void DoGoldUpEffect()

@@ -302,7 +302,7 @@ namespace UnityEngine
         {
             // Objects an OnDestroy creates on the way out (a singleton found missing) go in a further pass.
             for (int pass = 0; pass < 3; pass++)
-                foreach (var go in s_Objects.ToArray())
+                foreach (var go in s_Objects.OrderBy(g => g.m_Scene == DontDestroyScene).ToArray()) // scenes' objects before the persistent ones, as on quit
                     if (!go.m_Destroyed && go.m_Transform.m_Parent == null) DestroyNow(go);
             s_Objects.Clear(); s_Behaviours.Clear(); s_Coroutines.Clear(); s_Invokes.Clear();
             s_PendingDestroy.Clear(); s_Ops.Clear(); s_SceneOps.Clear(); s_Scenes.Clear();
