@@ -267,4 +267,32 @@ public class EventTests
         Assert.Equal(4, pending.Count);
         Assert.All(pending, n => Assert.Equal(Application.productName, n.content.title));
     }
+
+    [Fact]
+    public void TheLeaguesFirstPlaceIsPaidTheFirstPlacePrize()
+    {
+        var monday = Next(UnbiasedTime.Instance.Now(), d => d.DayOfWeek == DayOfWeek.Monday);
+        Open(monday);
+        P.OnlineEventsProfile.AddNumberRocketInBattles(200);
+        P.OnlineEventsProfile.AddWinBattleEvent();
+        var prize = P.OnlineEventsProfile.OnlineEventDataScripable.fireworkShowInfos[0].FirstPlaceReward;
+        long gold = P.GoldCount;
+
+        Open(monday.AddDays(3), reopen: true);
+        Assert.Equal(1, P.OnlineEventsProfile.TopOnlineEvent);
+        Assert.Equal(gold + prize.Where(r => r.Key == (int)RewardType.Gold).Sum(r => r.Value), (long)P.GoldCount);
+    }
+
+    [Fact]
+    public void AWonLevelDuringHalloweenMovesItsProgress()
+    {
+        Open(Next(UnbiasedTime.Instance.Now(), d => d.Month == 11 && d.Day == 2), level: 1);
+        GameManager.Instance.gameConfig.openEventMatch3Level = 1; // the events open here at level 2, a level the data holds
+        GameManager.Instance.SetNextLevel(); // the event opens; level 3 is played
+        GameManager.Instance.SetLevelDifficult();
+        LoadingScreen.Instance.LoadScene(UnityConstants.Scenes.GamePlay);
+        EngineHost.RunFor(12);
+        Kit.Win();
+        Assert.Equal(1, P.DecorHalloweenEventProfile.HalloweenSilverProgress);
+    }
 }

@@ -16,13 +16,34 @@ static class Kit
         EngineHost.DataPath = null;
         UnbiasedTime.ResetOffset();
         UnityEngine.Random.InitState(1);
-        // EventManager outlives scenes: listeners of an earlier test's destroyed objects are not left behind.
-        ((System.Collections.IDictionary)typeof(EventManager).GetField("listeners", BindingFlags.NonPublic | BindingFlags.Instance)
-            .GetValue(EventManager.Instance)).Clear();
+        NoListeners();
         if (s_Save != null && Directory.Exists(s_Save)) Directory.Delete(s_Save, true);
         s_Save = Path.Combine(Path.GetTempPath(), "calrevex_tests_" + Guid.NewGuid().ToString("N"));
         EngineHost.SavePath = s_Save;
         return s_Save;
+    }
+
+    // EventManager outlives scenes: listeners of an earlier test's (or process's) destroyed objects are not left behind.
+    static void NoListeners() => ((System.Collections.IDictionary)typeof(EventManager).GetField("listeners", BindingFlags.NonPublic | BindingFlags.Instance)
+        .GetValue(EventManager.Instance)).Clear();
+
+    /// <summary>Close and reopen the app on the same save and clock (a new process: no listeners of the old one).</summary>
+    public static void Relaunch()
+    {
+        EngineHost.Quit();
+        EngineHost.Reset();
+        NoListeners();
+        Scenes.Register();
+        EngineHost.Start();
+        EngineHost.RunFor(8);
+    }
+
+    /// <summary>The level on scene 4 with its targets done, moved on as WaitForUserAction does: GameOver, then the win panel.</summary>
+    public static void Win()
+    {
+        GameController.Instance.IsFinishAllTargets = true;
+        GameController.Instance.ChangeState(CalreVex.GameState.GameOver);
+        EngineHost.RunFor(30);
     }
 
     /// <summary>Sets a serialized (possibly private, inherited) field as the inspector would.</summary>

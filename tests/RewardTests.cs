@@ -187,4 +187,42 @@ public class RewardTests
         Assert.Equal(29, mails.Count);
         Assert.True(Object.FindObjectOfType<MessagePurcharse>().UiElement.isVisible);
     }
+
+    [Fact]
+    public void TheMissionsDayResetIsSavedSoASecondLaunchThatDayKeepsIt()
+    {
+        Boot();
+        Player.DailyMissionProfile.AddWinBattleInDayCount(1);
+        UnbiasedTime.Advance(System.TimeSpan.FromDays(1));
+        Kit.Relaunch();
+        Assert.Equal(0, (int)Player.DailyMissionProfile.WinBattleInDayCount);
+        Kit.Relaunch();
+        Assert.Equal(0, (int)Player.DailyMissionProfile.WinBattleInDayCount);
+    }
+
+    [Fact]
+    public void GoldTakenInTheRoomAfterAWonLevelSurvivesARelaunch()
+    {
+        Boot(() =>
+        {
+            ObscuredPrefs.SetInt(PlayerPrefParams.MATCH3_LEVEL, 1);
+            ObscuredPrefs.SetInt(PlayerPrefParams.PLAYER_PREF_STAR_CHEST_COUNT, 4);
+        });
+        CollectDaily();
+        DoozyUI.UIManager.ShowUiElement("PreBattlePanel", "Match3");
+        EngineHost.RunFor(2);
+        Object.FindObjectOfType<PreStartPanel>().Play();
+        EngineHost.RunFor(12);
+        Kit.Win();
+        Object.FindObjectOfType<WinBattlePanel>().BtnContinueClick();
+        EngineHost.RunFor(12);
+        long won = Player.GoldCount + Player.DollarCount;
+        Assert.True(Tap("StarChest", 4)); // the win filled the chest
+        Assert.True(Tap("RewardCollect", 3));
+        long gold = Player.GoldCount, dollars = Player.DollarCount;
+        Assert.True(gold + dollars > won);
+
+        Kit.Relaunch();
+        Assert.Equal((gold, dollars), ((long)Player.GoldCount, (long)Player.DollarCount));
+    }
 }

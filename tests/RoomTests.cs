@@ -172,4 +172,19 @@ public class RoomTests
         Assert.Equal(5, (long)Player.DollarCount);
         Assert.Equal(2, Player.DecorationProfile.GuestTeamStatus[1]);
     }
+
+    [Fact]
+    public void TheLevelUpRewardIsPaidWhenClaimed()
+    {
+        Boot();
+        ClearPopups();
+        long gold = Player.GoldCount;
+        Player.DecorationProfile.AddGuestCount(1, 4); // EXP 4: level 2, whose reward is 50 gold
+        EngineHost.RunFor(6);
+        var popup = Object.FindObjectOfType<PopupPlayerLevelInfo>();
+        Assert.True(popup.UiElement.isVisible);
+        popup.Claimed();
+        EngineHost.RunFor(3);
+        Assert.Equal(gold + 50, ObscuredPrefs.GetLong(PlayerPrefParams.GOLD_COUNT));
+    }
 }

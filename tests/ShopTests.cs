@@ -199,4 +199,20 @@ public class ShopTests
         Assert.Equal(dollars + 120, (long)Player.DollarCount);
         Assert.Contains(Analytics.Recorded, e => e.Key == TrackingEvent.Event_IAP && (string)e.Value[TrackingParameter.Buy_Place] == TrackingParameter.Match3_Shop);
     }
+
+    [Fact]
+    public void BuyNClaimOnTheSpecialOfferIsUnpaidAndOnlyACompletedOneCreditsItsItems()
+    {
+        Boot(dollars: 20);
+        Tap("specialOffer");
+        Tap("btnBuyandClaim");
+        Assert.Equal("Purchase failed", MessageTitle);
+        Assert.Equal(20, (long)Player.DollarCount);
+
+        var offer = GameManager.Instance.SpecialOfferData.specialOffers[0];
+        InAppPurchasing.SimulatePurchaseCompletedForTest(offer.packageId);
+        EngineHost.RunFor(1);
+        Assert.Equal(20 + offer.Items.Where(i => i.Key == (int)ShopItemType.Dollar).Sum(i => i.Value), (long)Player.DollarCount);
+        Assert.Equal(1, (int)Player.DailyMissionProfile.SpecialOfferStatus);
+    }
 }
