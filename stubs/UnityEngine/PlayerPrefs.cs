@@ -43,7 +43,12 @@ namespace UnityEngine
             File.WriteAllText(FilePath, o.ToString());
         }
 
-        // Forgets the in-memory copy; the next use reads the file again (a new launch).
-        internal static void Unload() => s_Data = null;
+        // Forgets the in-memory copy, first written out as closing the app does (what OnDestroy set on the way out
+        // included); the next use reads the file again (a new launch).
+        internal static void Unload()
+        {
+            if (s_Data != null) Save();
+            s_Data = null;
+        }
     }
 }
