@@ -236,6 +236,7 @@ public class PiggyBankUI : BaseUI
                     specialOfferFirsTimePurchasePanel.Show(true);
                     imgTitle.sprite = titleSprite[1];
                     btnBuyandClaim.gameObject.SetActive(false);
+                    buyButton.interactable = SerializedSingleton<GameManager>.Instance.PlayerProfile.PiggyBankEventProfile.IsFirstTimePurchase;
                     int index = SerializedSingleton<GameManager>.Instance.PlayerProfile.PiggyBankEventProfile.FirstTimePurcharseIndex;
                     firstTimePurchase = SerializedSingleton<GameManager>.Instance.timePurchaseData.firstTimePurchases[index].Items;
                     for (int i = 0; i < firstTimePurchase.Count; i++)
