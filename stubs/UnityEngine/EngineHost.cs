@@ -297,7 +297,7 @@ namespace UnityEngine
                 if (b.m_Awoken && !b.m_Destroyed && b.m_GameObject.activeInHierarchy) Send(b, message, args);
         }
 
-        /// <summary>Destroys every object and forgets scenes, registered assets, time and loaded prefs (a fresh launch).</summary>
+        /// <summary>Destroys every object and forgets scenes, registered assets, time and loaded prefs, written out first (a fresh launch).</summary>
         public static void Reset()
         {
             // Objects an OnDestroy creates on the way out (a singleton found missing) go in a further pass.
