@@ -212,4 +212,19 @@ public class RoomTests
         Assert.Equal(10, (long)Player.GoldCount);
         Assert.Equal(0, Player.DecorationProfile.GuestEffectRewardDict[2]);
     }
+
+    [Fact]
+    public void TheLevelUpRewardIsPaidWhenClaimed()
+    {
+        Boot();
+        ClearPopups();
+        long gold = Player.GoldCount;
+        Player.DecorationProfile.AddGuestCount(1, 4); // EXP 4: level 2, whose reward is 50 gold
+        EngineHost.RunFor(6);
+        var popup = Object.FindObjectOfType<PopupPlayerLevelInfo>();
+        Assert.True(popup.UiElement.isVisible);
+        popup.Claimed();
+        EngineHost.RunFor(3);
+        Assert.Equal(gold + 50, ObscuredPrefs.GetLong(PlayerPrefParams.GOLD_COUNT));
+    }
 }
