@@ -295,4 +295,28 @@ public class EventTests
         Kit.Win();
         Assert.Equal(1, P.DecorHalloweenEventProfile.HalloweenSilverProgress);
     }
+
+    [Fact]
+    public void AHalloweenItemPickedOnTheEventPanelIsBoughtWithSilverAndPlaced()
+    {
+        Open(Next(UnbiasedTime.Instance.Now(), d => d.Month == 11 && d.Day == 2));
+        foreach (var (slot, item) in new[] { (11, 1), (12, 4), (13, 6) }) // room 1 decorated: the lantern's slot is open
+        {
+            PlayerPrefs.SetInt("decorSlotState" + slot, 3);
+            PlayerPrefs.SetInt("decorSlotItem" + slot, item);
+            PlayerPrefs.SetInt("decorItemUsed" + item, 1);
+        }
+        GameManager.Instance.SetNextLevel();
+        EngineHost.RunFor(1);
+        P.DecorHalloweenEventProfile.AddHalloweenSilver(120);
+        Open(reopen: true);
+        foreach (var name in new[] { "btnHalloweenEvent", "selectToggle", "btnBuyDecor", "useButton" })
+        {
+            Assert.True(Kit.Click(name), name);
+            EngineHost.RunFor(2);
+        }
+        Assert.Equal(20, P.DecorHalloweenEventProfile.HalloweenSilver);
+        Assert.Equal(1, P.DecorationProfile.DecorItemDict[8].UsedQuantity);
+        Assert.Empty(EngineHost.Exceptions);
+    }
 }

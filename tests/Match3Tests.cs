@@ -45,6 +45,16 @@ public class Match3Tests
         EngineHost.RunFor(settle);
     }
 
+    /// <summary>A double tap on a cell, as a player fires a special piece.</summary>
+    static void DoubleTap(int c, int r, float settle)
+    {
+        var at = Camera.main.WorldToScreenPoint(GameController.Instance.GetPosition(c, r));
+        LeanTouch.SimulateTap(at);
+        EngineHost.RunFor(0.1f);
+        LeanTouch.SimulateTap(at);
+        EngineHost.RunFor(settle);
+    }
+
     /// <summary>The swap whose match takes most pieces of the given colour (any match if none), as a player picks it.</summary>
     static void PlayBestSwap(GameController gc, ChipType want)
     {
@@ -146,11 +156,7 @@ public class Match3Tests
         Assert.Equal(ChipType.BombBreaker, bomb.InnerChip.GetChipType());
         var around = Enumerable.Range(3, 3).SelectMany(c => Enumerable.Range(0, 3).Select(r => gc.GetNormalSlot(c, r).InnerChip)).ToList();
         var far = gc.GetNormalSlot(0, 0).InnerChip;
-        var at = Camera.main.WorldToScreenPoint(gc.GetPosition(4, 1));
-        LeanTouch.SimulateTap(at);
-        EngineHost.RunFor(0.1f);
-        LeanTouch.SimulateTap(at);
-        EngineHost.RunFor(1);
+        DoubleTap(4, 1, 1);
         Assert.Equal(13, (int)gc.Moves);
         Assert.All(around, chip => Assert.NotSame(chip, chip.Slot?.InnerChip));
         Assert.Same(far, gc.GetNormalSlot(0, 0).InnerChip);
@@ -228,11 +234,7 @@ public class Match3Tests
         Assert.Equal(2, (int)gc.Moves);
         Assert.Equal(GameState.WaitingUser, State);
         var around = Enumerable.Range(1, 3).SelectMany(c => Enumerable.Range(0, 3).Select(r => gc.GetNormalSlot(c, r).InnerChip)).ToList();
-        var at = Camera.main.WorldToScreenPoint(gc.GetPosition(2, 1));
-        LeanTouch.SimulateTap(at);
-        EngineHost.RunFor(0.1f);
-        LeanTouch.SimulateTap(at);
-        EngineHost.RunFor(4);
+        DoubleTap(2, 1, 4);
         Assert.Equal(1, (int)gc.Moves);
         Assert.All(around, chip => Assert.NotSame(chip, chip.Slot?.InnerChip));
         Assert.Equal(GameState.WaitingUser, State);
