@@ -26,10 +26,7 @@ public class Match3Tests
     /// <summary>A new player booted to the story, level 1's tutorial done.</summary>
     static void Boot()
     {
-        Kit.Fresh();
-        // listeners of an earlier test's (destroyed) board are not left behind: EventManager outlives scenes
-        ((System.Collections.IDictionary)typeof(EventManager).GetField("listeners", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
-            .GetValue(EventManager.Instance)).Clear();
+        Kit.Fresh(); // also drops listeners of an earlier test's (destroyed) board: EventManager outlives scenes
         Scenes.Register();
         EngineHost.Start();
         EngineHost.RunFor(8);
