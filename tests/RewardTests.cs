@@ -135,6 +135,16 @@ public class RewardTests
     }
 
     [Fact]
+    public void DecoratorAchievementCountsEachDecorItemOnce()
+    {
+        Boot();
+        CollectDaily();
+        Open("BtnAchievement");
+        Player.DecorationProfile.AddDecorItem(1);
+        Assert.Equal(1, Player.AchievementBaseInfoList[1].CurrentValue);
+    }
+
+    [Fact]
     public void DoneMissionAndTheMissionChestArePaidOnce()
     {
         Boot();
@@ -224,5 +234,26 @@ public class RewardTests
 
         Kit.Relaunch();
         Assert.Equal((gold, dollars), ((long)Player.GoldCount, (long)Player.DollarCount));
+    }
+
+    [Fact]
+    public void AWinClosedOnItsPanelIsPaidWholeAtTheNextLaunchAndOnlyThen()
+    {
+        Boot(() => ObscuredPrefs.SetInt(PlayerPrefParams.MATCH3_LEVEL, 1));
+        CollectDaily();
+        DoozyUI.UIManager.ShowUiElement("PreBattlePanel", "Match3");
+        EngineHost.RunFor(2);
+        Object.FindObjectOfType<PreStartPanel>().Play();
+        EngineHost.RunFor(12);
+        long gold = Player.GoldCount, dollars = Player.DollarCount;
+        Kit.Win();
+        long wonGold = GameController.Instance.BonusGold, wonDollars = GameController.Instance.LevelBalance.LevelRewardDollar;
+        Assert.True(wonGold > 0);
+
+        Kit.Relaunch();
+        Assert.Equal((gold + wonGold, dollars + wonDollars), ((long)Player.GoldCount, (long)Player.DollarCount));
+        Assert.True(Player.AddGold(-10));
+        Kit.Relaunch();
+        Assert.Equal(gold + wonGold - 10, (long)Player.GoldCount);
     }
 }

@@ -54,10 +54,8 @@ public class GameOverAction : FSMAction
         if (isVictory)
         {
             #region Victory
-            // The caches hold the totals after the reward; the long casts keep the addition from
-            // overflowing int.
-            SerializedSingleton<GameManager>.Instance.PlayerProfile.GoldCache =
-                (long)SerializedSingleton<GameManager>.Instance.PlayerProfile.GoldCount + (long)Singleton<GameController>.Instance.BonusGold;
+            // The caches hold the totals after the reward; the gold one is set once the bonus has
+            // added its gold, below.
             SerializedSingleton<GameManager>.Instance.PlayerProfile.DollarCache = (long)SerializedSingleton<GameManager>.Instance.PlayerProfile.DollarCount + Singleton<GameController>.Instance.LevelBalance.LevelRewardDollar;
             // Reports the level number as Match3Level + 1.
             TrackingManager.TrackUserProperty(TrackingUserProperty.User_Match3_Level, ((int)SerializedSingleton<GameManager>.Instance.PlayerProfile.Match3Level + 1).ToString());
@@ -73,6 +71,9 @@ public class GameOverAction : FSMAction
             Singleton<BattleUIController>.Instance.BoosterPanel.Hide();
             // The level bonus sequence finishes before the interstitial ad can show.
             yield return levelController.LevelBonus.StartBonus();
+            // The long casts keep the addition from overflowing int.
+            SerializedSingleton<GameManager>.Instance.PlayerProfile.GoldCache =
+                (long)SerializedSingleton<GameManager>.Instance.PlayerProfile.GoldCount + (long)Singleton<GameController>.Instance.BonusGold;
             if (SerializedSingleton<GameManager>.Instance.PlayerProfile.AdsvertiseProfile
                 .ShouldShowInterstitalAds() && EasyMobile.Advertising.IsInterstitialAdReady())
             {

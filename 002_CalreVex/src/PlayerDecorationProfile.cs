@@ -623,7 +623,8 @@ public class PlayerDecorationProfile
 
 		decorItemDict[itemId].RemainingQuantity += quantity;
 		ObscuredPrefs.SetInt(baseProfile.GetPlayerPrefKey(new string[] {PlayerPrefParams.DECOR_ITEM_REMAINING, itemId.ToString()}), decorItemDict[itemId].RemainingQuantity);
-		TotalDecorItemDict += quantity;
+		// The getter already counts the new copies: the event carries that total.
+		TotalDecorItemDict = TotalDecorItemDict;
         baseProfile.DailyMissionProfile.CollectDecorInDayCount += quantity;
 		return true;
 	}

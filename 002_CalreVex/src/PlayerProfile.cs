@@ -1177,21 +1177,22 @@ public class PlayerProfile {
         this.starCount = ObscuredPrefs.GetInt (PlayerPrefParams.STAR_COUNT, 0);
         this.dollarCache = ObscuredPrefs.GetLong (PlayerPrefParams.DOLLAR_CACHE, 0);
         // A positive cached dollar value takes priority over the stored count at load. The cache
-        // is zeroed only in memory here; its pref keeps the old value until DollarCache is set or
-        // ResetDollarAndGoldCache runs.
+        // is used up here: the count is stored and the cache cleared.
         if (dollarCache > 0) {
             this.dollarCount = dollarCache;
-            this.dollarCache = 0;
+            this.DollarCache = 0;
+            ObscuredPrefs.SetLong (PlayerPrefParams.DOLLAR_COUNT, dollarCount);
         } else {
             this.dollarCount = ObscuredPrefs.GetLong (PlayerPrefParams.DOLLAR_COUNT, 0);
         }
 
         this.goldCache = ObscuredPrefs.GetLong (PlayerPrefParams.GOLD_CACHE, 0);
         // Same rule as dollars: a positive gold cache replaces the stored gold count at load, and
-        // its pref entry is left untouched here.
+        // is used up.
         if (goldCache > 0) {
             this.goldCount = goldCache;
-            this.goldCache = 0;
+            this.GoldCache = 0;
+            ObscuredPrefs.SetLong (PlayerPrefParams.GOLD_COUNT, goldCount);
         } else {
             this.goldCount = ObscuredPrefs.GetInt (PlayerPrefParams.GOLD_COUNT, 0);
         }
