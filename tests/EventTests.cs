@@ -284,6 +284,29 @@ public class EventTests
     }
 
     [Fact]
+    public void TheLeaguesFifthPlaceGoesUpAndIsPaidTheFourthToTenthPlacePrize()
+    {
+        var monday = Next(UnbiasedTime.Instance.Now(), d => d.DayOfWeek == DayOfWeek.Monday);
+        Open(monday);
+        P.OnlineEventsProfile.AddNumberRocketInBattles(62);
+        P.OnlineEventsProfile.AddWinBattleEvent();
+        var bots = P.OnlineEventsProfile.BotLogicProfile.BotListLogicProfile;
+        int[] points = { 72, 66, 51, 40, 90, 75, 60, 45, 30 }; // four bots ahead of the player's 62
+        for (int i = 0; i < points.Length; i++)
+        {
+            bots[i].CurrentPoint = points[i];
+            bots[i].SaveBotLeagueData();
+        }
+        var prize = P.OnlineEventsProfile.OnlineEventDataScripable.fireworkShowInfos[0].FourToTenPlaceReward;
+        long gold = P.GoldCount;
+
+        Open(monday.AddDays(3), reopen: true);
+        Assert.Equal(4, P.OnlineEventsProfile.TopOnlineEvent);
+        Assert.Equal(gold + prize.Where(r => r.Key == (int)RewardType.Gold).Sum(r => r.Value), (long)P.GoldCount);
+        Assert.Equal(2, PlayerPrefs.GetInt("FireworkShow"));
+    }
+
+    [Fact]
     public void AWonLevelDuringHalloweenMovesItsProgress()
     {
         Open(Next(UnbiasedTime.Instance.Now(), d => d.Month == 11 && d.Day == 2), level: 1);
