@@ -1,6 +1,6 @@
 // Scene 3 (MainMenu), the reward panels' part (issue 10): the slide menu's entries, the daily gift, lucky wheel,
-// online gift, achievement, mailbox and reward-video prefabs' content, the daily missions tab of the task panel, the
-// star chest button, and the effects the reward flights take from GameManager's pooler.
+// online gift, achievement, mailbox and reward-video prefabs' content, the daily missions tab of the task panel, and the
+// star chest button.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -22,7 +22,6 @@ public static partial class Scenes
         var ui = UnityEngine.Object.FindObjectOfType<MainMenuUIController>();
         EngineHost.MakeAsset(() =>
         {
-            RewardEffects(GameManager.Instance.Pooler);
             RewardPopup(Get<RewardVideoPopup>(ui, "Pref_rewardVideoPopup"));
             DailyGift(Get<DailyGiftUICanvas>(ui, "Pref_dailyGiftUICanvas"));
             LuckyWheel(Get<LuckyWheelUICanvas>(ui, "Pref_luckyWheelUI"));
@@ -36,19 +35,6 @@ public static partial class Scenes
         // The star chest button of the left panel (LeftMainUICanvas, built by the events' part).
         Add<Button>("StarChest", ui.transform).onClick
             .AddListener(() => UnityEngine.Object.FindObjectOfType<LeftMainUICanvas>().OnClickStarChest());
-    }
-
-    /// <summary>The reward flights and the HUD bursts (Match3EffectController): one plain prefab per effect type
-    /// the pooler of the persistent GameManager has none for.</summary>
-    static void RewardEffects(ObjectPooler pooler)
-    {
-        var list = Get<GameObject[]>(pooler, "effectList");
-        int n = 0;
-        foreach (EffectType t in Enum.GetValues(typeof(EffectType))) n = Math.Max(n, (int)t + 1);
-        if (list == null || list.Length < n) Array.Resize(ref list, n);
-        foreach (EffectType t in Enum.GetValues(typeof(EffectType)))
-            if (list[(int)t] == null) list[(int)t] = new GameObject(t.ToString());
-        pooler.Set("effectList", list);
     }
 
     /// <summary>The popup stays on when hidden: each claim restarts its coroutines on it.</summary>

@@ -1,6 +1,7 @@
 // Scene 3 (MainMenu), the room and decor hub: the menu panels, the camera and the room's up/down swipes, the rooms
 // with their decor slots laid out from the room and slot data, the item selection and quest rows, the guests' paths
-// and prefabs, the guest collection's rows, the level-up popup's places, and the decor effects the slots spawn.
+// and prefabs, the guest collection's rows, the level-up popup's places; and the effects GameManager's pooler holds
+// from scene 1 on.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -74,7 +75,6 @@ public static partial class Scenes
         var decor = Add<DecorationController>("DecorationController").Set("cameraController", cam);
         Own(decor, "pointerHandDecor");
         EngineHost.FillBlanks(decor.gameObject);
-        HubPooler(GameManager.Instance.Pooler);
         var input = Add<DecorInputController>("DecorInputController").Set("cameraController", cam);
         input.DecorCamera = input.UiCamera = Camera.main;
         input.MinimumAge = 1f;
@@ -292,8 +292,9 @@ public static partial class Scenes
         }
     }
 
-    /// <summary>The shared pooler (an asset the game fills in the editor) gets what the hub spawns, where it has none:
-    /// every effect (decor smoke, finish blink, firework, star and gold flights), the build timer and the worker.</summary>
+    /// <summary>The persistent GameManager's pooler (an asset the game fills in the editor), filled in scene 1 with what
+    /// the scenes spawn from it: every effect (decor smoke, finish blink, firework, star and gold flights, the HUD
+    /// bursts), the build timer and the worker.</summary>
     static void HubPooler(ObjectPooler pooler)
     {
         GameObject Make<T>(string name, Action<T> init = null) where T : Component => EngineHost.MakeAsset(() =>

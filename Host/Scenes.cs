@@ -56,6 +56,7 @@ public static partial class Scenes
     {
         var gm = Add<GameManager>("GameManager");
         gm.Pooler = ScriptableObject.CreateInstance<ObjectPooler>();
+        HubPooler(gm.Pooler);
         gm.RoomBgList = new[] { Art<Sprite>("roombg/Room_1") };
 
         var sound = Add<SoundController>("SoundController");

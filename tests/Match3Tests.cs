@@ -121,6 +121,9 @@ public class Match3Tests
         Object.FindObjectOfType<WinBattlePanel>().BtnContinueClick();
         EngineHost.RunFor(10);
         Assert.Equal(UnityConstants.Scenes.MainMenu, SceneManager.GetActiveScene().buildIndex);
+        var player = GameManager.Instance.PlayerProfile; // the win's gold and dollars paid, with no room built before it
+        Assert.True((long)player.GoldCount > 0);
+        Assert.Equal(2, (long)player.DollarCount);
         Assert.Empty(EngineHost.Exceptions);
     }
 
