@@ -1,6 +1,6 @@
 // Scene 3 (MainMenu), the reward panels' part (issue 10): the slide menu's entries, the daily gift, lucky wheel,
-// online gift, achievement, mailbox and reward-video prefabs' content, the daily missions tab of the task panel, and the
-// star chest button.
+// online gift, achievement, mailbox, reward-video and level-up prefabs' content, the daily missions tab of the task
+// panel, and the star chest button.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -23,6 +23,8 @@ public static partial class Scenes
         EngineHost.MakeAsset(() =>
         {
             RewardPopup(Get<RewardVideoPopup>(ui, "Pref_rewardVideoPopup"));
+            // the level-up popup stays on when hidden too: each level-up starts its show on it
+            Get<PopupPlayerLevelInfo>(ui, "Pref_popupPlayerLevelInfo").UiElement.disableWhenHidden = false;
             DailyGift(Get<DailyGiftUICanvas>(ui, "Pref_dailyGiftUICanvas"));
             LuckyWheel(Get<LuckyWheelUICanvas>(ui, "Pref_luckyWheelUI"));
             OnlineGift(Get<OnlineGiftUICanvas>(ui, "Pref_onlineGiftUI"));

@@ -226,5 +226,11 @@ public class RoomTests
         popup.Claimed();
         EngineHost.RunFor(3);
         Assert.Equal(gold + 50, ObscuredPrefs.GetLong(PlayerPrefParams.GOLD_COUNT));
+        Player.DecorationProfile.AddGuestCount(1, 8); // EXP 12: level 3 in the same run, whose reward is 100 gold
+        EngineHost.RunFor(6);
+        Assert.True(popup.UiElement.isVisible);
+        popup.Claimed();
+        EngineHost.RunFor(3);
+        Assert.Equal(gold + 150, ObscuredPrefs.GetLong(PlayerPrefParams.GOLD_COUNT));
     }
 }
