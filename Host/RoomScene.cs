@@ -229,7 +229,7 @@ public static partial class Scenes
     }
 
     /// <summary>The guest collection's list row ("PrefabGuest"): a team card with three guest places (guest0 ...) that
-    /// open the guest's info, and its claim button (btnClaim).</summary>
+    /// fill the guest's info panel and show it, and its claim button (btnClaim).</summary>
     static void GuestpediaRows(GuestpediaUICanvas pedia)
     {
         var list = Get<SuperScrollView.LoopListView2>(pedia, "mLoopListView");
@@ -247,6 +247,7 @@ public static partial class Scenes
                 var bg = Get<Button>(item, "bg");
                 bg.name = "guest" + item.name.Substring("prefabsItems".Length);
                 bg.onClick.AddListener(item.ShowItemInfo);
+                bg.onClick.AddListener(() => MainMenuUIController.Instance.GuestpediaInfoUICanvas.UiElement.Show(false));
             }
             Get<Button>(card, "btnClaim").onClick.AddListener(card.Claim);
             return card.gameObject;
