@@ -45,6 +45,7 @@ public static partial class Scenes
             Many(gift, "giftsAnim", 3);
             Many(gift, "btnTapGift", 3);
             for (int i = 0; i < 3; i++) { int k = i; Get<Button[]>(gift, "btnTapGift")[i].onClick.AddListener(() => gift.TapGift(k)); }
+            p.UiElement.OnInAnimationsStart.AddListener(gift.OnChangeProgress); // the bar moves (and pays) as the panel shows
             var reward = (RewardUI)Own(p, "rewardUI");
             Many(reward, "giftsOpenAnim", 3);
             Many(reward, "Items", 3);

@@ -201,8 +201,7 @@ public class EventTests
         long gold = P.GoldCount;
         h.AddHalloweenSilverProgress(60);
         var ui = MainMenuUIController.Instance.HalloweenDecorUI;
-        ui.UiElement.Show(false);
-        ui.GiftRewardUI.OnChangeProgress();
+        ui.UiElement.Show(false); // its bar moves to the progress and pays the milestone reached
         EngineHost.RunFor(3);
         Assert.Equal(gold + 200, (long)P.GoldCount);
         Assert.Equal(1, PlayerPrefs.GetInt(PlayerPrefParams.HALLOWEEN_REWARD_INDEX + 0));
