@@ -118,6 +118,10 @@ public static partial class Scenes
         }
         Get<Button>(piggy, "buyButton").onClick.AddListener(piggy.OnPurchase);
         Get<Button>(piggy, "btnBuyandClaim").onClick.AddListener(piggy.OnPurchase);
+        // each in the sub-panel it belongs to, which IeShow shows or hides
+        foreach (var (f, panel) in new[] { ("btnBuyandClaim", "specialOfferFirsTimePurchasePanel"), ("priceText", "piggyBankPanel"),
+                     ("rewardDollar", "piggyBankPanel") })
+            Get<Component>(piggy, f).transform.SetParent(Get<UIElement>(piggy, panel).transform, false);
         ShopButton(piggy, "piggyClose", piggy.gameObject.AddComponent<HideOnClick>().Hide);
     }
 
