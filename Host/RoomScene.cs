@@ -49,11 +49,17 @@ public static partial class Scenes
             note.Set(f, d);
         }
         EngineHost.FillBlanks(ui.gameObject);
+        // a panel's content sits inside its UIElement: hidden, its rows and buttons are neither seen nor tapped
+        foreach (var owner in new Component[] { ui.DecorItemSelectionPanel, note })
+        {
+            var panel = Get<UIElement>(owner, "uiPanel").transform;
+            foreach (Transform c in owner.transform) if (c != panel) c.SetParent(panel, false);
+        }
         // the panels and popups of the scene that start hidden
         foreach (var (owner, f) in new (Component, string)[] { (ui, "dontClickPanel"), (ui, "questPanel"), (ui, "notificationStar"),
                      (ui.DecorItemSelectionPanel, "uiPanel"), (ui.PopupNotificationUI, "uiPanel"), (ui.PopupOnlineEventCompletePanel, "uIElement"),
                      (ui.ProgressHoldDecorUI, "uIElement"), (ui.BackToHomeModeUI, "uIElement") })
-            Get<UIElement>(owner, f).isVisible = false;
+            Get<UIElement>(owner, f).startHidden = true;
         var preBattle = Get<UIElement>(ui, "preStartPanel");
         preBattle.elementName = "PreBattlePanel";
         preBattle.elementCategory = "Match3";

@@ -93,7 +93,7 @@ public class RoomTests
         Tap("item2");
         Tap("useButton", 1);
         Assert.Equal(600, (long)Player.GoldCount);
-        Assert.Equal("T_NOTI_titlePopup_Gold", Text("popupNotificationUI/txtTitle"));
+        Assert.Equal("T_NOTI_titlePopup_Gold", Text("popupNotificationUI/uiPanel/txtTitle"));
 
         Tap("item1");
         Tap("useButton", 5);
@@ -123,7 +123,7 @@ public class RoomTests
         Tap("btnTask", 1);
         Tap("doQuest0", 1);
         Assert.Equal(0, (int)Player.StarCount);
-        Assert.Equal("T_NOTI_titlePopup_Star", Text("popupNotificationUI/txtTitle"));
+        Assert.Equal("T_NOTI_titlePopup_Star", Text("popupNotificationUI/uiPanel/txtTitle"));
         Tap("btnConfirm", 1);
         Assert.Contains(Object.FindObjectsOfType<DoozyUI.UIElement>(), e => e.elementName == "PreBattlePanel" && e.isVisible);
     }
