@@ -1,6 +1,6 @@
 // Scene 3 (MainMenu), the reward panels' part (issue 10): the slide menu's entries, the daily gift, lucky wheel,
-// online gift, achievement, mailbox, reward-video and level-up prefabs' content, the daily missions tab of the task
-// panel, and the star chest button.
+// online gift, achievement, mailbox, reward-video, level-up and reward preview prefabs' content, the daily missions tab
+// of the task panel, and the star chest button.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -25,6 +25,9 @@ public static partial class Scenes
             RewardPopup(Get<RewardVideoPopup>(ui, "Pref_rewardVideoPopup"));
             // the level-up popup stays on when hidden too: each level-up starts its show on it
             Get<PopupPlayerLevelInfo>(ui, "Pref_popupPlayerLevelInfo").UiElement.disableWhenHidden = false;
+            var preview = Get<PreviewRewardUI>(ui, "Pref_previewRewardUI"); // a gift box's rewards, a row each
+            Many(preview, "previewItems", 3);
+            EngineHost.FillBlanks(preview.gameObject);
             DailyGift(Get<DailyGiftUICanvas>(ui, "Pref_dailyGiftUICanvas"));
             LuckyWheel(Get<LuckyWheelUICanvas>(ui, "Pref_luckyWheelUI"));
             OnlineGift(Get<OnlineGiftUICanvas>(ui, "Pref_onlineGiftUI"));
