@@ -1,7 +1,7 @@
 // Scene 3 (MainMenu), the room and decor hub: the menu panels, the camera and the room's up/down swipes, the rooms
 // with their decor slots laid out from the room and slot data, the item selection and quest rows, the guests' paths
-// and prefabs, the guest collection's rows, the level-up popup's places; and the effects GameManager's pooler holds
-// from scene 1 on.
+// and prefabs, the guest collection's rows, the level-up popup's places, the video decor popup's buttons; and the
+// effects GameManager's pooler holds from scene 1 on.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -31,6 +31,14 @@ public static partial class Scenes
         var guestShow = Get<GuestBeginShow>(ui, "Pref_guestBeginShow"); // its intro is localized into the typed text
         Get<Polyglot.LocalizedTextMeshProUGUI>(guestShow, "textLocal").Set("text", Get<TMPro.TextMeshProUGUI>(guestShow, "textInfo"));
         GuestpediaRows(Get<GuestpediaUICanvas>(ui, "Pref_guestpediaUICanvas"));
+        var video = Get<DecorPopupUI>(ui, "Pref_decorPopupUI"); // the video decor's offer: its buttons
+        EngineHost.MakeAsset(() =>
+        {
+            TapTarget(video, "btnYes", video.ClickBtnYes, "btnYes");
+            TapTarget(video, "btnWatchVideo", video.ClickBtnWathVideo, "btnWatchVideo");
+            TapTarget(video, "close", video.ClickBtnClose, "decorPopupClose");
+            return 0;
+        });
         foreach (var f in new[] { "decorItemSelectionUI", "rightMainUI", "bottomMainUI", "progressHoldDecorUI", "questPanelUI", "taskPanelUI",
                      "playerHudPanel", "popupOnlineEventCompletePanel", "popupNotificationUI", "backToHomeDecorUI" })
             Own(ui, f);
