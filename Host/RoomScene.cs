@@ -1,6 +1,7 @@
 // Scene 3 (MainMenu), the room and decor hub: the menu panels, the camera and the room's up/down swipes, the rooms
 // with their decor slots laid out from the room and slot data, the item selection and quest rows, the guests' paths
-// and prefabs, the guest collection's rows, the level-up popup's places, and the decor effects the slots spawn.
+// and prefabs, the guest collection's rows, the level-up popup's places, the video decor popup's buttons; and the
+// effects GameManager's pooler holds from scene 1 on.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -30,6 +31,14 @@ public static partial class Scenes
         var guestShow = Get<GuestBeginShow>(ui, "Pref_guestBeginShow"); // its intro is localized into the typed text
         Get<Polyglot.LocalizedTextMeshProUGUI>(guestShow, "textLocal").Set("text", Get<TMPro.TextMeshProUGUI>(guestShow, "textInfo"));
         GuestpediaRows(Get<GuestpediaUICanvas>(ui, "Pref_guestpediaUICanvas"));
+        var video = Get<DecorPopupUI>(ui, "Pref_decorPopupUI"); // the video decor's offer: its buttons
+        EngineHost.MakeAsset(() =>
+        {
+            TapTarget(video, "btnYes", video.ClickBtnYes, "btnYes");
+            TapTarget(video, "btnWatchVideo", video.ClickBtnWathVideo, "btnWatchVideo");
+            TapTarget(video, "close", video.ClickBtnClose, "decorPopupClose");
+            return 0;
+        });
         foreach (var f in new[] { "decorItemSelectionUI", "rightMainUI", "bottomMainUI", "progressHoldDecorUI", "questPanelUI", "taskPanelUI",
                      "playerHudPanel", "popupOnlineEventCompletePanel", "popupNotificationUI", "backToHomeDecorUI" })
             Own(ui, f);
@@ -48,11 +57,17 @@ public static partial class Scenes
             note.Set(f, d);
         }
         EngineHost.FillBlanks(ui.gameObject);
+        // a panel's content sits inside its UIElement: hidden, its rows and buttons are neither seen nor tapped
+        foreach (var owner in new Component[] { ui.DecorItemSelectionPanel, note })
+        {
+            var panel = Get<UIElement>(owner, "uiPanel").transform;
+            foreach (Transform c in owner.transform) if (c != panel) c.SetParent(panel, false);
+        }
         // the panels and popups of the scene that start hidden
         foreach (var (owner, f) in new (Component, string)[] { (ui, "dontClickPanel"), (ui, "questPanel"), (ui, "notificationStar"),
                      (ui.DecorItemSelectionPanel, "uiPanel"), (ui.PopupNotificationUI, "uiPanel"), (ui.PopupOnlineEventCompletePanel, "uIElement"),
                      (ui.ProgressHoldDecorUI, "uIElement"), (ui.BackToHomeModeUI, "uIElement") })
-            Get<UIElement>(owner, f).isVisible = false;
+            Get<UIElement>(owner, f).startHidden = true;
         var preBattle = Get<UIElement>(ui, "preStartPanel");
         preBattle.elementName = "PreBattlePanel";
         preBattle.elementCategory = "Match3";
@@ -74,7 +89,6 @@ public static partial class Scenes
         var decor = Add<DecorationController>("DecorationController").Set("cameraController", cam);
         Own(decor, "pointerHandDecor");
         EngineHost.FillBlanks(decor.gameObject);
-        HubPooler(GameManager.Instance.Pooler);
         var input = Add<DecorInputController>("DecorInputController").Set("cameraController", cam);
         input.DecorCamera = input.UiCamera = Camera.main;
         input.MinimumAge = 1f;
@@ -229,7 +243,7 @@ public static partial class Scenes
     }
 
     /// <summary>The guest collection's list row ("PrefabGuest"): a team card with three guest places (guest0 ...) that
-    /// open the guest's info, and its claim button (btnClaim).</summary>
+    /// fill the guest's info panel and show it, and its claim button (btnClaim).</summary>
     static void GuestpediaRows(GuestpediaUICanvas pedia)
     {
         var list = Get<SuperScrollView.LoopListView2>(pedia, "mLoopListView");
@@ -247,6 +261,7 @@ public static partial class Scenes
                 var bg = Get<Button>(item, "bg");
                 bg.name = "guest" + item.name.Substring("prefabsItems".Length);
                 bg.onClick.AddListener(item.ShowItemInfo);
+                bg.onClick.AddListener(() => MainMenuUIController.Instance.GuestpediaInfoUICanvas.UiElement.Show(false));
             }
             Get<Button>(card, "btnClaim").onClick.AddListener(card.Claim);
             return card.gameObject;
@@ -292,8 +307,9 @@ public static partial class Scenes
         }
     }
 
-    /// <summary>The shared pooler (an asset the game fills in the editor) gets what the hub spawns, where it has none:
-    /// every effect (decor smoke, finish blink, firework, star and gold flights), the build timer and the worker.</summary>
+    /// <summary>The persistent GameManager's pooler (an asset the game fills in the editor), filled in scene 1 with what
+    /// the scenes spawn from it: every effect (decor smoke, finish blink, firework, star and gold flights, the HUD
+    /// bursts), the build timer and the worker.</summary>
     static void HubPooler(ObjectPooler pooler)
     {
         GameObject Make<T>(string name, Action<T> init = null) where T : Component => EngineHost.MakeAsset(() =>

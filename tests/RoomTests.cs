@@ -93,7 +93,7 @@ public class RoomTests
         Tap("item2");
         Tap("useButton", 1);
         Assert.Equal(600, (long)Player.GoldCount);
-        Assert.Equal("Not enough gold", Text("popupNotificationUI/txtTitle"));
+        Assert.Equal("Not enough gold", Text("popupNotificationUI/uiPanel/txtTitle"));
 
         Tap("item1");
         Tap("useButton", 5);
@@ -123,7 +123,7 @@ public class RoomTests
         Tap("btnTask", 1);
         Tap("doQuest0", 1);
         Assert.Equal(0, (int)Player.StarCount);
-        Assert.Equal("Not enough stars", Text("popupNotificationUI/txtTitle"));
+        Assert.Equal("Not enough stars", Text("popupNotificationUI/uiPanel/txtTitle"));
         Tap("btnConfirm", 1);
         Assert.Contains(Object.FindObjectsOfType<DoozyUI.UIElement>(), e => e.elementName == "PreBattlePanel" && e.isVisible);
     }
@@ -226,5 +226,11 @@ public class RoomTests
         popup.Claimed();
         EngineHost.RunFor(3);
         Assert.Equal(gold + 50, ObscuredPrefs.GetLong(PlayerPrefParams.GOLD_COUNT));
+        Player.DecorationProfile.AddGuestCount(1, 8); // EXP 12: level 3 in the same run, whose reward is 100 gold
+        EngineHost.RunFor(6);
+        Assert.True(popup.UiElement.isVisible);
+        popup.Claimed();
+        EngineHost.RunFor(3);
+        Assert.Equal(gold + 150, ObscuredPrefs.GetLong(PlayerPrefParams.GOLD_COUNT));
     }
 }
