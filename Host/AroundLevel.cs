@@ -67,6 +67,7 @@ public static partial class Scenes
         offer.Set("arrSprite", Array.ConvertAll(new[] { "rocket", "bomb", "rainbow" }, n => Art<Sprite>("random_booster_" + n)));
         Around<Button>(offer, "buyBoosterByDollar").onClick.AddListener(offer.BuyBoosterByDollar);
         Around<Button>(offer, "buyBoosterByVideo").onClick.AddListener(offer.BuyBoosterByWatchingVideo);
+        Around<Button>(offer, "randomBoosterClose").onClick.AddListener(offer.Close); // no thanks: the level without one
     }
 
     static void AroundBattle(BattleUIController battle)
@@ -75,6 +76,7 @@ public static partial class Scenes
         PreBattle(pre, pre.UiElement);
         // The offer in this scene too: a lost level's Retry plays through the pre-level panel.
         var offer = Add<RandomBoosterPanelUI>("RandomBoosterPanel", battle.transform);
+        offer.Set("uIElement", offer.gameObject.AddComponent<UIElement>()); // on its own object, as the room's prefab has it
         EngineHost.FillBlanks(offer.gameObject);
         RandomBooster(offer);
         // The three default boosters: toggles of one group, their quantities from the profile.
@@ -104,7 +106,9 @@ public static partial class Scenes
         AroundNamed(end.UiElement, "PreEndPanel");
         Around<Button>(end, "btnMoreMoves").onClick.AddListener(end.AddMoreMoveByDollar);
         Around<Button>(end, "btnMovesByVideo").onClick.AddListener(end.AddMoveByWatchVideo);
-        Around<Button>(end, "btnGiveUp").onClick.AddListener(end.GoToGameOver);
+        var giveUp = Around<Button>(end, "btnGiveUp").onClick; // the scene's button also hides the offer
+        giveUp.AddListener(end.GoToGameOver);
+        giveUp.AddListener(() => end.UiElement.Hide());
 
         // Pause: the settings panel and its quit dialog (an element instantiated by the controller).
         var settings = Add<BattleSettingPanel>("BattleSettingPanel", battle.transform);

@@ -23,7 +23,8 @@ public static class Match3Scene
         var gc = New<GameController>("GameController")
             .Set("match3Config", (Match3Config)EngineHost.LoadAsset("config/Match3 Configuration", typeof(Match3Config)))
             .Set("pooler", Pooler());
-        var ui = New<BattleUIController>("UIController");
+        var ui = New<BattleUIController>("UIController")
+            .Set("notEnoughResoucePanelPrefab", EngineHost.MakeAsset(() => Scenes.NotificationPopup(new GameObject("NotEnoughResoucePanel").AddComponent<PopupNotificationUI>())));
         Wire(ui, 2);
         var info = Scenes.Get<LevelInfoPanelUI>(ui, "levelInfoIUPanel");
         var lose = Child(ui, "loseBattlePanel", typeof(LoseBattlePanel), 1);
@@ -37,7 +38,9 @@ public static class Match3Scene
         Scenes.Get<WinBattlePanel>(ui, "winBattlePanel").Set("congratSentences", new[] { Art("congrat_great"), Art("congrat_excellent") }).Set("txtMatch", Enumerable.Range(0, 10).Select(i => Text(ui.transform, "txtMatch" + i)).ToArray());
         gc.Set("targetController", info);
         EngineHost.FillBlanks(ui.gameObject);
-        WinGifts(Scenes.Get<WinBattlePanel>(ui, "winBattlePanel"));
+        var win = Scenes.Get<WinBattlePanel>(ui, "winBattlePanel");
+        Scenes.Get<UIElement>(win, "uiElement").OnInAnimationsFinish.AddListener(win.OnShown);
+        WinGifts(win);
         Scenes.Get<TextMeshProUGUI>(lose, "levelTxt").text = "Level {0}";
         EngineHost.FillBlanks(gc.gameObject);
         var score = New<ScoreBoard>("ScoreBoard");

@@ -49,23 +49,12 @@ public static partial class Scenes
         Many(ui.PlayerHudPanel, "showPos", 5);
         ItemSelection(ui.DecorItemSelectionPanel);
         QuestRows(ui.QuestPanelUI);
-        var note = ui.PopupNotificationUI;
-        foreach (var f in new[] { "titlePopup", "contentPopup", "buttonTextDict" })
-        {
-            var d = new Dictionary<NotificationPopup, string>();
-            foreach (NotificationPopup k in Enum.GetValues(typeof(NotificationPopup))) d[k] = $"T_NOTI_{f}_{k}";
-            note.Set(f, d);
-        }
+        NotificationPopup(ui.PopupNotificationUI);
         EngineHost.FillBlanks(ui.gameObject);
-        // a panel's content sits inside its UIElement: hidden, its rows and buttons are neither seen nor tapped
-        foreach (var owner in new Component[] { ui.DecorItemSelectionPanel, note })
-        {
-            var panel = Get<UIElement>(owner, "uiPanel").transform;
-            foreach (Transform c in owner.transform) if (c != panel) c.SetParent(panel, false);
-        }
+        InsidePanel(ui.DecorItemSelectionPanel);
         // the panels and popups of the scene that start hidden
         foreach (var (owner, f) in new (Component, string)[] { (ui, "dontClickPanel"), (ui, "questPanel"), (ui, "notificationStar"),
-                     (ui.DecorItemSelectionPanel, "uiPanel"), (ui.PopupNotificationUI, "uiPanel"), (ui.PopupOnlineEventCompletePanel, "uIElement"),
+                     (ui.DecorItemSelectionPanel, "uiPanel"), (ui.PopupOnlineEventCompletePanel, "uIElement"),
                      (ui.ProgressHoldDecorUI, "uIElement"), (ui.BackToHomeModeUI, "uIElement") })
             Get<UIElement>(owner, f).startHidden = true;
         var preBattle = Get<UIElement>(ui, "preStartPanel");
@@ -142,6 +131,29 @@ public static partial class Scenes
         }
         go.AddComponent<GuestEffectUIPanel>().Set("displayedItemMax", 3).Set("effectRewardItemList", rows).Set("itemUIPrefab", rows[0]);
         EngineHost.FillBlanks(go);
+    }
+
+    /// <summary>The not-enough-resources popup (room and match-3 alike): its text keys by kind, its blanks, its content
+    /// inside its UIElement, hidden until shown.</summary>
+    internal static PopupNotificationUI NotificationPopup(PopupNotificationUI note)
+    {
+        foreach (var f in new[] { "titlePopup", "contentPopup", "buttonTextDict" })
+        {
+            var d = new Dictionary<NotificationPopup, string>();
+            foreach (NotificationPopup k in Enum.GetValues(typeof(NotificationPopup))) d[k] = $"T_NOTI_{f}_{k}";
+            note.Set(f, d);
+        }
+        EngineHost.FillBlanks(note.gameObject);
+        InsidePanel(note);
+        Get<UIElement>(note, "uiPanel").startHidden = true;
+        return note;
+    }
+
+    /// <summary>A panel's content sits inside its UIElement: hidden, its rows and buttons are neither seen nor tapped.</summary>
+    static void InsidePanel(Component owner)
+    {
+        var panel = Get<UIElement>(owner, "uiPanel").transform;
+        foreach (Transform c in owner.transform) if (c != panel) c.SetParent(panel, false);
     }
 
     /// <summary>A room's guest walks: an entrance on the left, an exit on the right, and a 3 by 2 grid of path nodes.</summary>

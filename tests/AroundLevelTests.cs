@@ -13,14 +13,14 @@ using Xunit;
 // J06/J07/J08/J11/J12: around a level, through scenes 3 and 4 as the Host builds them (Host/AroundLevel.cs).
 public class AroundLevelTests
 {
-    /// <summary>A player past the room tutorial, level 2 next, with the given lives and dollars, in the room.</summary>
-    static PlayerProfile Room(int lives = 5, int dollars = 12)
+    /// <summary>A player past the room tutorial, level 2 (or the next given) next, with the given lives and dollars, in the room.</summary>
+    static PlayerProfile Room(int lives = 5, int dollars = 12, int level = 1)
     {
         Kit.Fresh();
         ObscuredPrefs.SetBool(PlayerPrefParams.IS_TUTORIAL_COMPLETE, true);
         ObscuredPrefs.SetString(PlayerPrefParams.PLAYER_PREF_LAST_LOGIN_TIME, "1700000000"); // a returning player
         ObscuredPrefs.SetInt(PlayerPrefParams.STAR_COUNT, 3);
-        ObscuredPrefs.SetInt("match3Level", 1);
+        ObscuredPrefs.SetInt("match3Level", level);
         ObscuredPrefs.SetInt("lives", lives);
         ObscuredPrefs.SetLong("dollar", dollars);
         ObscuredPrefs.SetInt("boosters_gift1", 1);
@@ -122,6 +122,26 @@ public class AroundLevelTests
         Assert.Equal(5, (int)GameController.Instance.Moves);
         Assert.Equal(7L, (long)p.DollarCount);
         Assert.Equal(GameState.WaitingUser, (GameState)GameController.Instance.GameFsm.GetCurrentState());
+    }
+
+    [Fact]
+    public void OutOfMovesAVideoGivesFiveMovesForNoDollarsAndAnotherDoublesTheWinsGold()
+    {
+        var p = Room(level: 7);
+        var gc = Level(p);
+        OutOfMoves().AddMoveByWatchVideo();
+        EngineHost.RunFor(1);
+        Assert.Equal(5, (int)gc.Moves);
+        Assert.Equal(12L, (long)p.DollarCount);
+        Kit.Win();
+        int bonus = gc.BonusGold;
+        var win = UnityEngine.Object.FindObjectOfType<WinBattlePanel>();
+        win.OnXGoldClicked();
+        EngineHost.RunFor(2);
+        win.BtnContinueClick();
+        EngineHost.RunFor(10);
+        Assert.Equal(2 * bonus, (long)p.GoldCount);
+        Assert.Equal(2, (int)p.WatchedVideos);
     }
 
     [Fact]

@@ -49,14 +49,15 @@ public class RewardTests
         Boot();
         Assert.Equal(new byte[] { 1, 0, 0, 0, 0 }, Player.PlayerDayStatusList);
         Assert.True(Tap("DailyCollect", 2));
-        Object.FindObjectOfType<RewardVideoPopup>().OnWatchVideoReward(); // no video: the prize stays single
+        Assert.True(Tap("RewardX2", 2)); // a video doubles the prize once; its button goes
+        Assert.False(Tap("RewardX2"));
         Assert.True(Tap("RewardCollect", 3));
-        Assert.Equal(100, (long)Player.GoldCount);
+        Assert.Equal(200, (long)Player.GoldCount);
         Assert.Equal(new byte[] { 2, 0, 0, 0, 0 }, Player.PlayerDayStatusList);
 
         Open("BtnDailyGift");
         Tap("DailyCollect", 3);
-        Assert.Equal(100, (long)Player.GoldCount);
+        Assert.Equal(200, (long)Player.GoldCount);
 
         UnbiasedTime.Advance(System.TimeSpan.FromDays(1));
         EngineHost.Pause(true); // saving on pause re-checks the login day

@@ -88,7 +88,7 @@ public class ShopTests
     [InlineData(ShopItemType.RainbowBomb, MoneyType.Dollar, 9, 0, false)]
     [InlineData(ShopItemType.Rainbow, MoneyType.Gold, 0, 300, true)]        // 2 for 300 gold
     [InlineData(ShopItemType.Rainbow, MoneyType.Gold, 50, 299, false)]
-    [InlineData(ShopItemType.TwoBomb, MoneyType.Video, 50, 500, false)]     // no video is ever ready
+    [InlineData(ShopItemType.TwoBomb, MoneyType.Video, 50, 500, true)]      // a video plays to its end
     public void AFastPurchaseBuysWithEnoughMoneyAndOtherwiseShowsTheNotEnoughPopup(ShopItemType item, MoneyType money, long dollars, int gold, bool bought)
     {
         Boot(dollars, gold);

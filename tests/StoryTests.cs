@@ -118,7 +118,7 @@ public class StoryTests
     }
 
     [Fact]
-    public void SettingsToggleMusicAndSoundRateAndFacebookIsRefusedWithoutReward()
+    public void SettingsToggleMusicAndSoundRateAndTheFacebookLoginPaysOnce()
     {
         Returning(true);
         Boot();
@@ -133,12 +133,36 @@ public class StoryTests
         Press("btnRateApp");
         Assert.True(StoreReview.CanRequestRating());
         Press("btnLogin", 1);
+        Press("bgReward", 3);
+        Assert.True(Profile.IsLoginFacebook);
+        Assert.Equal(dollars + GameManager.Instance.gameConfig.LoginFacebookDollar, (long)Profile.DollarCount);
+        Assert.Equal("Log out", Live<TextMeshProUGUI>("textLogin").text);
+    }
+
+    [Fact]
+    public void FacebookShareAndLikePayOnceALoginAgainPaysNothingAndTheAccountNamesThePlayer()
+    {
+        Returning(true);
+        Boot();
+        Object.FindObjectOfType<SlideMenuRightPanel>().ShowSetting();
+        EngineHost.RunFor(1);
+        Press("btnShareFb", 1); // signed out: the share signs in first
+        Press("bgReward", 3);
+        long dollars = Profile.DollarCount;
         Press("btnShareFb", 1);
+        Press("bgReward", 3);
         Press("btnLikeFanPage", 3);
-        Assert.False(Profile.IsLoginFacebook || Profile.IsShareFacebook || Profile.IsLikeFanpage);
+        Press("bgReward", 3);
+        Assert.True(Profile.IsShareFacebook && Profile.IsLikeFanpage);
+        Assert.Equal(dollars + 2 * GameManager.Instance.gameConfig.ShareLikeFacebookDollar, (long)Profile.DollarCount);
+        Press("btnShareFb", 1);
+        Press("btnLogin", 1); // out
+        Press("btnLogin", 1); // in again
         Assert.False(GameObject.Find("bgReward"));
-        Assert.Equal(dollars, (long)Profile.DollarCount);
-        Assert.Equal("Log in", Live<TextMeshProUGUI>("textLogin").text);
+        Assert.Equal(dollars + 2 * GameManager.Instance.gameConfig.ShareLikeFacebookDollar, (long)Profile.DollarCount);
+
+        Kit.Relaunch(); // still signed in
+        Assert.Equal(System.Environment.UserName, (string)Profile.PlayerName);
     }
 
     [Fact]

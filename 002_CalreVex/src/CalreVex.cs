@@ -211,11 +211,11 @@ public class PopupFastPurchase : BaseUI
 			}
 			break;
 		case MoneyType.Video:
-			// The video path leaves success false, so the not-enough-resource flow below runs
-			// right after the ad is requested. The reward itself arrives only through the
-			// RewardedAdCompleted handler.
+			// The popup stays shown, its ad handlers attached, until the ad completes or is
+			// skipped; both hide it. The reward arrives only through the RewardedAdCompleted
+			// handler.
 			Advertising.ShowRewardedAd();
-			break;
+			return;
 		}
 		uIElement.Hide(false);
 		if (!success)

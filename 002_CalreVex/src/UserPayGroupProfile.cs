@@ -140,9 +140,16 @@ public class UserPayGroupProfile
         }
     }
 
+    /// <summary>
+    /// A watched video makes a free user a video user, and starts a video user's three days again;
+    /// paid and start users keep their group.
+    /// </summary>
     public void SetVideoUserGroupRuntime()
     {
-
+        if ((int)userPayGroupType == (int)UserPayGroup.FreeUser || (int)userPayGroupType == (int)UserPayGroup.VideoUser)
+        {
+            SetDataUserGroup(UserPayGroup.VideoUser);
+        }
     }
 
     private int GetDollar(int itemId, int quantity)

@@ -1,7 +1,10 @@
-// Stand-in for the Facebook SDK (Facebook.Unity): there is no Facebook here, so nobody is ever signed in; a login
-// answers through its callback with an error.
+// Stand-in for the Facebook SDK (Facebook.Unity): there is no Facebook here. A login signs in one local account, the
+// device user (Environment.UserName is its id and name), and lasts over a restart (kept in PlayerPrefs) until LogOut;
+// the graph API answers that account's id and name, and its picture as a blank placeholder; a share succeeds while
+// signed in.
 using System;
 using System.Collections.Generic;
+using UnityEngine;
 
 namespace Facebook.Unity
 {
@@ -21,16 +24,23 @@ namespace Facebook.Unity
     public interface IGraphResult : IResult
     {
         IDictionary<string, object> ResultDictionary { get; }
-        UnityEngine.Texture2D Texture { get; }
+        Texture2D Texture { get; }
     }
 
     public enum HttpMethod { GET, POST, DELETE }
 
     public static class FB
     {
+        // The sign-in lasts over a restart, as the SDK keeps its access token.
+        private const string SignedInKey = "FB_SIGNED_IN";
+
+        static FB() { EngineHost.OnReset += () => IsInitialized = false; } // a new launch initializes again
+
         public static bool IsInitialized { get; private set; }
 
-        public static bool IsLoggedIn => false;
+        public static bool IsLoggedIn => PlayerPrefs.GetInt(SignedInKey, 0) == 1;
+
+        private static string UserName => Environment.UserName;
 
         public static void Init(Action onInitComplete = null)
         {
@@ -38,24 +48,43 @@ namespace Facebook.Unity
             onInitComplete?.Invoke();
         }
 
-        public static void LogInWithReadPermissions(IEnumerable<string> permissions = null, FacebookDelegate<ILoginResult> callback = null) =>
-            callback?.Invoke(new NotSignedIn());
+        public static void LogInWithReadPermissions(IEnumerable<string> permissions = null, FacebookDelegate<ILoginResult> callback = null)
+        {
+            PlayerPrefs.SetInt(SignedInKey, 1);
+            PlayerPrefs.Save();
+            callback?.Invoke(new Result(null, "{\"user_id\":\"" + UserName + "\"}"));
+        }
 
-        public static void LogOut() { }
+        public static void LogOut()
+        {
+            PlayerPrefs.DeleteKey(SignedInKey);
+            PlayerPrefs.Save();
+        }
 
-        public static void API(string query, HttpMethod method, FacebookDelegate<IGraphResult> callback = null) =>
-            callback?.Invoke(new NotSignedIn());
+        /// <summary>The signed-in account's id and name ("/me?fields=id,name") or its picture, a blank placeholder
+        /// ("/me/picture…").</summary>
+        public static void API(string query, HttpMethod method, FacebookDelegate<IGraphResult> callback = null)
+        {
+            if (!IsLoggedIn) callback?.Invoke(new Result(NotSignedIn));
+            else if (query.StartsWith("/me/picture")) callback?.Invoke(new Result(null, "") { Texture = new Texture2D(128, 128) { name = "picture" } });
+            else if (query.StartsWith("/me")) callback?.Invoke(new Result(null, "") { ResultDictionary = new Dictionary<string, object> { ["id"] = UserName, ["name"] = UserName } });
+            else callback?.Invoke(new Result("Unsupported query: " + query));
+        }
 
         public static void ShareLink(Uri contentURL, string contentTitle = "", string contentDescription = "", Uri photoURL = null,
-            FacebookDelegate<IShareResult> callback = null) => callback?.Invoke(new NotSignedIn());
+            FacebookDelegate<IShareResult> callback = null) =>
+            callback?.Invoke(IsLoggedIn ? new Result(null, "{\"postId\":\"" + contentURL + "\"}") : new Result(NotSignedIn));
 
-        private sealed class NotSignedIn : ILoginResult, IShareResult, IGraphResult
+        private const string NotSignedIn = "Facebook: not signed in.";
+
+        private sealed class Result : ILoginResult, IShareResult, IGraphResult
         {
-            public IDictionary<string, object> ResultDictionary => null;
-            public UnityEngine.Texture2D Texture => null;
-            public string Error => "Facebook is not available: not signed in.";
+            public Result(string error, string raw = "") { Error = error; RawResult = raw; }
+            public IDictionary<string, object> ResultDictionary { get; set; }
+            public Texture2D Texture { get; set; }
+            public string Error { get; }
             public bool Cancelled => false;
-            public string RawResult => "";
+            public string RawResult { get; }
         }
     }
 }

@@ -68,6 +68,9 @@ namespace UnityEngine
         /// <summary>Raised once per frame after Update, with the scaled deltaTime.</summary>
         public static event Action<float> OnFrame;
 
+        /// <summary>Raised by Reset, for stand-ins that keep a launch's state outside the engine (a new process has none).</summary>
+        public static event Action OnReset;
+
         /// <summary>Exceptions thrown by game callbacks that the player loop caught and reported (as Unity logs them).</summary>
         public static readonly List<Exception> Exceptions = new List<Exception>();
 
@@ -314,6 +317,7 @@ namespace UnityEngine
             Time.Reset();
             PlayerPrefs.Unload();
             Debug.unityLogger.logEnabled = true;
+            OnReset?.Invoke();
         }
 
         // ---- object life cycle ----
