@@ -1,7 +1,7 @@
 // Scene 3 (MainMenu), the room and decor hub: the menu panels, the camera and the room's up/down swipes, the rooms
 // with their decor slots laid out from the room and slot data, the item selection and quest rows, the guests' paths
-// and prefabs, the guest collection's rows, the level-up popup's places, the video decor popup's buttons; and the
-// effects GameManager's pooler holds from scene 1 on.
+// and prefabs, the guest collection's rows, the level-up popup's places, the video decor popup's buttons, the guest
+// info panel's close; and the effects GameManager's pooler holds from scene 1 on.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -37,6 +37,8 @@ public static partial class Scenes
             TapTarget(video, "btnYes", video.ClickBtnYes, "btnYes");
             TapTarget(video, "btnWatchVideo", video.ClickBtnWathVideo, "btnWatchVideo");
             TapTarget(video, "close", video.ClickBtnClose, "decorPopupClose");
+            var guestInfo = Get<GuestpediaInfoUICanvas>(ui, "Pref_guestpediaInfoUICanvas"); // a guest's info panel: its close
+            TapTarget(guestInfo, "close", BackAction(guestInfo), "guestInfoClose");
             return 0;
         });
         foreach (var f in new[] { "decorItemSelectionUI", "rightMainUI", "bottomMainUI", "progressHoldDecorUI", "questPanelUI", "taskPanelUI",
