@@ -245,7 +245,8 @@ public static partial class Scenes
     }
 
     /// <summary>The guest collection's list row ("PrefabGuest"): a team card with three guest places (guest0 ...) that
-    /// fill the guest's info panel and show it, and its claim button (btnClaim).</summary>
+    /// fill the guest's info panel and show it, not interactable until SetInfo fills them, and its claim button
+    /// (btnClaim).</summary>
     static void GuestpediaRows(GuestpediaUICanvas pedia)
     {
         var list = Get<SuperScrollView.LoopListView2>(pedia, "mLoopListView");
@@ -262,6 +263,7 @@ public static partial class Scenes
                 EngineHost.FillBlanks(item.gameObject);
                 var bg = Get<Button>(item, "bg");
                 bg.name = "guest" + item.name.Substring("prefabsItems".Length);
+                bg.interactable = false; // a place SetInfo never fills (the team has fewer guests) can't be tapped
                 bg.onClick.AddListener(item.ShowItemInfo);
                 bg.onClick.AddListener(() => MainMenuUIController.Instance.GuestpediaInfoUICanvas.UiElement.Show(false));
             }
