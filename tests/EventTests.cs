@@ -128,20 +128,20 @@ public class EventTests
         Assert.True(ev.OnlineEventIsRunning);
         Assert.Equal(OnlineEventType.FireworkShow, ev.OnlineEventType);
         var bots = ev.BotLogicProfile.BotListLogicProfile;
-        Assert.Equal(10, bots.Count);
-        Assert.Equal(10, bots[9].InitPlace);
+        Assert.Equal(30, bots.Count);
+        Assert.Equal(30, bots[29].InitPlace);
         var names = GameManager.Instance.BotFixNameInfoData.botFixNameInfos.Select(n => n.BotName)
             .Concat(GameManager.Instance.BotCombineNameInfoData.botCombineNameInfos.Select(n => n.Prefix + " " + n.Suffix));
-        Assert.All(bots.Take(9), b => Assert.Contains(b.Name, names));
-        Assert.Equal(30, bots[4].CurrentPoint); // a day-by-day bot: day 1 of 3 towards its end rank 90
+        Assert.All(bots.Take(29), b => Assert.Contains(b.Name, names));
+        Assert.Equal(30, bots[10].CurrentPoint); // a day-by-day bot: day 1 of 3 towards its end rank 90
 
         ev.AddNumberRocketInBattles(200);
         ev.AddWinBattleEvent();
         Assert.Equal(200, ev.NumberRocketInBattles);
-        Assert.Equal(200, bots[9].CurrentPoint);
+        Assert.Equal(200, bots[29].CurrentPoint);
         int bot1 = bots[0].CurrentPoint;
         Away(TimeSpan.FromDays(1));
-        Assert.Equal(60, bots[4].CurrentPoint);
+        Assert.Equal(60, bots[10].CurrentPoint);
         Assert.True(bots[0].CurrentPoint > bot1); // its two-hour step came due while away
 
         Open(monday.AddDays(3), reopen: true);
@@ -167,10 +167,10 @@ public class EventTests
 
         Open(reopen: true);
         var after = P.OnlineEventsProfile.BotLogicProfile.BotListLogicProfile;
-        Assert.Equal(before.Select(b => b.Name).Take(9), after.Select(b => b.Name).Take(9));
-        Assert.Equal(7, after[9].CurrentPoint);
-        Assert.Equal(10, after[9].InitPlace);
-        for (int i = 4; i < 9; i++) Assert.Equal(before[i].CurrentPoint, after[i].CurrentPoint);
+        Assert.Equal(before.Select(b => b.Name).Take(29), after.Select(b => b.Name).Take(29));
+        Assert.Equal(7, after[29].CurrentPoint);
+        Assert.Equal(30, after[29].InitPlace);
+        for (int i = 10; i < 29; i++) Assert.Equal(before[i].CurrentPoint, after[i].CurrentPoint);
     }
 
     [Fact]
@@ -283,26 +283,29 @@ public class EventTests
     }
 
     [Fact]
-    public void TheLeaguesFifthPlaceGoesUpAndIsPaidTheFourthToTenthPlacePrize()
+    public void TheLeagues10thPlaceGoesUpAndIsPaidThe27thStaysThe28thGoesDownOverThreeWeeks()
     {
         var monday = Next(UnbiasedTime.Instance.Now(), d => d.DayOfWeek == DayOfWeek.Monday);
         Open(monday);
-        P.OnlineEventsProfile.AddNumberRocketInBattles(62);
-        P.OnlineEventsProfile.AddWinBattleEvent();
-        var bots = P.OnlineEventsProfile.BotLogicProfile.BotListLogicProfile;
-        int[] points = { 72, 66, 51, 40, 90, 75, 60, 45, 30 }; // four bots ahead of the player's 62
-        for (int i = 0; i < points.Length; i++)
-        {
-            bots[i].CurrentPoint = points[i];
-            bots[i].SaveBotLeagueData();
-        }
         var prize = P.OnlineEventsProfile.OnlineEventDataScripable.fireworkShowInfos[0].FourToTenPlaceReward;
         long gold = P.GoldCount;
+        foreach (var (week, ahead, league) in new[] { (0, 9, 2), (1, 26, 2), (2, 27, 1) }) // league 1, then league 2 twice
+        {
+            if (week > 0) Open(monday.AddDays(7 * week), reopen: true);
+            P.OnlineEventsProfile.AddNumberRocketInBattles(40);
+            P.OnlineEventsProfile.AddWinBattleEvent();
+            var bots = P.OnlineEventsProfile.BotLogicProfile.BotListLogicProfile;
+            Assert.Equal(30, bots.Count);
+            for (int i = 0; i < 29; i++) // `ahead` of the 29 bots above the player's 40, the others below
+            {
+                bots[i].CurrentPoint = i < ahead ? 41 + i : i - ahead;
+                bots[i].SaveBotLeagueData();
+            }
 
-        Open(monday.AddDays(3), reopen: true);
-        Assert.Equal(4, P.OnlineEventsProfile.TopOnlineEvent);
-        Assert.Equal(gold + prize.Where(r => r.Key == (int)RewardType.Gold).Sum(r => r.Value), (long)P.GoldCount);
-        Assert.Equal(2, PlayerPrefs.GetInt("FireworkShow"));
+            Open(monday.AddDays(7 * week + 3), reopen: true);
+            Assert.Equal(league, PlayerPrefs.GetInt("FireworkShow"));
+            Assert.Equal(gold + prize.Where(r => r.Key == (int)RewardType.Gold).Sum(r => r.Value), (long)P.GoldCount);
+        }
     }
 
     [Fact]
