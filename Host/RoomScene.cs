@@ -1,7 +1,7 @@
 // Scene 3 (MainMenu), the room and decor hub: the menu panels, the camera and the room's up/down swipes, the rooms
 // with their decor slots laid out from the room and slot data, the item selection and quest rows, the guests' paths
-// and prefabs, the guest collection's rows, the level-up popup's places, the video decor popup's buttons; and the
-// effects GameManager's pooler holds from scene 1 on.
+// and prefabs, the guest collection's rows, the level-up popup's places, the video decor popup's buttons, the guest
+// info panel's close; and the effects GameManager's pooler holds from scene 1 on.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -37,6 +37,8 @@ public static partial class Scenes
             TapTarget(video, "btnYes", video.ClickBtnYes, "btnYes");
             TapTarget(video, "btnWatchVideo", video.ClickBtnWathVideo, "btnWatchVideo");
             TapTarget(video, "close", video.ClickBtnClose, "decorPopupClose");
+            var guestInfo = Get<GuestpediaInfoUICanvas>(ui, "Pref_guestpediaInfoUICanvas"); // a guest's info panel: its close
+            TapTarget(guestInfo, "close", BackAction(guestInfo), "guestInfoClose");
             return 0;
         });
         foreach (var f in new[] { "decorItemSelectionUI", "rightMainUI", "bottomMainUI", "progressHoldDecorUI", "questPanelUI", "taskPanelUI",
@@ -255,7 +257,8 @@ public static partial class Scenes
     }
 
     /// <summary>The guest collection's list row ("PrefabGuest"): a team card with three guest places (guest0 ...) that
-    /// fill the guest's info panel and show it, and its claim button (btnClaim).</summary>
+    /// fill the guest's info panel and show it, not interactable until SetInfo fills them, and its claim button
+    /// (btnClaim).</summary>
     static void GuestpediaRows(GuestpediaUICanvas pedia)
     {
         var list = Get<SuperScrollView.LoopListView2>(pedia, "mLoopListView");
@@ -272,6 +275,7 @@ public static partial class Scenes
                 EngineHost.FillBlanks(item.gameObject);
                 var bg = Get<Button>(item, "bg");
                 bg.name = "guest" + item.name.Substring("prefabsItems".Length);
+                bg.interactable = false; // a place SetInfo never fills (the team has fewer guests) can't be tapped
                 bg.onClick.AddListener(item.ShowItemInfo);
                 bg.onClick.AddListener(() => MainMenuUIController.Instance.GuestpediaInfoUICanvas.UiElement.Show(false));
             }
