@@ -21,8 +21,6 @@ public class ShopTests
     static void Boot(long dollars = 20, int gold = 500, bool battle = false)
     {
         Kit.Fresh();
-        foreach (var e in new[] { "PurchaseCompleted", "PurchaseFailed" }) // no buyers left from an earlier test's panels
-            typeof(InAppPurchasing).GetField(e, BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
         if (!battle)
         {
             ObscuredPrefs.SetInt(PlayerPrefParams.STAR_COUNT, 3);

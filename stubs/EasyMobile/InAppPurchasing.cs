@@ -32,6 +32,8 @@ namespace EasyMobile
         public static event Action<IAPProduct> PurchaseCompleted;
         public static event Action<IAPProduct> PurchaseFailed;
 
+        static InAppPurchasing() { EngineHost.OnReset += () => PurchaseCompleted = PurchaseFailed = null; } // a new launch has no buyers
+
         private static Store storeController;
 
         public static IStoreController StoreController => storeController;
