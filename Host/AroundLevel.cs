@@ -1,6 +1,6 @@
 // Around a level (issue 8): scene 3's pre-level panel (auto boosters, Play), the random-booster offer and the
 // buy-lives popup; scene 4's booster toggles (hammer, cross breaker, free switch), the out-of-moves offer, the
-// settings/pause panel and the quit dialog. Buttons are named as the scripts tap them.
+// buy-lives popup again, the settings/pause panel and the quit dialog. Buttons are named as the scripts tap them.
 using System;
 using System.Collections.Generic;
 using System.Reflection;
@@ -28,10 +28,7 @@ public static partial class Scenes
         {
             var lives = Get<BuyLivesPanelUI>(ui, "Pref_buyLivesPanelUI");
             if (lives.UiElement.elementName == "BuyLivesPanel") return 0;
-            AroundNamed(lives.UiElement, "BuyLivesPanel");
-            Popup(lives, lives.UiElement);
-            Around<Button>(lives, "refillOneLive").onClick.AddListener(lives.OnRefillOneLiveByAds);
-            Around<Button>(lives, "refillAllLives").onClick.AddListener(lives.OnRefillAllLive);
+            BuyLives(lives);
             RandomBooster(Get<RandomBoosterPanelUI>(ui, "Pref_randomBoosterPanelUI"));
             return 0;
         });
@@ -59,6 +56,18 @@ public static partial class Scenes
         element.gameObject.SetActive(true); // Start runs once, as in the scene; the element stays hidden until shown
     }
 
+    /// <summary>The buy-lives popup, in the room and in match-3 alike (a lost level's Retry with no lives shows it): its
+    /// element named and hidden, one life by the panel's own video button, all lives, and its close.</summary>
+    static void BuyLives(BuyLivesPanelUI lives)
+    {
+        AroundNamed(lives.UiElement, "BuyLivesPanel");
+        lives.UiElement.disableWhenHidden = false; // it starts its own show and the purchase's way back: it stays on
+        Popup(lives, lives.UiElement);
+        TapTarget(lives, "rewardAdsBut", lives.OnRefillOneLiveByAds, "refillOneLive");
+        Around<Button>(lives, "refillAllLives").onClick.AddListener(lives.OnRefillAllLive);
+        Get<UIButton>(lives, "closeBut").OnClick.AddListener(BackAction(lives));
+    }
+
     /// <summary>The random-booster offer that Play opens above the tutorial levels when no booster is chosen.</summary>
     static void RandomBooster(RandomBoosterPanelUI offer)
     {
@@ -79,6 +88,10 @@ public static partial class Scenes
         offer.Set("uIElement", offer.gameObject.AddComponent<UIElement>()); // on its own object, as the room's prefab has it
         EngineHost.FillBlanks(offer.gameObject);
         RandomBooster(offer);
+        if (Get<Component>(battle, "buyLivePanelPrefab") is Component strayLives && strayLives && strayLives.transform.parent == battle.transform) UnityEngine.Object.DestroyImmediate(strayLives.gameObject);
+        var lives = (BuyLivesPanelUI)Prefab(typeof(BuyLivesPanelUI), "buyLivesPanelUI");
+        battle.Set("buyLivePanelPrefab", lives);
+        EngineHost.MakeAsset(() => { BuyLives(lives); return 0; });
         // The three default boosters: toggles of one group, their quantities from the profile.
         var panel = battle.BoosterPanel;
         var group = Get<ToggleGroup>(panel, "toggleGroup");
@@ -105,7 +118,7 @@ public static partial class Scenes
         end.gameObject.SetActive(true); // hidden but live, as DoozyUI's "start hidden" leaves it: its Start sets the first price
         AroundNamed(end.UiElement, "PreEndPanel");
         Around<Button>(end, "btnMoreMoves").onClick.AddListener(end.AddMoreMoveByDollar);
-        Around<Button>(end, "btnMovesByVideo").onClick.AddListener(end.AddMoveByWatchVideo);
+        TapTarget(end, "watchVideoButton", end.AddMoveByWatchVideo, "btnMovesByVideo"); // hidden once a video has paid
         var giveUp = Around<Button>(end, "btnGiveUp").onClick; // the scene's button also hides the offer
         giveUp.AddListener(end.GoToGameOver);
         giveUp.AddListener(() => end.UiElement.Hide());

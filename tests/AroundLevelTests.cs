@@ -145,6 +145,39 @@ public class AroundLevelTests
     }
 
     [Fact]
+    public void OnceAVideoHasPaidASecondOutOfMovesOffersOnlyDollars()
+    {
+        Level(Room());
+        OutOfMoves();
+        Assert.True(Kit.Click("btnMovesByVideo"));
+        EngineHost.RunFor(1);
+        Assert.Equal(5, (int)GameController.Instance.Moves);
+        OutOfMoves();
+        Assert.False(Kit.Click("btnMovesByVideo"));
+        Assert.NotNull(GameObject.Find("btnMoreMoves"));
+    }
+
+    [Fact]
+    public void ALevelLostOnTheLastLifeOffersALifeByVideoAndItsCloseGoesToTheRoom()
+    {
+        var p = Room(lives: 0);
+        Level(p);
+        OutOfMoves();
+        Assert.True(Kit.Click("btnGiveUp"));
+        EngineHost.RunFor(3);
+        UnityEngine.Object.FindObjectOfType<LoseBattlePanel>().Retry();
+        EngineHost.RunFor(3);
+        Assert.True(BattleUIController.Instance.BuyLivePanel.UiElement.isVisible);
+        Assert.True(Kit.Click("refillOneLive"));
+        EngineHost.RunFor(1);
+        Assert.Equal(1, (int)p.LiveProfile.LiveCount);
+        Assert.Equal(1, (int)p.WatchedVideos);
+        Assert.True(Kit.Click("buyLivesPanelUI(Clone)/closeBut"));
+        EngineHost.RunFor(8);
+        Assert.Equal(UnityConstants.Scenes.MainMenu, SceneManager.GetActiveScene().buildIndex);
+    }
+
+    [Fact]
     public void OutOfMovesWithTooFewDollarsOpensTheShopAndSpendsNothing()
     {
         var p = Room(dollars: 4);

@@ -65,7 +65,7 @@ public class RewardTests
     }
 
     [Fact]
-    public void LuckyWheelSpinsFreeThenForATicketThenNotAndOfflineVideoClosesIt()
+    public void LuckyWheelSpinsFreeThenForATicketAndOffersTheVideoSpinAtOnce()
     {
         Boot(() => ObscuredPrefs.SetLong(PlayerPrefParams.TICKET_COUNT, 1));
         CollectDaily();
@@ -80,14 +80,39 @@ public class RewardTests
         Tap("WheelSpin", 6);
         Assert.Equal(tickets - 1, (long)Player.TicketCount);
         Assert.True(Tap("WheelClaim", 3));
-        var w = Object.FindObjectOfType<LuckyWheelUICanvas>();
-        var spin = (UnityEngine.UI.Button)typeof(LuckyWheelUICanvas).GetField("spinButton", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(w);
-        Assert.Equal(Player.TicketCount > 0, spin.interactable); // off unless the wheel paid a ticket
+        Assert.True(SpinButton().interactable); // the video spin at once (or a ticket the wheel paid)
+    }
 
-        w.WatchVideoSpin();
-        EngineHost.RunFor(2);
-        Assert.False(w.UiElement.isVisible);
-        Assert.True(Object.FindObjectOfType<MessagePurcharse>().UiElement.isVisible);
+    static object Wheel(string field) => typeof(LuckyWheelUICanvas).GetField(field, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
+        .GetValue(Object.FindObjectOfType<LuckyWheelUICanvas>());
+
+    static UnityEngine.UI.Button SpinButton() => (UnityEngine.UI.Button)Wheel("spinButton");
+
+    /// <summary>The claim of the drawn prize: a gold, dollar or ticket prize adds its quantity to what the player holds.</summary>
+    static void ClaimPays()
+    {
+        var prize = GameManager.Instance.luckyWheelRewardList.luckyWheelRewardInfos[(int)Wheel("rewardIndex")];
+        var kind = (RewardItemType)prize.ItemType;
+        long Held() => kind == RewardItemType.Gold ? Player.GoldCount : kind == RewardItemType.Dollar ? Player.DollarCount : kind == RewardItemType.Ticket ? Player.TicketCount : 0;
+        long before = Held();
+        Assert.True(Tap("WheelClaim", 3));
+        Assert.Equal(before + (kind <= RewardItemType.Ticket ? (long)prize.Quantity : 0), Held());
+        Assert.Equal(-1, (int)Wheel("rewardIndex"));
+    }
+
+    [Fact]
+    public void LuckyWheelWithNoTicketPaysTheFreeSpinThenAtOnceAVideoSpinThenStops()
+    {
+        Boot();
+        CollectDaily();
+        Open("BtnLuckySpin");
+        Assert.True(Tap("WheelSpin", 6));
+        ClaimPays();
+        Assert.True(SpinButton().interactable);
+        Assert.True(Tap("WheelSpin", 6)); // the connection probe is answered; the video plays to its end
+        Assert.Equal(1, (int)Player.WatchedVideos);
+        ClaimPays();
+        Assert.Equal(Player.TicketCount > 0, SpinButton().interactable);
     }
 
     [Fact]

@@ -118,7 +118,7 @@ public class StoryTests
     }
 
     [Fact]
-    public void SettingsToggleMusicAndSoundRateAndTheFacebookLoginPaysOnce()
+    public void SettingsToggleMusicAndSoundRateAndTheFacebookLoginPaysOnceAndShowsItsPicture()
     {
         Returning(true);
         Boot();
@@ -137,6 +137,8 @@ public class StoryTests
         Assert.True(Profile.IsLoginFacebook);
         Assert.Equal(dollars + GameManager.Instance.gameConfig.LoginFacebookDollar, (long)Profile.DollarCount);
         Assert.Equal("Log out", Live<TextMeshProUGUI>("textLogin").text);
+        Assert.NotNull(GameObject.Find("facebookAvatarGo")); // the picture and then the name arrived: the picture stays
+        Assert.Null(GameObject.Find("defaultAvatar"));
     }
 
     [Fact]

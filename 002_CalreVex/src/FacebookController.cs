@@ -6,7 +6,8 @@ using UnityEngine;
 /// <summary>
 /// The game's Facebook account: login, the signed-in user's name and picture, sharing the game page
 /// and liking the fan page. Every action needs a signed-in user; otherwise its callback gets false.
-/// Name or picture changes are announced with FacebookEvent.
+/// Name or picture changes are announced with FacebookEvent, which tells whether a picture and a
+/// name are now held.
 /// </summary>
 [Singleton("FacebookController", true)]
 public class FacebookController : Singleton<FacebookController>
@@ -49,7 +50,7 @@ public class FacebookController : Singleton<FacebookController>
         FB.LogOut();
         LoggedInUserInfo.Id = LoggedInUserInfo.Name = null;
         UserProfilePicture = null;
-        Raise(false, false);
+        Raise();
     }
 
     public void getUserInfo()
@@ -64,7 +65,7 @@ public class FacebookController : Singleton<FacebookController>
                 LoggedInUserInfo.Id = id as string;
             if (result.ResultDictionary.TryGetValue("name", out object name))
                 LoggedInUserInfo.Name = name as string;
-            Raise(false, true);
+            Raise();
         });
     }
 
@@ -78,7 +79,7 @@ public class FacebookController : Singleton<FacebookController>
             if (!string.IsNullOrEmpty(result.Error) || texture == null)
                 return;
             UserProfilePicture = Sprite.Create(texture, new Rect(0, 0, texture.width, texture.height), new Vector2(0.5f, 0.5f));
-            Raise(true, false);
+            Raise();
         });
     }
 
@@ -107,10 +108,10 @@ public class FacebookController : Singleton<FacebookController>
         callback?.Invoke(true);
     }
 
-    private void Raise(bool isChangeAvatar, bool isChangeUserInfo)
+    private void Raise()
     {
-        facebookEvent.isChangeAvatar = isChangeAvatar;
-        facebookEvent.isChangeUserInfo = isChangeUserInfo;
+        facebookEvent.isChangeAvatar = UserProfilePicture != null;
+        facebookEvent.isChangeUserInfo = !string.IsNullOrEmpty(LoggedInUserInfo.Name);
         EventManager.Instance.Raise(facebookEvent);
     }
 }

@@ -75,17 +75,7 @@ public class GuestpediaInfoUICanvas : BaseUI
                         : SerializedSingleton<GameManager>.Instance.SpriteCollection.plus;
                     plusIcon.gameObject.SetActive(true);
                     break;
-                case 2://dollar
-                    //plusIcon, increase value
-                    plusIcon.sprite = guestEffect.Name.Contains("Everyday")
-                        ? SerializedSingleton<GameManager>.Instance.SpriteCollection.Sun
-                        : SerializedSingleton<GameManager>.Instance.SpriteCollection.plus;
-                    plusIcon.gameObject.SetActive(true);
-                    moneyIcon.sprite =
-                        SerializedSingleton<GameManager>.Instance.SpriteCollection.moneySprite[MoneyType.Dollar];
-                    moneyIcon.gameObject.SetActive(true);
-                    break;
-                case 3://gold
+                case 2://gold
                     //plusIcon, increase value
                     plusIcon.sprite = guestEffect.Name.Contains("Everyday")
                         ? SerializedSingleton<GameManager>.Instance.SpriteCollection.Sun
@@ -93,6 +83,16 @@ public class GuestpediaInfoUICanvas : BaseUI
                     plusIcon.gameObject.SetActive(true);
                     moneyIcon.sprite =
                         SerializedSingleton<GameManager>.Instance.SpriteCollection.moneySprite[MoneyType.Gold];
+                    moneyIcon.gameObject.SetActive(true);
+                    break;
+                case 3://dollar
+                    //plusIcon, increase value
+                    plusIcon.sprite = guestEffect.Name.Contains("Everyday")
+                        ? SerializedSingleton<GameManager>.Instance.SpriteCollection.Sun
+                        : SerializedSingleton<GameManager>.Instance.SpriteCollection.plus;
+                    plusIcon.gameObject.SetActive(true);
+                    moneyIcon.sprite =
+                        SerializedSingleton<GameManager>.Instance.SpriteCollection.moneySprite[MoneyType.Dollar];
                     moneyIcon.gameObject.SetActive(true);
                     break;
                 case 4:

@@ -250,6 +250,7 @@ public class LuckyWheelUICanvas : BaseUI
                         videoText.SetActive(true);
                         background.sprite = videoImage;
                         transformSpin.localPosition = new Vector3( 30,  transformSpin.localPosition.y , transformSpin.localPosition.z);
+                        spinButton.interactable = true;
                      }
                      else
                      {
@@ -267,6 +268,7 @@ public class LuckyWheelUICanvas : BaseUI
                     videoText.SetActive(true);
                     background.sprite = videoImage;
                     transformSpin.localPosition = new Vector3( 30,  transformSpin.localPosition.y , transformSpin.localPosition.z);
+                    spinButton.interactable = true;
                  }
                 break;
 

@@ -1,5 +1,6 @@
 // Stand-in for Unity's engine (UnityEngine.WWW, UnityEngine.Networking): file:// URLs and plain paths are read from
-// disk; there is no network, so any other URL fails at once with "no connection".
+// disk. The network is a host these machines lack: an http or https address is answered as reached, with no error and
+// an empty page, and no request is made; any other URL fails at once with "no connection".
 using System;
 using System.IO;
 using System.Text;
@@ -20,6 +21,7 @@ namespace UnityEngine
             this.url = url;
             string path = url.StartsWith("file://", StringComparison.OrdinalIgnoreCase) ? new Uri(url).LocalPath
                 : url.Contains("://") ? null : url;
+            if (url.StartsWith("http://", StringComparison.OrdinalIgnoreCase) || url.StartsWith("https://", StringComparison.OrdinalIgnoreCase)) return;
             if (path == null) error = "no connection";
             else if (!File.Exists(path)) error = "file not found: " + path;
             else bytes = File.ReadAllBytes(path);
