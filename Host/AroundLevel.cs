@@ -88,8 +88,7 @@ public static partial class Scenes
         offer.Set("uIElement", offer.gameObject.AddComponent<UIElement>()); // on its own object, as the room's prefab has it
         EngineHost.FillBlanks(offer.gameObject);
         RandomBooster(offer);
-        if (Get<Component>(battle, "buyLivePanelPrefab") is Component strayLives && strayLives && strayLives.transform.parent == battle.transform) UnityEngine.Object.DestroyImmediate(strayLives.gameObject);
-        var lives = (BuyLivesPanelUI)Prefab(typeof(BuyLivesPanelUI), "buyLivesPanelUI");
+        var lives = (BuyLivesPanelUI)BattlePrefab(battle, "buyLivePanelPrefab", typeof(BuyLivesPanelUI), "buyLivesPanelUI");
         battle.Set("buyLivePanelPrefab", lives);
         EngineHost.MakeAsset(() => { BuyLives(lives); return 0; });
         // The three default boosters: toggles of one group, their quantities from the profile.
@@ -132,8 +131,7 @@ public static partial class Scenes
         Around<Button>(view, "btnSound").onClick.AddListener(settings.OnSoundClick);
         Around<Button>(view, "btnMusic").onClick.AddListener(settings.OnMusicClick);
         Around<Button>(settings, "btnPause").onClick.AddListener(settings.OnQuitButtonClick);
-        if (Get<UIElement>(battle, "quitGamePanelPrefab") is UIElement stray && stray && stray.transform.parent == battle.transform) UnityEngine.Object.DestroyImmediate(stray.gameObject);
-        var quit = (QuitGamePanel)Prefab(typeof(QuitGamePanel), "QuitMatch3Panel");
+        var quit = (QuitGamePanel)BattlePrefab(battle, "quitGamePanelPrefab", typeof(QuitGamePanel), "QuitMatch3Panel");
         battle.Set("quitGamePanelPrefab", quit.UiElement);
         EngineHost.MakeAsset(() =>
         {
@@ -143,6 +141,13 @@ public static partial class Scenes
             Around<Button>(quit, "btnResume").onClick.AddListener(quit.ResumeGame);
             return 0;
         });
+    }
+
+    /// <summary>A prefab that a field of the battle UI names, built in place of the child Wire left there.</summary>
+    static Component BattlePrefab(BattleUIController battle, string field, Type t, string name)
+    {
+        if (Get<Component>(battle, field) is Component stray && stray && stray.transform.parent == battle.transform) UnityEngine.Object.DestroyImmediate(stray.gameObject);
+        return Prefab(t, name);
     }
 
     /// <summary>A panel's element as its prefab sets it: by name in the Match3 category, hidden until shown.</summary>

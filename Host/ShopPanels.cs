@@ -38,10 +38,7 @@ public static partial class Scenes
         else if (scene == S.GamePlay && UnityEngine.Object.FindObjectOfType<BattleUIController>() is BattleUIController battle)
         {
             foreach (var (field, t) in new[] { ("inGameShopPrefab", typeof(InGameShopUI)), ("messagePurchasePrefab", typeof(MessagePurcharse)), ("fastPurchasePanelPrefab", typeof(PopupFastPurchase)) })
-            {
-                if (Get<Component>(battle, field) is Component stray && stray && stray.transform.parent == battle.transform) UnityEngine.Object.DestroyImmediate(stray.gameObject);
-                battle.Set(field, Prefab(t, field.Replace("Prefab", "")));
-            }
+                battle.Set(field, BattlePrefab(battle, field, t, field.Replace("Prefab", "")));
             EngineHost.MakeAsset(() =>
             {
                 BattleShop(Get<InGameShopUI>(battle, "inGameShopPrefab"));

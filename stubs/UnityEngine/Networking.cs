@@ -19,9 +19,9 @@ namespace UnityEngine
         public WWW(string url)
         {
             this.url = url;
+            if (url.StartsWith("http://", StringComparison.OrdinalIgnoreCase) || url.StartsWith("https://", StringComparison.OrdinalIgnoreCase)) return;
             string path = url.StartsWith("file://", StringComparison.OrdinalIgnoreCase) ? new Uri(url).LocalPath
                 : url.Contains("://") ? null : url;
-            if (url.StartsWith("http://", StringComparison.OrdinalIgnoreCase) || url.StartsWith("https://", StringComparison.OrdinalIgnoreCase)) return;
             if (path == null) error = "no connection";
             else if (!File.Exists(path)) error = "file not found: " + path;
             else bytes = File.ReadAllBytes(path);
