@@ -57,8 +57,9 @@ public class BoosterPanel : MonoBehaviour
         boosterDict = new Dictionary<byte, Booster>(boosterList.Count);
         for (int i = 0; i < boosterList.Count; i++)
         {
-            // These five booster types are set to 100 in the profile each time the panel starts,
-            // overwriting the stored count.
+            // In the editor only, these five booster types are set to 100 in the profile each time
+            // the panel starts, overwriting the stored count.
+#if UNITY_EDITOR
             if (boosterList[i].Type == BoosterType.Bomb 
                 || boosterList[i].Type == BoosterType.Fire
                 || boosterList[i].Type == BoosterType.Rainbow
@@ -67,6 +68,7 @@ public class BoosterPanel : MonoBehaviour
             {
                 GameManager.Instance.PlayerProfile.BoosterList[(byte)boosterList[i].Type] = 100;
             }
+#endif
 
             boosterList[i].SetInfo(GameManager.Instance.PlayerProfile.BoosterList[(byte)boosterList[i].Type]);
             // Dictionary.Add throws if two boosters in the list share a type.
