@@ -79,6 +79,7 @@ public class BottomMainUI : MonoBehaviour
     {
         EventManager.Instance.RemoveListener<DailyMissionEvent>(OnDailyMissionEvent);
         EventManager.Instance.RemoveListener<DailyToDoQuestvent>(OnDailyToDoQuestEvent);
+        EventManager.Instance.RemoveListener<OfflineEventFinishEvent>(OfflineEventFinishCallback);
     }
 
     /// <summary>
