@@ -19,7 +19,7 @@ public class BuyLivesPanelUI : BaseUI
 
     private void Start()
     {
-        if (Advertising.IsRewardedAdReady())
+        if (!Advertising.IsRewardedAdReady())
         {
             Advertising.LoadRewardedAd();
         }
