@@ -432,7 +432,7 @@ public class Chip : Item, IChip
 
             // The claim is released only if it still points at this chip. A claim already handed
             // to another chip is left alone.
-            if (curDropSlot != null && curDropSlot.curDropChip != this)
+            if (curDropSlot != null && curDropSlot.curDropChip == this)
             {
                 curDropSlot.curDropChip = null;
             }
