@@ -66,10 +66,12 @@ public class ChipFountain : Block
             for (int i = 0; i < Info.chipFountainData.generatedChipQuantity; i++)
             {
                 Chip fountainChip;
+                int attempts = 0;
                 // Draws again while the chip would form a match once turned, or already has the
-                // target type; the loop ends when no simple chip is left.
+                // target type; the loop ends when no simple chip is left or the draws run out.
                 do
                 {
+                    if (++attempts > 100) { fountainChip = null; break; }
                     fountainChip = GameController.Instance.GetRandomChipOnField(ChipCategoryMask.SimpleChipMask);
                     if (fountainChip == null)break;
                 } while (fountainChip.Slot.MatchingLogic.CanNextItemCreateMatches((ChipColor) Info.chipFountainData.generateChipType) ||
