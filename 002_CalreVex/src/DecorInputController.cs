@@ -114,8 +114,8 @@ public class DecorInputController : Singleton<DecorInputController>
         {
             return;
         }
-        // The hold bar reads decor before checking it, so a layer 11 collider without
-        // DecorationSlot throws here.
+        // The hold bar checks decor before reading it, so a layer 11 collider without
+        // DecorationSlot shows no progress.
         var decor = collider.GetComponent<DecorationSlot>();
         var link = FindLink(finger, false);
         if (link != null)
@@ -124,7 +124,7 @@ public class DecorInputController : Singleton<DecorInputController>
             var newSet = finger.Age >= MinimumAge && link.TotalScaledDelta.magnitude < MaximumMovement;
             if (finger.Age / MinimumAge > delta && link.TotalScaledDelta.magnitude < MaximumMovement)
             {
-                if (collider != null && !DecorationController.Instance.IsDecorMode && decor.DecorSlotState != DecorSlotState.StateRaced)
+                if (collider != null && decor != null && !DecorationController.Instance.IsDecorMode && decor.DecorSlotState != DecorSlotState.StateRaced)
                 {
                     // Maps the age range from delta*MinimumAge to MinimumAge onto 0..1; with
                     // MinimumAge 1, age 0.6 gives 0.5.
