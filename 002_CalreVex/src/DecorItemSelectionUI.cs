@@ -46,6 +46,7 @@ public class DecorItemSelectionUI : MonoBehaviour
         slotQuantity = quantity;
 
         selectedIndex = -1;
+        decorItem = null;
         // Items for the slot type come from the player's decoration profile; a slot type missing
         // from DecorItemTypeDict throws here.
         decorItemList = SerializedSingleton<GameManager>.Instance.PlayerProfile.DecorationProfile.DecorItemTypeDict[decorSlotType];
@@ -63,7 +64,7 @@ public class DecorItemSelectionUI : MonoBehaviour
             }
             else
             {
-                decorItemUI = Instantiate(itemUIList[0]);
+                decorItemUI = Instantiate(itemUIList[0], itemUIList[0].transform.parent);
                 itemUIList.Add(decorItemUI);
             }
             // Every row gets the same slot quantity, so prices and guest counts shown are
