@@ -39,7 +39,7 @@ public class DecorItemUI : MonoBehaviour
     private PlayerDecorItem itemData;
     private System.Action<int> selectedCallback;
 
-    private Vector3 itemScaleVector;
+    private Vector3 itemScaleVector = new Vector3(1.3f, 1.3f, 1.3f);
 
     [SerializeField] private Image iconBg;
 
@@ -57,8 +57,8 @@ public class DecorItemUI : MonoBehaviour
     
     private void Start()
     {
-        // Scale used to enlarge the row when selected; set in Start, so a selection before Start
-        // scales to zero.
+        // Scale used to enlarge the row when selected; also set at declaration, so a selection
+        // before Start uses the same scale.
         itemScaleVector = new Vector3(1.3f, 1.3f, 1.3f);
     }
 
