@@ -32,7 +32,7 @@ public class DecorationSlot : SerializedMonoBehaviour
 
 	/// <summary>
 	/// Item id to the object shown for it: the shared spriteRender object for sprite items, a
-	/// spawned prefab for animated items. Recreated on every enable.
+	/// spawned prefab for animated items. Created on the first enable and kept across later ones.
 	/// </summary>
 	protected Dictionary<int, GameObject> decorAnimDict;
 
@@ -156,7 +156,17 @@ public class DecorationSlot : SerializedMonoBehaviour
 	{
 		// Level changes are only recorded here; isPlayerLevelUp is never read in this class.
 		EventManager.Instance.AddListener<PlayerLevelChangeEvent>(OnPlayerLevelChanged);
-		decorAnimDict = new Dictionary<int, GameObject>(3);
+		if (decorAnimDict == null)
+		{
+			decorAnimDict = new Dictionary<int, GameObject>(3);
+		}
+		if (countDownProcess != null)
+		{
+			countDownProcess.TimeUpdateCallback -= OnCountDownProcessUpdated;
+			countDownProcess.TerminateCallback -= OnCountDownProcessFinished;
+			countDownProcess.TimeUpdateCallback += OnCountDownProcessUpdated;
+			countDownProcess.TerminateCallback += OnCountDownProcessFinished;
+		}
 
 	}
 
@@ -167,8 +177,7 @@ public class DecorationSlot : SerializedMonoBehaviour
 
 	/// <summary>
 	/// Callbacks are hooked only when the process is first created; later calls just refresh
-	/// deltaPosition. OnDisable unhooks them and this does not rehook them, so after a disable and
-	/// enable the slot no longer gets tick or finish callbacks.
+	/// deltaPosition. OnDisable unhooks them and OnEnable hooks them again.
 	/// </summary>
 	public void InitCountProcess()
 	{
@@ -277,6 +286,7 @@ public class DecorationSlot : SerializedMonoBehaviour
 				Debug.Log("<color=cyan>Decor is lock</color>");
 				break;
 			case CalreVex.DecorSlotState.Unlock:
+				DisiableAllDecorAnim();
 				spriteRender.gameObject.SetActive(true);
 				spriteRender.sprite = roomSlotInfo.DefaultImage;
 				break;
