@@ -706,7 +706,7 @@ public class GameController : Singleton<GameController>
             loopCount++;
             randomRowIndex = UnityEngine.Random.Range(0, AllChipGenPercentDict.Count);
             randomKv = AllChipGenPercentDict.ElementAt(randomRowIndex);
-        } while (randomKv.Value <= 0 || randomKv.Key <= 0 || randomKv.Key >= 6 || loopCount <= 50);
+        } while ((randomKv.Value <= 0 || randomKv.Key <= 0 || randomKv.Key >= 6) && loopCount <= 50);
         // Reached only after the loop has ended, so this check re-tests the last draw and returns
         // None when it is not a usable colour.
         if (loopCount > 50)
