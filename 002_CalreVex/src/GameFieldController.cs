@@ -652,10 +652,11 @@ public class GameFieldController
                 {
                     chipColor = levelController.GetRandomGeneratableColor();
                 }
-                // A result of 0 or below leaves itemChip null, and the following line then throws.
+                // A result of 0 or below places no piece on this tile here.
                 if (chipColor <= 0)
                 {
                     Debug.LogError("Cannot random color for RocketBox");
+                    return;
                 }
                 else
                 {
