@@ -43,6 +43,7 @@ public class GuestEffectUIPanel : SerializedMonoBehaviour
         // that was held back by the cap.
         curDisplayedItemCount--;
         effectRewardItemList.Remove(item);
+        SortListItem();
         effectRewardItemQueue.Enqueue(item);
         FillUIList();
     }
