@@ -292,13 +292,15 @@ public class GuestManager : SerializedSingleton<GuestManager>
                     break;
                 }
                 // Stops the same id from appearing twice in one turn; the guest was already
-                // counted in GetRandomGuest, so a duplicate still raises the display count.
+                // counted in GetRandomGuest, so a duplicate is uncounted here.
                 if (!guestSpawnTurnList.Contains(randomGuestId))
                 {
                     guestSpawnTurnList.Add(randomGuestId);
                 }
                 else
                 {
+                    displayedGuestDict[randomGuestId]--;
+                    curDisplayGuestQuantity--;
                     invalidTimes++;
                 }
             }
