@@ -200,7 +200,7 @@ public class HalloweenDecorUI : BaseUI
         }
         // Scene 3 hides this panel after either outcome so the selection or popup can be seen.
         if(SerializedSingleton<GameManager>.Instance.currentScene == 3)
-            MainMenuUIController.Instance.HalloweenDecorUI.UiElement.Show(false);
+            MainMenuUIController.Instance.HalloweenDecorUI.UiElement.Hide(false);
     }
 
     private IEnumerator IeRequireUnlockDecor()
