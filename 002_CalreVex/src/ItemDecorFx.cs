@@ -23,11 +23,13 @@ public class ItemDecorFx : MonoBehaviour
     {
         if (particleSystem.GetCollisionEvents(other, pars) > 0)
         {
-            // Only the first collision of the batch makes a fly effect; objCache holds only the
-            // latest effect, so a new hit within the 1 s flight replaces it.
-            objCache =  GameManager.Instance.Pooler.InstantiateEffectGo(EffectType.DecorItemFly, pars[0].intersection);
-            objCache.transform.DOMove(TargetPosition(), 1f).OnComplete(() =>
+            // Only the first collision of the batch makes a fly effect; each flight keeps its own
+            // effect and hands it to objCache when it lands.
+            GameObject fly = GameManager.Instance.Pooler.InstantiateEffectGo(EffectType.DecorItemFly, pars[0].intersection);
+            objCache = fly;
+            fly.transform.DOMove(TargetPosition(), 1f).OnComplete(() =>
             {
+                objCache = fly;
                 MoveComplete();
             });
         }
