@@ -27,9 +27,9 @@ public class LeftMainUICanvas : MonoBehaviour
 
     private void OnEnable()
     {
-        // The Halloween button and win-series object start hidden on every enable; Start and the
-        // event callbacks turn them on when the events run.
-        btnHalloweenEvent.SetActive(false);
+        // The Halloween button and win-series object follow the events' running state on every
+        // enable; Start and the event callbacks also turn them on when the events run.
+        btnHalloweenEvent.SetActive(GameManager.Instance.PlayerProfile.DecorHalloweenEventProfile.HalloweenEventIsRunning);
         EventManager.Instance.AddListener<HalloweenEventStart>(HalloweenEventStartCallback);
         EventManager.Instance.AddListener<HalloweenEventTime>(HalloweenEventTimeCallback);
         EventManager.Instance.AddListener<HalloweenEventFinish>(HalloweenEventFinishCallback);
@@ -37,7 +37,7 @@ public class LeftMainUICanvas : MonoBehaviour
         EventManager.Instance.AddListener<FinishWinSeriesEventMessage>(WinSeriesEventFinish);
         EventManager.Instance.AddListener<StartWinSeriesEventMessage>(WinSeriesEventStart);
         EventManager.Instance.AddListener<RewardVideoPopupEvent>(OnRewardVideoPopupEvent);
-        winSeriesEventObject.SetActive(false);
+        winSeriesEventObject.SetActive(GameManager.Instance.PlayerProfile.WinSeriesEventProfile.WinSeriesEventIsRunning);
         CheckStarChestReward();
     }
 
