@@ -80,7 +80,7 @@ public class LineClearer
                 if (pendingSpecialChip.Count <= 0)
                 {
                     yield return specialChip.ExecuteSpecialAbility();
-                    yield break;
+                    continue;
                 }
                 else
                 {
