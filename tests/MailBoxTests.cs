@@ -6,7 +6,7 @@ using Xunit;
 public class MailBoxTests
 {
     [Fact]
-    public void SavedMailIsEncryptedAndReadBackWhileAndroidLaunchesRecopyTheShippedFile()
+    public void SavedMailIsEncryptedAndReadBackAndAndroidLaunchesKeepIt()
     {
         string save = Kit.Fresh(), data = EngineHost.DataPath, shipped = Path.Combine(save, "data");
         Kit.Manager(ScriptableObject.CreateInstance<GameConfig>());
@@ -17,7 +17,7 @@ public class MailBoxTests
         string db = Path.Combine(save, "db");
         Assert.DoesNotContain("Ann", File.ReadAllText(db));
 
-        // On Android each launch copies StreamingAssets/data.json over persistentDataPath/db before reading it.
+        // On Android a launch copies StreamingAssets/data.json to persistentDataPath/db only while no db is saved.
         Directory.CreateDirectory(Path.Combine(shipped, "StreamingAssets"));
         File.Copy(db, Path.Combine(shipped, "StreamingAssets", "data.json"));
         try
@@ -30,6 +30,6 @@ public class MailBoxTests
             Assert.Equal("2", mails[1].Description);
         }
         finally { EngineHost.DataPath = data; }
-        Assert.Empty(new MailBoxProfile(null).MailBoxData);
+        Assert.Equal(2, new MailBoxProfile(null).MailBoxData.Count);
     }
 }

@@ -43,15 +43,19 @@ public class MailBoxProfile
 			// Android streaming assets are inside the package and cannot be read with File.
 			while (!loadDB.isDone) { }
 			string folderPath = Application.persistentDataPath + "/db";
-			// Overwrites the persistent copy with the packaged file on every Android launch, so
-			// mail saved to this path earlier is replaced on load.
-			File.WriteAllBytes(folderPath, loadDB.bytes);
+			// Copies the packaged file to the persistent path only when no saved copy exists yet.
+			if (!File.Exists(folderPath))
+				File.WriteAllBytes(folderPath, loadDB.bytes);
 			filePath = folderPath;
 		}
 		else
 		{
-			filePath = Path.Combine(Application.streamingAssetsPath
+			string sourcePath = Path.Combine(Application.streamingAssetsPath
 				, GameManager.Instance.gameConfig.MailDataProjectFilePath);
+			string folderPath = Application.persistentDataPath + "/db";
+			if (!File.Exists(folderPath) && File.Exists(sourcePath))
+				File.Copy(sourcePath, folderPath);
+			filePath = folderPath;
 		}
 		mailBoxData = new List<Mail>();
 
