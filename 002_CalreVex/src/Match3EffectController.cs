@@ -136,7 +136,7 @@ public class Match3EffectController
             go.transform.DOPath(path, moveEffectTime, PathType.CatmullRom, PathMode.TopDown2D
                 , 15,Color.red).OnComplete(()=>
             {
-                OnFinishEffect.Invoke();
+                OnFinishEffect?.Invoke();
                 // Kills the endless rotation before the object goes back to the pool.
                 go.transform.DOKill();
                 objectPooler.DestroyEffect(type, go);
@@ -193,7 +193,7 @@ public class Match3EffectController
             go.transform.DOPath(path, moveEffectTime, PathType.CatmullRom, PathMode.TopDown2D
                 , 15,Color.red).OnComplete(()=>
             {
-                OnFinishEffect.Invoke();
+                OnFinishEffect?.Invoke();
                 go.transform.DOKill();
                 // Uses the unmodified _startPos, so any z the caller passed is restored.
                 go.transform.position = _startPos;
@@ -266,7 +266,7 @@ public class Match3EffectController
             go.transform.DOPath(path, moveTime, PathType.CatmullRom, PathMode.TopDown2D
                 , 15,Color.red).OnComplete(()=>
             {
-                OnFinishEffect.Invoke();
+                OnFinishEffect?.Invoke();
                 go.transform.DOKill();
                 objectPooler.DestroyEffect(type, go);
             } );
