@@ -157,9 +157,9 @@ public class Match3TutorialUIPanel : BaseUI
         }
 
         // A step with a message finishes only after the typed text is complete; without one it
-        // moves straight to its finish trigger. A null message counts as a message here, unlike
+        // moves straight to its finish trigger. A null or blank message counts as no message, as in
         // the Trim check above.
-        if (CurStepData.Message != string.Empty)
+        if (CurStepData.Message != null && CurStepData.Message.Trim() != string.Empty)
         {
             nextButton.interactable = true;
             nextButton.onClick.RemoveAllListeners();
@@ -220,6 +220,11 @@ public class Match3TutorialUIPanel : BaseUI
             {
                 Singleton<GameController>.Instance.TreasureController.TreasureList[i].ResetToNormalLayer();
             }
+        }
+
+        if (CurStepData.NeedSmallBG)
+        {
+            smallBackground.gameObject.SetActive(false);
         }
 
         MoveToNextStep();
