@@ -8,6 +8,7 @@ using System.Collections.Generic;
 public class OfflineEventProfile
 {
 	private int numberWinCampain;
+	private int previousNumberWinCampain;
 	private PlayerProfile baseProfile;
 
 	private OfflineEventFinishEvent offlineEventFinishEvent;
@@ -27,6 +28,7 @@ public class OfflineEventProfile
 		}
 		set
 		{
+			previousNumberWinCampain = numberWinCampain;
 			numberWinCampain = value;
 			winCampainChangeEvent.NumberWinCampain = numberWinCampain;
 			EventManager.Instance.Raise(winCampainChangeEvent);
@@ -168,13 +170,14 @@ public class OfflineEventProfile
 		List<OfflineEventInfo> offlineEventInfos = GameManager.Instance.OfflineEventInfoData.offlineEventInfos;
 		// Exactly three tiers are expected, with Match thresholds ascending. Below the first tier
 		// no reward is given.
-		if (numberWinCampain >= offlineEventInfos[0].Match && numberWinCampain < offlineEventInfos[1].Match)
+		if (numberWinCampain >= offlineEventInfos[0].Match && numberWinCampain < offlineEventInfos[1].Match
+			&& previousNumberWinCampain < offlineEventInfos[0].Match)
 		{
-			// Tiers 0 and 1 pay again on every win-count change that stays inside their range,
-			// because nothing records a tier as paid.
+			// Tiers 0 and 1 pay only when the win count enters their range from below.
 			SetReward(GameManager.Instance.OfflineEventInfoData, 0);
 		}
-		else if (numberWinCampain >= offlineEventInfos[1].Match && numberWinCampain < offlineEventInfos[2].Match)
+		else if (numberWinCampain >= offlineEventInfos[1].Match && numberWinCampain < offlineEventInfos[2].Match
+			&& previousNumberWinCampain < offlineEventInfos[1].Match)
 		{
 			SetReward(GameManager.Instance.OfflineEventInfoData, 1);
 		}
