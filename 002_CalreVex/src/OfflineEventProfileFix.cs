@@ -406,10 +406,10 @@ public class OfflineEventProfileFix
                 // Time in system
                 DateTime timeNow = UnbiasedTime.Instance.Now();
                 int currentTimeToSave = (int)TimeUtils.ConvertToTimeInSecond(timeNow);
-                // Resume only while the window is still open and the level is below the threshold;
+                // Resume only while the window is still open and the level is above the threshold;
                 // otherwise a fresh window is opened from today's midnight.
                 if (currentTimeToSave < serverTimeData + GameManager.Instance.gameConfig.offlineEventTimeDuration // check truoc khi het thoi gian
-                    && baseProfile.Match3Level < GameManager.Instance.gameConfig.offlineEventLevelMaximum)
+                    && baseProfile.Match3Level > GameManager.Instance.gameConfig.offlineEventLevelMaximum)
                 {
                     // Example: start 1000, duration 86400, now 50000 gives 37400 seconds left.
                     eventTimeDuration = serverTimeData + GameManager.Instance.gameConfig.offlineEventTimeDuration - currentTimeToSave;
@@ -421,6 +421,7 @@ public class OfflineEventProfileFix
                 {
                     OfflineEventIsRunning = true;
                     IsFinishOfflineEvent = false;
+                    ResetNumberWinCampain();
                     int midnight = (int)TimeUtils.GetMidnightTimeOfDate(timeNow);
                     ObscuredPrefs.SetInt(PlayerPrefParams.OFFLINE_EVENT_START_TIME, midnight);
                     ObscuredPrefs.SetInt(PlayerPrefParams.NEXT_OFFLINE_EVENT_START_TIME, midnight + GameManager.Instance.gameConfig.offlineEventTimeDuration);
