@@ -64,6 +64,7 @@ public class OnlineGiftItemsUI : MonoBehaviour
                 claimedText.SetActive(false);
                 claimedBackground.SetActive(false);
                 sunImage.SetActive(true);
+                backlight.DOKill();
                 // Rotation is reset before the loop starts so the spin begins from upright.
                 backlight.rotation = Quaternion.Euler(0, 0, 0);
                 backlight.DORotate(new Vector3(0, 0, 360), 10, RotateMode.FastBeyond360).SetEase(Ease.Linear).SetLoops(-1, LoopType.Incremental);
@@ -73,6 +74,7 @@ public class OnlineGiftItemsUI : MonoBehaviour
                 claimButton.gameObject.SetActive(false);
                 claimedText.SetActive(true);
                 claimedBackground.SetActive(true);
+                backlight.DOKill();
                 sunImage.SetActive(false);
                 break;
             default:
