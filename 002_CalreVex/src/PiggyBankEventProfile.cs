@@ -72,12 +72,12 @@ public class PiggyBankEventProfile
         int countDownTime;
         var time = UnbiasedTime.Instance.Now();
         // Counts down to the next local midnight. Example: at 23:00:00 the span is 3600 seconds,
-        // so the countdown is 3599; the one-second trim makes it end just before midnight rather
-        // than on it.
+        // so the countdown is 3600; rounding up makes it end on midnight rather than just before
+        // it.
         time = time.AddDays(1);
         System.DateTime endTime = time.Date;
         System.TimeSpan tt = endTime - UnbiasedTime.Instance.Now();
-        countDownTime = (int)tt.TotalSeconds - 1;
+        countDownTime = (int)System.Math.Ceiling(tt.TotalSeconds);
 
         specialOfferCountDownProcess.SetInfo(countDownTime, 0);
         SerializedSingleton<GameManager>.Instance.Processor.LaunchProcess(specialOfferCountDownProcess);
