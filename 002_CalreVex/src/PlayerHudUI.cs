@@ -282,7 +282,10 @@ public class PlayerHudUI : MonoBehaviour
                 expBar.value = 0;
                 DOTween.To(() => expBar.value, x => expBar.value = x, valueCurrent, 1).SetDelay(1f).OnComplete(() =>
                 {
-                    expBar.value = 0;
+                    if (valueCurrent >= 1)
+                    {
+                        expBar.value = 0;
+                    }
                 });
             });
             return;
