@@ -616,7 +616,6 @@ public class PlayerProfile {
                 interOwnerPowerUp +
                 interRemainDollar +
                 interStackDollar +
-                interStackDollar +
                 firstTimeReward +
                 lastTimeReward;
         } else {
@@ -1194,7 +1193,7 @@ public class PlayerProfile {
             this.GoldCache = 0;
             ObscuredPrefs.SetLong (PlayerPrefParams.GOLD_COUNT, goldCount);
         } else {
-            this.goldCount = ObscuredPrefs.GetInt (PlayerPrefParams.GOLD_COUNT, 0);
+            this.goldCount = ObscuredPrefs.GetLong (PlayerPrefParams.GOLD_COUNT, 0);
         }
 
         this.playerLevel = ObscuredPrefs.GetInt (PlayerPrefParams.PLAYER_LEVEL, 1);

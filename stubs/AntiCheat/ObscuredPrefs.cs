@@ -9,7 +9,8 @@ namespace CodeStage.AntiCheat.ObscuredTypes
     public static class ObscuredPrefs
     {
         public static void SetInt(string key, int value) => PlayerPrefs.SetInt(key, value);
-        // The toolkit keeps every value as text, so a value saved with SetLong reads back with GetInt (the game relies on it).
+        // The toolkit keeps every value as text, so a value saved with SetLong reads back with GetInt and one saved with
+        // SetInt with GetLong.
         public static int GetInt(string key, int defaultValue = 0) =>
             int.TryParse(PlayerPrefs.GetString(key, null), NumberStyles.Integer, CultureInfo.InvariantCulture, out var v) ? v : PlayerPrefs.GetInt(key, defaultValue);
 
@@ -24,7 +25,8 @@ namespace CodeStage.AntiCheat.ObscuredTypes
 
         public static void SetLong(string key, long value) => PlayerPrefs.SetString(key, value.ToString(CultureInfo.InvariantCulture));
         public static long GetLong(string key, long defaultValue = 0) =>
-            long.TryParse(PlayerPrefs.GetString(key, null), NumberStyles.Integer, CultureInfo.InvariantCulture, out var v) ? v : defaultValue;
+            long.TryParse(PlayerPrefs.GetString(key, null), NumberStyles.Integer, CultureInfo.InvariantCulture, out var v) ? v
+                : PlayerPrefs.HasKey(key) ? PlayerPrefs.GetInt(key) : defaultValue;
 
         public static void SetULong(string key, ulong value) => PlayerPrefs.SetString(key, value.ToString(CultureInfo.InvariantCulture));
         public static ulong GetULong(string key, ulong defaultValue = 0) =>
