@@ -126,9 +126,10 @@ public class PlayerLiveProfile
             else
             {
                 LiveCount = LiveCount + (int)liveIncreased;
-                // The part of the overshoot left after whole cooldowns becomes the new remaining
-                // time, 300 seconds in the example above.
-                liveCountDownTime = (long)(Mathf.Abs(liveCountDownTimeInSecond) % (SerializedSingleton<GameManager>.Instance.gameConfig.liveCoolDownTimeInMins * TimeUtils.secondsPerMinute));
+                // The part of the overshoot left after whole cooldowns is already spent on the next
+                // cooldown, so the new remaining time is a cooldown less that part, 1500 seconds in
+                // the example above.
+                liveCountDownTime = (long)((SerializedSingleton<GameManager>.Instance.gameConfig.liveCoolDownTimeInMins * TimeUtils.secondsPerMinute) - Mathf.Abs(liveCountDownTimeInSecond) % (SerializedSingleton<GameManager>.Instance.gameConfig.liveCoolDownTimeInMins * TimeUtils.secondsPerMinute));
             }
         }
         else
