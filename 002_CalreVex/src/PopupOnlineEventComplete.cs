@@ -42,6 +42,11 @@ public class PopupOnlineEventComplete : BaseUI
         RotateSun();
     }
 
+    private void OnDestroy()
+    {
+        EventManager.Instance.RemoveListener<OnlineEventFinish>(OnlineEventFinishCallback);
+    }
+
     private void OnlineEventFinishCallback(OnlineEventFinish e)
     {
         Show();
