@@ -179,6 +179,7 @@ public class PreStartPanel : BaseUI
     /// </summary>
     private void ShowTutorialLevelHard(string key)
     {
+        hardLevelTextBox.gameObject.SetActive(true);
         hardLevelTextBox.localScale = Vector3Utils.Zero;
         hardLevelTextBox.DOScale(Vector3Utils.One, 0.2f).SetEase(Ease.InOutCirc).OnComplete(() =>
         {
@@ -585,7 +586,6 @@ public class PreStartPanel : BaseUI
         {
             GameManager.Instance.PlayerProfile.NoBoosterPlaytime++;
         }
-        GameManager.Instance.PlayerProfile.watchVideoIn5MatchList.AddValueToList(5, GameManager.Instance.PlayerProfile.TutorialProfile.IsTutorialDecorComplete, GameManager.Instance.PlayerProfile.VideoCount);
         GameManager.Instance.SetLevelDifficult();
         // The life is spent only here, after boosters are committed and difficulty set, just
         // before the scene loads.
