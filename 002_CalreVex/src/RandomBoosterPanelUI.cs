@@ -222,9 +222,6 @@ public class RandomBoosterPanelUI : BaseUI
 		// Entering the level always costs one life, whether the booster came from the ad or from
 		// dollars.
 		GameManager.Instance.PlayerProfile.LiveProfile.AddLive(-1);
-		GameManager.Instance.PlayerProfile.watchVideoIn5MatchList.AddValueToList(5,
-			GameManager.Instance.PlayerProfile.TutorialProfile.IsTutorialDecorComplete,
-			GameManager.Instance.PlayerProfile.VideoCount);
 		GameManager.Instance.SetLevelDifficult();
 		LoadingScreen.Instance.LoadScene((int) MatchScene.Gameplay);
 	}
@@ -237,6 +234,7 @@ public class RandomBoosterPanelUI : BaseUI
 		{
 			TrackingManager.UnityTracking.TrackEvent(TrackingEvent.Event_Buy_Random_Booster,
 				TrackingParameter.Buy_Method, TrackingParameter.Dollar);
+			GameManager.Instance.VideoBooster = boosterRandomizer.GetRandom();
 			GoToGamePlay();
 		}
 		else
