@@ -132,7 +132,9 @@ public class RewardOnlineProfile
 
     private void SetOnlineGifCoolDownTime()
     {
-        DateTime lastTimeLogin = TimeUtils.ConvertToDateTimeLong(baseProfile.LastTimeOnlineGiftLogin);
+        // The stored value is when the cooldown ends, so the day is taken from when it was set or
+        // last saved with time left, or from its end once it had passed.
+        DateTime lastTimeLogin = TimeUtils.ConvertToDateTimeLong(baseProfile.LastTimeOnlineGiftLogin - Math.Max(baseProfile.GetOnlineGiftSeconds, 0L));
         DateTime now = UnbiasedTime.Instance.Now();
         long diffSeconds = 0;
         // A new day resets every gift to NotReach and restarts the first gift's timer.
