@@ -235,12 +235,13 @@ public class RightMainUI : MonoBehaviour
         LoadOnlineGiftNotification();
 
         // When every online gift has been claimed, the badge stays hidden even if
-        // LoadOnlineGiftNotification has just shown it. groupNotification[1] is left unchanged
-        // here.
+        // LoadOnlineGiftNotification has just shown it. groupNotification[1] is cleared with it.
         if (SerializedSingleton<GameManager>.Instance.PlayerProfile.OnlineClaimedCount ==
             SerializedSingleton<GameManager>.Instance.OnlineGiftInfoData.onlineGiftInfos.Count)
         {
             bubbleOnlineGif.SetActive(false);
+            groupNotification[1] = false;
+            SetNotificationMoreButton();
         }
     }
 
