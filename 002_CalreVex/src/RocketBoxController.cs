@@ -16,6 +16,7 @@ public class RocketBoxController
     private List<Slot> destinationSlot;
     private static List<AutoAimRocketEffect> firedRockets;
     private static bool isStartCheckRocketArrived = false;
+    private static int runningRocketBoxCount = 0;
     private WaitUntil waitForRocketArrived = new WaitUntil(IsAllRocketArrived);
     private WaitForSeconds waitToFireRocket = WaitUtils.Wait0p4Sec;
     private WaitForSeconds waitToNextRocket = WaitUtils.Wait0p25Secs;
@@ -58,13 +59,17 @@ public class RocketBoxController
             return;
         int totalCount = newGeneratedChip.Count;
         int randomIndex = UnityEngine.Random.Range(0 , totalCount);
-        // Loops until a non-topping chip is drawn; if every listed chip is a topping this never
-        // ends.
+        // Loops until a non-topping chip is drawn; returns early if every listed chip is a topping.
+        if(!newGeneratedChip.Exists(c => c.GetChipCategory() != ChipCategory.Topping))
+            return;
         while(newGeneratedChip[randomIndex].GetChipCategory() == ChipCategory.Topping)
             randomIndex = UnityEngine.Random.Range(0,totalCount);
         Chip chip = newGeneratedChip[randomIndex];
+        int color = levelController.GetRandomGeneratableColor();
+        if(color <= 0)
+            return;
         chip.NextItemType = 51;
-        chip.NextItemColor = (byte)levelController.GetRandomGeneratableColor();
+        chip.NextItemColor = (byte)color;
         Chip newChip = null;
         // Replacement chip comes back through newChip; the generator list is patched so the new
         // chip keeps the old chip's spawn order.
@@ -93,9 +98,11 @@ public class RocketBoxController
         // Must be reset before boxes start, otherwise the wait below could pass before any rocket
         // is registered.
         isStartCheckRocketArrived = false;
+        runningRocketBoxCount = 0;
         while (WaitingToFireSlots.Count > 0)
         {
             RocketBoxChip rocketBox = WaitingToFireSlots.Dequeue();
+            runningRocketBoxCount++;
             levelController.StartCoroutine(FireRocketBox(rocketBox));
         }
         // All boxes fire in parallel; this wait holds the caller until the last box has launched
@@ -120,9 +127,10 @@ public class RocketBoxController
                 yield return waitToNextRocket;
             }
         }
-        // Whichever box finishes with the queue empty opens the arrival check; boxes still
-        // launching add rockets afterwards, and the check rescans the list each frame.
-        if(WaitingToFireSlots.Count <= 0)
+        // The last box to finish with the queue empty opens the arrival check; the check rescans
+        // the list each frame.
+        runningRocketBoxCount--;
+        if(WaitingToFireSlots.Count <= 0 && runningRocketBoxCount <= 0)
             isStartCheckRocketArrived = true;
     }
 
