@@ -34,6 +34,7 @@ public class RoomGuestController : MonoBehaviour
             // Spaces arrivals 0.3 s apart so guests do not stack at the entrance.
             yield return WaitUtils.Wait0p3Sec;
         }
+        StartCoroutine(CoWaitGuestTurn());
     }
     
     private IEnumerator CoWaitGuestTurn()
