@@ -405,6 +405,7 @@ public class ShopUI : BaseUI
         }
         else
         {
+            tabResource = false;
             ShowResource();
             UIManager.HideUiElement("PackageShop", "Match3", true);
             UIManager.ShowUiElement("ResourceShop", "Match3");
