@@ -65,7 +65,7 @@ public class SimpleTarget : MonoBehaviour
         remainingCount -= count;
         remainingCount = remainingCount >= 0 ? remainingCount :  0;
         quantity.text = remainingCount.ToString();
-        if(IsFinished())
+        if(IsFinishCountAndAnimation())
         {
             // Both fades wait one second, then the number fades out over one second while the tick
             // fades in.
