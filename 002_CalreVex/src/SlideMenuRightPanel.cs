@@ -128,7 +128,7 @@ public class SlideMenuRightPanel : MonoBehaviour
 		this.isMoving = true;
 		for (int i = 0; i < this.listObjects.Length; i++)
 		{
-			if (i == 0)
+			if (i == this.listObjects.Length - 1)
 			{
 				this.moveInObject(i, this.listObjects[i], Vector3.zero, new System.Action(this.onLeanComplete));
 			}
