@@ -2,8 +2,8 @@ using UnityEngine;
 using Sirenix.OdinInspector;
 
 /// <summary>
-/// Replaces the mask sprite's outline with ten random points in the range -1 to 1 while keeping the
-/// original triangle indices.
+/// Replaces the mask sprite's outline with random points inside the sprite rect, one per original
+/// vertex, while keeping the original triangle indices.
 /// </summary>
 public class SpriteModifier : MonoBehaviour
 {
@@ -42,15 +42,15 @@ public class SpriteModifier : MonoBehaviour
             Debug.Log(t);
         }
 
-        vertices = new Vector2[10];
-        for(int i = 0; i < 10; i ++)
+        vertices = new Vector2[vertices.Length];
+        for(int i = 0; i < vertices.Length; i ++)
         {
-            vertices[i].x = UnityEngine.Random.Range(-1.0f, 1.0f);
-            vertices[i].y = UnityEngine.Random.Range(-1.0f, 1.0f);
+            vertices[i].x = UnityEngine.Random.Range(0.0f, maskSprite.rect.width);
+            vertices[i].y = UnityEngine.Random.Range(0.0f, maskSprite.rect.height);
         }
 
-        // The triangle indices are kept from the original sprite, so every index must stay below
-        // 10 to address the new vertex array.
+        // The triangle indices are kept from the original sprite, so the new vertex array keeps
+        // the original length to stay addressable by every index.
         maskSprite.OverrideGeometry(vertices, triangles);
     }
 
