@@ -67,8 +67,8 @@ public class StoryController : MonoBehaviour
         animStory.gameObject.SetActive(false);
         videoTexture.gameObject.SetActive(true);
         videoPlayer.Play();
-        // Each call adds the handler again, so skipping after the video has already started
-        // registers OnVideoFinished a second time.
+        // The handler is removed before it is added, so it stays registered only once.
+        videoPlayer.loopPointReached -= OnVideoFinished;
         videoPlayer.loopPointReached += OnVideoFinished;
     }
 
@@ -80,6 +80,7 @@ public class StoryController : MonoBehaviour
     public void BtnSkipClick()
     {
         skipButton.gameObject.SetActive(false);
+        StopAllCoroutines();
         if (waitToShowVideo != null)
         {
             StopCoroutine(waitToShowVideo);
