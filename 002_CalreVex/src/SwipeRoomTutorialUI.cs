@@ -76,8 +76,10 @@ public class SwipeRoomTutorialUI : MonoBehaviour
 
     public void Hide()
     {
-        // This stops the loop, but tweens already started still finish, and the object stays
-        // active.
+        // This stops the loop and hides the hint, but tweens already started still finish.
         StopAllCoroutines();
+        hand.enabled = false;
+        arrowUpDown.enabled = false;
+        this.gameObject.SetActive(false);
     }
 }
