@@ -138,6 +138,7 @@ public class TalkQuestPanel : BaseUI
             yield break;
         }
 
+        btnTapContinue.interactable = false;
         // If either character is not at its talking spot, for example after a monologue moved them
         // off screen, it is brought back before the next line is shown.
         if (leftCharacter.transform.position != Singleton<MainMenuUIController>.Instance.GetLeftMovePositionTalkQuestCharacter ||
@@ -383,6 +384,7 @@ public class TalkQuestPanel : BaseUI
         yield return waitChangeCharacter;
 		if (conversionStep >= talkQuestInfoList.Count)
 		{
+			btnTapContinue.interactable = true;
 			yield break;
 		}
 
@@ -403,6 +405,7 @@ public class TalkQuestPanel : BaseUI
         }
 
         isRunningText = false;
+        btnTapContinue.interactable = true;
         txtTapContinue.enabled = false;
         // One character is revealed each 0.01 s, and the loop runs to Length inclusive. A 50
         // character line takes 51 steps, about 0.51 s, after the 0.6 s wait above.
@@ -677,13 +680,13 @@ public class TalkQuestPanel : BaseUI
 		Singleton<SoundController>.Instance.ChangeBackgroundMusic(talkQuestSound, true);
 		StartCoroutine(CoShowBg());
 
-		// With a background image set, the blur material is removed from the image, so the later
-		// color tweens on imgBlur.material act on whatever the image then reports as its material.
+		// With a background image set, the blur material is replaced by a copy of the image's default
+		// material, so the later color tweens on imgBlur.material act on this image only.
 		if (talkQuestInfoList[0].BackgroundImg != null)
 		{
 			imgBg.enabled = true;
 			imgBg.sprite = talkQuestInfoList[0].BackgroundImg;
-			imgBlur.material = null;
+			imgBlur.material = new Material(imgBlur.defaultMaterial);
 		}
 		else
 		{

@@ -16,6 +16,7 @@ namespace UnityEngine.UI
         Coroutine fade;
 
         public static Material defaultGraphicMaterial => s_DefaultMaterial ??= new Material("Default UI Material");
+        public virtual Material defaultMaterial => defaultGraphicMaterial;
         public virtual Color color { get => m_Color; set => m_Color = value; }
         public virtual Material material { get => m_Material != null ? m_Material : defaultGraphicMaterial; set => m_Material = value; }
         public virtual bool raycastTarget { get => m_RaycastTarget; set => m_RaycastTarget = value; }
