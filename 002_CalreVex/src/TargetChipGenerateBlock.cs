@@ -68,14 +68,14 @@ public class TargetChipGenerateBlock : Block
     {
         // Once the target for this chip type is met, hits still count down but send nothing to the
         // panel.
-        if (Singleton<BattleUIController>.Instance.LevelInfoIUPanel.GetTargetRemainingCount(ChipType.GummyBall) <= 0)
+        if (Singleton<BattleUIController>.Instance.LevelInfoIUPanel.GetTargetRemainingCount((ChipType)Info.chipFountainData.generateChipType) <= 0)
         {
             return;
         }
         // The target count is updated at once; the displayed text only when the trail lands.
         UpdateTarget();
         Singleton<SoundController>.Instance.PlayOneShot(breakSound, 0.4f);
-        Vector3 destination = Singleton<BattleUIController>.Instance.LevelInfoIUPanel.GetTargetPosition(ChipType.GummyBall);
+        Vector3 destination = Singleton<BattleUIController>.Instance.LevelInfoIUPanel.GetTargetPosition((ChipType)Info.chipFountainData.generateChipType);
         // Zeroed so the trail stays on the board plane instead of the UI panel's depth.
         destination.z = 0;
         Singleton<GameController>.Instance.EffectController.PlayMoveEffect(EffectType.ChipTrail, transform.position, destination, () =>
