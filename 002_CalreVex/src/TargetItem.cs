@@ -89,6 +89,7 @@ public class TargetItem : MonoBehaviour
     public void SetInfo(int totalOrder, bool isCompleted)
     {
         item.sprite = GameManager.Instance.SpriteCollection.cakeSprites[0];
+        quantity.text = totalOrder.ToString();
         checkBox.sprite = isCompleted ? completedCheck : uncompletedCheck;
     }
 }
