@@ -110,6 +110,7 @@ public class TargetPanel : BaseUI
         yield return WaitUtils.Wait5Secs;
         uIElement.Hide();
 
+        startGameCoroutine = null;
         yield return StartCoroutine(CoWaitToStartGame());
     }
 
@@ -127,14 +128,15 @@ public class TargetPanel : BaseUI
     }
 
     /// <summary>
-    /// Skips the rest of the 5 s display. The handle is not cleared, so a second tap in the 0.5 s
-    /// window would start the game twice unless the button is already non-interactive by then.
+    /// Skips the rest of the 5 s display. The handle is cleared, so a second tap in the 0.5 s
+    /// window does nothing.
     /// </summary>
     public void TapToContinue()
     {
         if(startGameCoroutine!=null)
         {
             StopCoroutine(startGameCoroutine);
+            startGameCoroutine = null;
 
             uIElement.Hide();
             StartCoroutine(CoWaitToStartGame());
