@@ -331,10 +331,14 @@ public class TaskPanelUI : BaseUI
             TrackingParameter.Milestone, index + 1);
 
         // When there are several rewards, the icon, text and PairIntLongReward all end up holding
-        // the last entry, and only that entry is granted in OnHideReward.
+        // the last entry. Earlier entries are granted here and the last one in OnHideReward.
         List<PairIntLong> rewards = data.Rewards;
         for (int i = 0; i < rewards.Count; i++)
         {
+            if (i < rewards.Count - 1)
+            {
+                SerializedSingleton<GameManager>.Instance.PlayerProfile.AddReward(rewards[i].Key, 0, (int)rewards[i].Value);
+            }
             PairIntLongReward = rewards[i];
             RewardItemType itemType = (RewardItemType)(byte)rewards[i].Key;
 
@@ -466,9 +470,8 @@ public class TaskPanelUI : BaseUI
         rewardText.gameObject.transform.DOScale(Vector3Utils.One, 0.5f).SetEase(Ease.OutBack);
         yield return WaitUtils.Wait1p5Sec;
         rewardIcon.DOFade(0, 0.5f);
-        // Counts the shown value down to 0 over 0.6 s. Convert.ToInt16 throws if the value exceeds
-        // 32767.
-        DOTween.To((float x) => SetValueText((int)x), System.Convert.ToInt16(rewardText.text), 0f, 0.6f).OnComplete(() => { rewardText.gameObject.SetActive(false); });
+        // Counts the shown value down to 0 over 0.6 s.
+        DOTween.To((float x) => SetValueText((int)x), System.Convert.ToInt64(rewardText.text), 0f, 0.6f).OnComplete(() => { rewardText.gameObject.SetActive(false); });
 
         Singleton<MainMenuUIController>.Instance.MoveRewardEffect.ShowEffectClaimReward(
                     rewardIcon.transform.position,
