@@ -104,8 +104,8 @@ public class TipPopup : BaseUI
 
     public void ShowTipBegin()
     {
-        // Nothing is shown when no reward is ready.
-        if (!isLuckyWheel && !isDailyGift && !isOnlineGif) return;
+        // Nothing is shown when no reward is ready; the daily gift alone has no begin text.
+        if (!isLuckyWheel && !isOnlineGif) return;
         ShowPanelBegin();
     }
 
@@ -319,8 +319,7 @@ public class TipPopup : BaseUI
         ObjLuckyWheel.SetActive(false);
 
         // Branch order sets priority: daily+online, then online+wheel, then online alone, then
-        // wheel alone. Daily alone or daily+wheel without online activates no icon and leaves the
-        // old text.
+        // wheel alone; daily+wheel without online shows the wheel alone.
         if (isDailyGift && isOnlineGif)
         {
             ObjDailyGift.SetActive(true);
