@@ -70,6 +70,8 @@ public class TutorialControllerUI : BaseUI
 
     private float timeMouseDown;
 
+    private Coroutine autoDoTutorialRoutine;
+
     public SwipeRoomTutorialUI SwipeRoomTutorialUI => swipeRoomTutUI;
 
     public TutorialDataController TutorialData => tutorialData;
@@ -168,8 +170,8 @@ public class TutorialControllerUI : BaseUI
 
     private void ShowTextRoomTutorialComplete(DoTextActionType isAction)
     {
-        // Runs only after the last room step's text has finished typing; it gives up input
-        // blocking and hands over to the swipe-room tutorial.
+        // After the last room step's text has finished typing, it gives up input blocking and
+        // hands over to the swipe-room tutorial; earlier steps get the OK button back.
         if (stepTutorialRoomUnlock >= tutorialData.roomTutorialStepData.Count - 1)
         {
             graphicRaycast.enabled = false;
@@ -183,6 +185,10 @@ public class TutorialControllerUI : BaseUI
             {
                 Singleton<MainMenuUIController>.Instance.TutorialControllUI.SwipeRoomTutorialUI.Show();
             }
+        }
+        else
+        {
+            btnOk.gameObject.SetActive(true);
         }
     }
 
@@ -262,6 +268,12 @@ public class TutorialControllerUI : BaseUI
         CharacterAnim.SetActive(false);
         boardTrans.SetActive(false);
         btnOk.gameObject.SetActive(false);
+
+        if (autoDoTutorialRoutine != null)
+        {
+            StopCoroutine(autoDoTutorialRoutine);
+            autoDoTutorialRoutine = null;
+        }
 
         if (scrollQuest != null)
         {
@@ -503,7 +515,7 @@ public class TutorialControllerUI : BaseUI
             }
         }
 
-        StartCoroutine(IsAutoDoTutorial());
+        autoDoTutorialRoutine = StartCoroutine(IsAutoDoTutorial());
     }
 
     public void RoomUnlockTutorial()
