@@ -23,6 +23,7 @@ public class TutorialMoveAnim : MonoBehaviour
     {
         gameObject.SetActive(true);
 
+        tweener?.Kill();
         endPos = position;
         startPos = endPos + offset;
         rectTrans.anchoredPosition = startPos;
@@ -37,6 +38,7 @@ public class TutorialMoveAnim : MonoBehaviour
     {
         gameObject.SetActive(true);
 
+        tweener?.Kill();
         endPos = _endPos;
         startPos = _startPos;
         rectTrans.anchoredPosition = startPos;
