@@ -118,6 +118,7 @@ public class WinSeriesEventProfile
                 {
                     WinSeriesEventIsRunning = true;
                     WinSeriesEventIsFinish = false;
+                    ResetWinSeriesEvent();
                     WinSeriesEventTimeDutation = winSeriesEventStartTime + winSeriesEventTimeDurationSetting - currentTimeInSecond;
                     // The next round may open once this round and the comeback gap have both
                     // passed.
@@ -228,6 +229,7 @@ public class WinSeriesEventProfile
         // Unlike the other start paths, this round starts now rather than at midnight, so it gets
         // the full configured length.
         var currentTimeInSecond = (int)TimeUtils.ConvertToTimeInSecondLong(UnbiasedTime.Instance.Now());
+        winSeriesEventStartTime = currentTimeInSecond;
         ObscuredPrefs.SetInt(PlayerPrefParams.WIN_SERIES_EVENT_START_TIME, currentTimeInSecond);
         WinSeriesEventTimeDutation = winSeriesEventTimeDurationSetting;
         var nextTime = currentTimeInSecond + winSeriesEventTimeDurationSetting + combackEventTimeDuration;
