@@ -85,11 +85,11 @@ public class WinSeriesEventUI : BaseUI
     private void SetUnlockItem()
     {
         int num = SerializedSingleton<GameManager>.Instance.PlayerProfile.WinSeriesEventProfile.NumberWinSeriesBattle;
-        // Once the win count reaches the finish milestone it is overwritten in the profile with a
-        // different config value, so this also changes saved progress.
+        // Once the win count reaches the finish milestone it is capped in the profile at that
+        // milestone, so this also changes saved progress.
         if (num >= SerializedSingleton<GameManager>.Instance.gameConfig.finishMilestoneWinSeriesEvent)
         {
-            num = (SerializedSingleton<GameManager>.Instance.PlayerProfile.WinSeriesEventProfile.NumberWinSeriesBattle = SerializedSingleton<GameManager>.Instance.gameConfig.FinishTutorialMatch3Level);
+            num = (SerializedSingleton<GameManager>.Instance.PlayerProfile.WinSeriesEventProfile.NumberWinSeriesBattle = SerializedSingleton<GameManager>.Instance.gameConfig.finishMilestoneWinSeriesEvent);
         }
 
         for (int i = 0; i < num; i++)
