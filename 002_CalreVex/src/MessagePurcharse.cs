@@ -96,6 +96,7 @@ public class MessagePurcharse : BaseUI
                 StartCoroutine(ShowText(textCongfiguration));
             });
             sunRotato.gameObject.SetActive(true);
+            sunRotato.transform.DOKill();
             sunRotato.transform.rotation = Quaternion.Euler(0, 0, 0);
             sunRotato.transform.DOScale(1.5f, 2f);
             // Incremental loops of a 360 degree turn keep the sun spinning, one turn every 10 s,

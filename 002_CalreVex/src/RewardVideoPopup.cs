@@ -187,6 +187,7 @@ public class RewardVideoPopup : BaseUI
         pos.z = 0;
         iconReward.transform.position = pos;
         sunRotato.gameObject.SetActive(true);
+        sunRotato.transform.DOKill();
         sunRotato.transform.rotation = Quaternion.Euler(0, 0, 0);
         // Incremental loop adds 360 degrees every 10 s, giving endless steady spin without
         // snapping back.
@@ -238,6 +239,7 @@ public class RewardVideoPopup : BaseUI
         textValues.gameObject.SetActive(true);
         iconReward.gameObject.SetActive(true);
         sunRotato.gameObject.SetActive(true);
+        sunRotato.transform.DOKill();
         sunRotato.transform.rotation = Quaternion.Euler(0, 0, 0);
         sunRotato.transform.DOScale(1, 2);
         sunRotato.transform.DORotate(vector3Rotato, 10f, RotateMode.LocalAxisAdd).SetEase(Ease.Linear).SetLoops(-1, LoopType.Incremental);

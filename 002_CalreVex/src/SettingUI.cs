@@ -199,6 +199,7 @@ public class SettingUI : BaseUI, ILocalize
         textDollar.gameObject.SetActive(true);
         iconReward.gameObject.SetActive(true);
         sunRotato.gameObject.SetActive(true);
+        sunRotato.transform.DOKill();
         sunRotato.transform.rotation = Quaternion.Euler(0, 0, 0);
         sunRotato.transform.DOScale(1.5f, 2);
         // Infinite incremental loop; it keeps turning until the object is hidden in OnReceived.
