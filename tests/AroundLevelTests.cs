@@ -74,6 +74,21 @@ public class AroundLevelTests
     }
 
     [Fact]
+    public void TheRandomBoosterBoughtForDollarsStartsTheLevelWithIt()
+    {
+        var p = Room(level: 7);
+        OpenPreStart().Play();
+        EngineHost.RunFor(2);
+        MainMenuUIController.Instance.RandomBoosterPanelUI.BuyBoosterByDollar();
+        EngineHost.RunFor(12);
+        Assert.Equal(UnityConstants.Scenes.GamePlay, SceneManager.GetActiveScene().buildIndex);
+        Assert.Equal(2, (long)p.DollarCount);
+        var gc = GameController.Instance;
+        var boosters = new[] { ChipType.HorizontalLineBreaker, ChipType.VerticalLineBreaker, ChipType.BombBreaker, ChipType.RainbowBreaker };
+        Assert.Contains(Enumerable.Range(0, 81).Select(i => gc.GetNormalSlot(i % 9, i / 9)?.InnerChip), c => c != null && boosters.Contains(c.GetChipType()));
+    }
+
+    [Fact]
     public void PlayWithNoLivesOpensTheBuyLivesPanelAndStaysInTheRoom()
     {
         Room(lives: 0);
@@ -218,9 +233,13 @@ public class AroundLevelTests
     {
         var lives = Room(lives: 0).LiveProfile;
         EngineHost.Pause(true);
+        long left = ObscuredPrefs.GetLong(PlayerPrefParams.LIVE_COUNT_DOWN_TIME);
         UnbiasedTime.Advance(TimeSpan.FromMinutes(65));
         EngineHost.Pause(false);
         Assert.Equal(3, (int)lives.LiveCount); // one for the wait, two whole cooldowns more
+        EngineHost.Pause(true); // the time past the last whole cooldown is spent on the next one
+        Assert.InRange(ObscuredPrefs.GetLong(PlayerPrefParams.LIVE_COUNT_DOWN_TIME), 1799 - (3900 - left) % 1800, 1800 - (3900 - left) % 1800);
+        EngineHost.Pause(false);
         Assert.True(lives.AddLive(1));
         Assert.False(lives.AddLive(-5)); // below zero: refused
         Assert.Equal(4, (int)lives.LiveCount);

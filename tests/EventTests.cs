@@ -75,6 +75,9 @@ public class EventTests
         Assert.Equal(0, ws.NumberWinSeriesBattle);
         Assert.InRange(ws.WinSeriesEventTimeDutation, 3 * 86400 - 5, 3 * 86400);
         Assert.True(Shown("winSeriesEventObject"));
+
+        Open(reopen: true); // the new round's start is what the quit saves
+        Assert.True(P.WinSeriesEventProfile.WinSeriesEventIsRunning);
     }
 
     [Fact]
@@ -117,6 +120,23 @@ public class EventTests
         Away(TimeSpan.FromDays(1));
         Assert.True(tower.OfflineEventIsRunning);
         Assert.Equal(0, tower.NumberWinCampainMode);
+    }
+
+    [Fact]
+    public void ARelaunchInTheTowersDayResumesItAndOneAfterItStartsANewDayFromNoWins()
+    {
+        Open();
+        GameManager.Instance.SetNextLevel();
+        EngineHost.RunFor(1);
+        P.OfflineEventProfileFix.AddNumberWinCampain();
+        int start = PlayerPrefs.GetInt(PlayerPrefParams.OFFLINE_EVENT_START_TIME);
+        Open(reopen: true);
+        Assert.Equal(start, PlayerPrefs.GetInt(PlayerPrefParams.OFFLINE_EVENT_START_TIME));
+        Assert.Equal(1, P.OfflineEventProfileFix.NumberWinCampainMode);
+
+        Open(UnbiasedTime.Instance.Now().AddDays(2), reopen: true);
+        Assert.True(P.OfflineEventProfileFix.OfflineEventIsRunning);
+        Assert.Equal(0, P.OfflineEventProfileFix.NumberWinCampainMode);
     }
 
     [Fact]
