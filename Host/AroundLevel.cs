@@ -1,4 +1,4 @@
-// Around a level (issue 8): scene 3's pre-level panel (auto boosters, Play), the random-booster offer and the
+// Around a level: scene 3's pre-level panel (auto boosters, Play), the random-booster offer and the
 // buy-lives popup; scene 4's booster toggles (hammer, cross breaker, free switch), the out-of-moves offer, the
 // buy-lives popup again, the settings/pause panel and the quit dialog. Buttons are named as the scripts tap them.
 using System;

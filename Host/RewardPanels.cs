@@ -1,4 +1,4 @@
-// Scene 3 (MainMenu), the reward panels' part (issue 10): the slide menu's entries, the daily gift, lucky wheel,
+// Scene 3 (MainMenu), the reward panels' part: the slide menu's entries, the daily gift, lucky wheel,
 // online gift, achievement, mailbox, reward-video, level-up and reward preview prefabs' content, the daily missions tab
 // of the task panel, and the star chest button.
 using System;

@@ -1,4 +1,4 @@
-// The shop's part of scenes 3 and 4 (issue 11): the store's product catalogue (a store setting, read from the
+// The shop's part of scenes 3 and 4: the store's product catalogue (a store setting, read from the
 // package data), the IAP shop pages, the fast purchase popup, the purchase message, the piggy bank / special offer /
 // first-purchase panel, the battle shop, and the buttons the scene files wire to them.
 using System;

@@ -1,4 +1,4 @@
-// Issue 13's parts of the scenes: the story's localized logo (2); in the room hub (3) the settings, tip and decor
+// The story's, tutorials' and settings' parts of the scenes: the story's localized logo (2); in the room hub (3) the settings, tip and decor
 // tutorial prefabs' content and the developer panels (MenuMenuHack, HackCanvas); in match-3 (4) the first level's
 // tutorial and its panel prefab, and the developer panels that act on a level (TestLevelPanel, HackCanvas).
 using System.Collections.Generic;

@@ -10,7 +10,7 @@ using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
 
-// J06/J07/J08/J11/J12: around a level, through scenes 3 and 4 as the Host builds them (Host/AroundLevel.cs).
+// Around a level, through scenes 3 and 4 as the Host builds them (Host/AroundLevel.cs).
 public class AroundLevelTests
 {
     /// <summary>A player past the room tutorial, level 2 (or the next given) next, with the given lives and dollars, in the room.</summary>

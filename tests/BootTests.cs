@@ -5,7 +5,7 @@ using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
 
-// J01/J40: the boot through the Host's own scene setup, as `dotnet run --project Host` does it.
+// The boot through the Host's own scene setup, as `dotnet run --project Host` does it.
 public class BootTests
 {
     static void Boot(string dataPath = null)

@@ -4,7 +4,7 @@ using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
 
-// Issue 3: the engine stand-in's player loop, seen through game classes running on it.
+// The engine stand-in's player loop, seen through game classes running on it.
 public class EngineLoopTests
 {
     const EffectType Smoke = EffectType.TurnerEffect;

@@ -6,7 +6,7 @@ using CalreVex;
 using UnityEngine;
 using Xunit;
 
-// J34-J39: the events as the room (scene 3) runs them, driven by the profiles' own public methods that a won level calls.
+// The events as the room (scene 3) runs them, driven by the profiles' own public methods that a won level calls.
 public class EventTests
 {
     static PlayerProfile P => GameManager.Instance.PlayerProfile;

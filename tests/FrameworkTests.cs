@@ -8,7 +8,7 @@ using ValtaRa.Process;
 using ValtaRa.WeightedRandomization;
 using Xunit;
 
-// Issue 5: the game's own framework classes (events, singletons, processes, FSM, weighted draws).
+// The game's own framework classes (events, singletons, processes, FSM, weighted draws).
 public class FrameworkTests
 {
     sealed class DerivedBuyDecorEvent : TotalBuyDecorItemInDayEvent { }

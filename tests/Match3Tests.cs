@@ -6,7 +6,7 @@ using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
 
-// J04/J05: match-3 levels on scene 4 as the Host builds it (Host/Match3Scene.cs), played by Lean Touch swipes.
+// Match-3 levels on scene 4 as the Host builds it (Host/Match3Scene.cs), played by Lean Touch swipes.
 public class Match3Tests
 {
     /// <summary>A new player booted to the story, then scene 4 with the given level (PreStartPanel's part: the
@@ -142,7 +142,7 @@ public class Match3Tests
         Assert.Equal(1, (int)GameManager.Instance.PlayerProfile.Match3Level);
         Assert.Equal(0, (int)GameManager.Instance.PlayerProfile.StarCount);
 
-        // J09: the retry takes the next difficulty of the level's list (Normal, then Easy with 20 moves).
+        // The retry takes the next difficulty of the level's list (Normal, then Easy with 20 moves).
         GameManager.Instance.SetLevelDifficult();
         Assert.Equal(LevelDifficult.Easy, GameManager.Instance.LevelInfo.levelDifficult);
     }
@@ -190,7 +190,7 @@ public class Match3Tests
     [Fact]
     public void Level11IsFetchedFromTheNextLevelBundleWhenItsSceneLoads()
     {
-        var gc = Play(10); // J10: CheckLoadMoreLevel reads bundle "level20"
+        var gc = Play(10); // CheckLoadMoreLevel reads bundle "level20"
         Assert.Equal("11", gc.Setting.id);
         Assert.True(GameManager.Instance.levelInfoDict.ContainsKey("11"));
     }

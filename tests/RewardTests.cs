@@ -4,7 +4,7 @@ using UnityEngine;
 using UnityEngine.EventSystems;
 using Xunit;
 
-// J20-J26, J31: the reward panels of the room hub (scene 3) as the Host builds them, claimed through their buttons.
+// The reward panels of the room hub (scene 3) as the Host builds them, claimed through their buttons.
 public class RewardTests
 {
     static PlayerProfile Player => GameManager.Instance.PlayerProfile;

@@ -6,7 +6,7 @@ using UnityEngine;
 using UnityEngine.EventSystems;
 using Xunit;
 
-// J13/J14/J15/J17/J18/J19: the room hub (scene 3) as the Host builds it, played through its buttons, rows and slots.
+// The room hub (scene 3) as the Host builds it, played through its buttons, rows and slots.
 public class RoomTests
 {
     static PlayerProfile Player => GameManager.Instance.PlayerProfile;

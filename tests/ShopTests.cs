@@ -10,7 +10,7 @@ using UnityEngine.Analytics;
 using UnityEngine.EventSystems;
 using Xunit;
 
-// J28-J30, J41, J42: the shop, fast purchase, piggy bank and ads gate in the room hub as the Host builds it.
+// The shop, fast purchase, piggy bank and ads gate in the room hub as the Host builds it.
 // Billing answers unpaid; only SimulatePurchaseCompletedForTest completes a purchase.
 public class ShopTests
 {

@@ -7,7 +7,7 @@ using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
 
-// J02/J03 story, J33 tutorials and tips, J27 settings, Facebook and language, J43 developer panels (issue 13).
+// The story, tutorials and tips, settings, Facebook and language, developer panels.
 public class StoryTests
 {
     static void Boot(float seconds = 8)
