@@ -26,7 +26,6 @@ public class ItemDecorFx : MonoBehaviour
             // Only the first collision of the batch makes a fly effect; each flight keeps its own
             // effect and hands it to objCache when it lands.
             GameObject fly = GameManager.Instance.Pooler.InstantiateEffectGo(EffectType.DecorItemFly, pars[0].intersection);
-            objCache = fly;
             fly.transform.DOMove(TargetPosition(), 1f).OnComplete(() =>
             {
                 objCache = fly;
