@@ -35,28 +35,28 @@ public class MailBoxProfile
 	/// </summary>
 	private void LoadMailData()
 	{
-		if (Application.platform == RuntimePlatform.Android)
+		string folderPath = Application.persistentDataPath + "/db";
+		// The packaged file is copied to the persistent path only when no saved copy exists yet.
+		if (!File.Exists(folderPath))
 		{
-			WWW loadDB = new WWW(Path.Combine(Application.streamingAssetsPath
-				, GameManager.Instance.gameConfig.MailDataProjectFilePath));
-			// Busy-waits on the main thread until the streaming asset copy finishes, because
-			// Android streaming assets are inside the package and cannot be read with File.
-			while (!loadDB.isDone) { }
-			string folderPath = Application.persistentDataPath + "/db";
-			// Copies the packaged file to the persistent path only when no saved copy exists yet.
-			if (!File.Exists(folderPath))
+			if (Application.platform == RuntimePlatform.Android)
+			{
+				WWW loadDB = new WWW(Path.Combine(Application.streamingAssetsPath
+					, GameManager.Instance.gameConfig.MailDataProjectFilePath));
+				// Busy-waits on the main thread until the streaming asset copy finishes, because
+				// Android streaming assets are inside the package and cannot be read with File.
+				while (!loadDB.isDone) { }
 				File.WriteAllBytes(folderPath, loadDB.bytes);
-			filePath = folderPath;
+			}
+			else
+			{
+				string sourcePath = Path.Combine(Application.streamingAssetsPath
+					, GameManager.Instance.gameConfig.MailDataProjectFilePath);
+				if (File.Exists(sourcePath))
+					File.Copy(sourcePath, folderPath);
+			}
 		}
-		else
-		{
-			string sourcePath = Path.Combine(Application.streamingAssetsPath
-				, GameManager.Instance.gameConfig.MailDataProjectFilePath);
-			string folderPath = Application.persistentDataPath + "/db";
-			if (!File.Exists(folderPath) && File.Exists(sourcePath))
-				File.Copy(sourcePath, folderPath);
-			filePath = folderPath;
-		}
+		filePath = folderPath;
 		mailBoxData = new List<Mail>();
 
 		if (File.Exists(filePath))
