@@ -160,10 +160,9 @@ public class DecorationSlot : SerializedMonoBehaviour
 		{
 			decorAnimDict = new Dictionary<int, GameObject>(3);
 		}
+		// OnDisable has unhooked the callbacks; a process made in an earlier Start gets them back.
 		if (countDownProcess != null)
 		{
-			countDownProcess.TimeUpdateCallback -= OnCountDownProcessUpdated;
-			countDownProcess.TerminateCallback -= OnCountDownProcessFinished;
 			countDownProcess.TimeUpdateCallback += OnCountDownProcessUpdated;
 			countDownProcess.TerminateCallback += OnCountDownProcessFinished;
 		}
