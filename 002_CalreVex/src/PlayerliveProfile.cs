@@ -129,7 +129,8 @@ public class PlayerLiveProfile
                 // The part of the overshoot left after whole cooldowns is already spent on the next
                 // cooldown, so the new remaining time is a cooldown less that part, 1500 seconds in
                 // the example above.
-                liveCountDownTime = (long)((SerializedSingleton<GameManager>.Instance.gameConfig.liveCoolDownTimeInMins * TimeUtils.secondsPerMinute) - Mathf.Abs(liveCountDownTimeInSecond) % (SerializedSingleton<GameManager>.Instance.gameConfig.liveCoolDownTimeInMins * TimeUtils.secondsPerMinute));
+                int coolDownInSeconds = SerializedSingleton<GameManager>.Instance.gameConfig.liveCoolDownTimeInMins * TimeUtils.secondsPerMinute;
+                liveCountDownTime = (long)(coolDownInSeconds - Mathf.Abs(liveCountDownTimeInSecond) % coolDownInSeconds);
             }
         }
         else
