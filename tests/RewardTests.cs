@@ -225,10 +225,13 @@ public class RewardTests
     }
 
     [Fact]
-    public void TheMissionsDayResetIsSavedSoASecondLaunchThatDayKeepsIt()
+    public void TheMissionCountsOfTheDayAreReadBackAndTheDayResetIsSavedSoASecondLaunchThatDayKeepsIt()
     {
         Boot();
         Player.DailyMissionProfile.AddWinBattleInDayCount(1);
+        Player.DecorationProfile.AddDecorItem(1, 2);
+        Kit.Relaunch(); // the same day
+        Assert.Equal(2, (int)Player.DailyMissionProfile.CollectDecorInDayCount);
         UnbiasedTime.Advance(System.TimeSpan.FromDays(1));
         Kit.Relaunch();
         Assert.Equal(0, (int)Player.DailyMissionProfile.WinBattleInDayCount);

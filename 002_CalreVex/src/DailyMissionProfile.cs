@@ -70,7 +70,7 @@ public class DailyMissionProfile
         collectVipGuestInDayCount = ObscuredPrefs.GetInt(PlayerPrefParams.COLLECT_VIP_GUEST_INDAY_COUNT, 0);
         useBoosterInDayCount = ObscuredPrefs.GetInt(PlayerPrefParams.USE_BOOSTER_INDAY_COUNT, 0);
         buyDecorInDayCount = ObscuredPrefs.GetInt(PlayerPrefParams.BUY_DECOR_INDAY_COUNT, 0);
-        watchVideoInDayCount = ObscuredPrefs.GetInt(PlayerPrefParams.WATCH_VIDEO_IN_DAY_COUNT, 0);
+        collectDecorInDayCount = ObscuredPrefs.GetInt(PlayerPrefParams.COLLECT_DECOR_INDAY_COUNT, 0);
         dailySpecialOfferLastTime = ObscuredPrefs.GetLong(PlayerPrefParams.PLAYER_PREF_SPECIAL_OFFER_TIME, 0);
         specialOfferId = ObscuredPrefs.GetInt(PlayerPrefParams.PLAYER_PREF_SPECIAL_OFFER_ID, 0);
         specialOfferStatus = ObscuredPrefs.GetInt(PlayerPrefParams.PLAYER_PREF_SPECIAL_OFFER_STATUS, 0);
@@ -524,18 +524,18 @@ public class DailyMissionProfile
     }
 
     /// <summary>
-    /// The dictionary holds one entry per mission id, and each value is read from prefs with a
+    /// The dictionary holds one entry per reward id, and each value is read from prefs with a
     /// default of 0.
     /// </summary>
     private void GetDailyMissionsRewardStatus()
     {
         dailyMissionsRewardStatus =
             new Dictionary<int, int>(GameManager.Instance.DailyMissionRewardInfoData.dailyMissionRewardInfos.Count);
-        foreach (var dailyMissionInfo in GameManager.Instance.DailyMissionInfoData.dailyMissionInfos)
+        foreach (var dailyMissionRewardInfo in GameManager.Instance.DailyMissionRewardInfoData.dailyMissionRewardInfos)
         {
             var value = ObscuredPrefs.GetInt(baseProfile.GetPlayerPrefKey(PlayerPrefParams.DAILY_MISSION_REWARD_STATUS,
-                dailyMissionInfo.Id.ToString()), 0);
-            dailyMissionsRewardStatus.Add(dailyMissionInfo.Id, value);
+                dailyMissionRewardInfo.Id.ToString()), 0);
+            dailyMissionsRewardStatus.Add(dailyMissionRewardInfo.Id, value);
         }
 
         DailyMissionsRewardStatus = dailyMissionsRewardStatus;
