@@ -176,6 +176,17 @@ public class EventTests
     }
 
     [Fact]
+    public void TheLeagueStartsWhenItsDayComesWhileTheAppRuns()
+    {
+        Open(Next(UnbiasedTime.Instance.Now(), d => d.DayOfWeek == DayOfWeek.Sunday));
+        var ev = P.OnlineEventsProfile;
+        Assert.False(ev.OnlineEventIsRunning);
+        Away(TimeSpan.FromDays(1)); // its countdown to Monday ends
+        Assert.True(ev.OnlineEventIsRunning);
+        Assert.Equal(30, ev.BotLogicProfile.BotListLogicProfile.Count);
+    }
+
+    [Fact]
     public void LeagueBotsComeBackAfterARestartWithTheirNamesAndPoints()
     {
         var tuesday = Next(UnbiasedTime.Instance.Now(), d => d.DayOfWeek == DayOfWeek.Tuesday);
@@ -204,6 +215,7 @@ public class EventTests
         EngineHost.RunFor(1);
         Assert.True(h.HalloweenEventIsRunning);
         h.AddHalloweenSilver(120);
+        Assert.False(h.HalloweenEventIsFinish); // the room's finish check keeps the session's silver
         Assert.Equal(120, h.HalloweenSilver);
 
         Open(reopen: true);

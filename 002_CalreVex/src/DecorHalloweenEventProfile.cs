@@ -38,9 +38,8 @@ public class DecorHalloweenEventProfile
 	{
 		get
 		{
-			// Reads the silver key, not a finish key, and returns the in-memory flag. The flag is
-			// never persisted on its own, so it resets on each launch.
-			GetHalloweenSilver();
+			// Returns the in-memory flag. The flag is never persisted on its own, so it resets on
+			// each launch.
 			return halloweenEventIsFinish;
 		}
 		set

@@ -297,8 +297,8 @@ public class OnlineEventProfile
         {
             // Picks which weekly list applies by whole weeks elapsed since the stored timeline
             // start, wrapped by the list count. Example: 3 lists, now 9 weeks after start → 9 % 3
-            // = 0.
-            var index = (int)(timeNowDay - startTimeLineEvent) / TimeUtils.secondPerWeek % onlineEventLists.Count;
+            // = 0; a clock moved back before the start wraps from the end: 1 week before → 2.
+            var index = ((int)(timeNowDay - startTimeLineEvent) / TimeUtils.secondPerWeek % onlineEventLists.Count + onlineEventLists.Count) % onlineEventLists.Count;
             onlineEventList = onlineEventLists[index];
             var nowDate = TimeUtils.StartOfWeek(UnbiasedTime.Instance.Now(), DayOfWeek.Monday);
             startTimeLineEvent = (int)TimeUtils.GetMidnightTimeOfDate(nowDate);
@@ -788,8 +788,7 @@ public class OnlineEventProfile
 
     private void Bot1SetNextTimeCountDown()
     {
-        // Written as a long but read back with GetInt above.
-        ObscuredPrefs.SetLong(PlayerPrefParams.BOT1_TIME_COUNT_DOWN, bot1NextTimeCountDown);
+        ObscuredPrefs.SetInt(PlayerPrefParams.BOT1_TIME_COUNT_DOWN, bot1NextTimeCountDown);
     }
 
     private void GetOnlineEventState()
@@ -825,25 +824,24 @@ public class OnlineEventProfile
 
     private void SaveNumberRocketInBattles()
     {
-        ObscuredPrefs.SetLong(PlayerPrefParams.NUMBER_ROCKET_IN_BATTLES, numberRocketInBattles);
+        ObscuredPrefs.SetInt(PlayerPrefParams.NUMBER_ROCKET_IN_BATTLES, numberRocketInBattles);
     }
     #endregion
     #endregion
 
     #region Register.
     /// <summary>
-    /// Field initializers run before the constructor body, so these four are fixed at construction
-    /// time; nowDay and timeNowDay are never refreshed afterwards, and every schedule check below
-    /// compares against the moment the profile was built.
+    /// The event lists are fixed at construction time; nowDay and timeNowDay read the clock each
+    /// time, so every schedule check below compares against the current moment.
     /// </summary>
     private List<List<OnlineEvent>> onlineEventLists = GameManager.Instance.onlineEventConfig.OnlineEventLists;
-    DateTime nowDay = UnbiasedTime.Instance.Now();
+    DateTime nowDay => UnbiasedTime.Instance.Now();
     /// <summary>
     /// Grace window in seconds: an event counts as started up to this many seconds before its
     /// midnight start time.
     /// </summary>
     int deltaTime = 20;
-    int timeNowDay = (int)TimeUtils.ConvertToTimeInSecond(UnbiasedTime.Instance.Now());
+    int timeNowDay => (int)TimeUtils.ConvertToTimeInSecond(UnbiasedTime.Instance.Now());
     /// <summary>
     /// The order matters: listeners are registered before the open-app check, which may start
     /// countdowns whose callbacks must already be attached.
