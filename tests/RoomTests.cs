@@ -171,6 +171,12 @@ public class RoomTests
         Tap("btnClaim", 3);
         Assert.Equal(5, (long)Player.DollarCount);
         Assert.Equal(2, Player.DecorationProfile.GuestTeamStatus[1]);
+
+        Kit.Relaunch(); // a second team claimed after a relaunch: the teams' total counts both
+        int teams = 0;
+        EventManager.Instance.AddListener<TotalGuestTeamEvent>(e => teams = e.guestTeamTotal);
+        Player.DecorationProfile.SetGuestTeamStatus(2, 2);
+        Assert.Equal(2, teams);
     }
 
     [Fact]
@@ -219,18 +225,20 @@ public class RoomTests
         Boot();
         ClearPopups();
         long gold = Player.GoldCount;
-        Player.DecorationProfile.AddGuestCount(1, 4); // EXP 4: level 2, whose reward is 50 gold
+        GameManager.Instance.PlayerLevelData.playerLevelInfos[1].Rewards = new System.Collections.Generic.List<ValtaRa.Utils.PairIntLong>
+            { new ValtaRa.Utils.PairIntLong { Key = (int)RewardItemType.Ticket, Value = 2 } }; // no gold or dollars: nothing flies
+        Player.DecorationProfile.AddGuestCount(1, 4); // EXP 4: level 2
         EngineHost.RunFor(6);
         var popup = Object.FindObjectOfType<PopupPlayerLevelInfo>();
         Assert.True(popup.UiElement.isVisible);
         popup.Claimed();
         EngineHost.RunFor(3);
-        Assert.Equal(gold + 50, ObscuredPrefs.GetLong(PlayerPrefParams.GOLD_COUNT));
+        Assert.Equal(2, ObscuredPrefs.GetLong(PlayerPrefParams.TICKET_COUNT));
         Player.DecorationProfile.AddGuestCount(1, 8); // EXP 12: level 3 in the same run, whose reward is 100 gold
         EngineHost.RunFor(6);
         Assert.True(popup.UiElement.isVisible);
         popup.Claimed();
         EngineHost.RunFor(3);
-        Assert.Equal(gold + 150, ObscuredPrefs.GetLong(PlayerPrefParams.GOLD_COUNT));
+        Assert.Equal(gold + 100, ObscuredPrefs.GetLong(PlayerPrefParams.GOLD_COUNT));
     }
 }

@@ -596,7 +596,7 @@ public class PlayerDecorationProfile
                     }
                     // This stores the same list instance that goes into decorItemTypeDict. Items
                     // added later for this type appear in both maps.
-                    halloweenDecorItemTypeDict.Add(pair.Key, decorItems);
+                    halloweenDecorItemTypeDict[pair.Key] = decorItems;
                 }
                 // Only video-priced items the player has never owned or used are offered. Sort
                 // uses PlayerDecorItem's own ordering.
@@ -917,12 +917,11 @@ public class PlayerDecorationProfile
 
         GuestTeamStatus[Id] = status;
         ObscuredPrefs.SetInt(baseProfile.GetPlayerPrefKey(new string[] {PlayerPrefParams.GUEST_TEAM_STATUS, Id.ToString()}), GuestTeamStatus[Id]);
-        // The getter recounts teams with status 2 from the dictionary. This increment only feeds
-        // the setter so it can raise the event.
+        // The getter recounts teams with status 2 from the dictionary, which already holds this
+        // one; the setter raises the event with that count.
         if (status == 2)
 		{
-            totalGuestTeam++;
-            TotalGuestTeam = totalGuestTeam;
+            TotalGuestTeam = TotalGuestTeam;
         }
 		return true;
 	}

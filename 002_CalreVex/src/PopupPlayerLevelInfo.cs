@@ -146,7 +146,7 @@ public class PopupPlayerLevelInfo : BaseUI
         buttonClaimed1.interactable = false;
         buttonClaimed2.interactable = false;
         // Only Gold and Dollar entries start a fly effect; other reward types are paid in
-        // OnGiftReceived without one.
+        // OnGiftReceived without one, which runs at once when no effect starts.
         for (int i = 0; i < pairIntLongsAll.Count; i++)
         {
             // Keys are narrowed to byte before the enum cast, so only the low byte of the key
@@ -179,6 +179,10 @@ public class PopupPlayerLevelInfo : BaseUI
                     }
                     break;
             }
+        }
+        if (!pairIntLongsAll.Exists(p => (byte)p.Key == (byte)CalreVex.RewardItemType.Gold || (byte)p.Key == (byte)CalreVex.RewardItemType.Dollar))
+        {
+            OnGiftReceived();
         }
 
         // The popup hides straight away; payout happens later in OnGiftReceived when the effect
@@ -356,7 +360,7 @@ public class PopupPlayerLevelInfo : BaseUI
     public override void OnOutAnimationFinish()
     {
         // Do super first 
-        base.OnInAnimationFinish();
+        base.OnOutAnimationFinish();
         CharacterAnim.SetActive(false);
     }
 }
