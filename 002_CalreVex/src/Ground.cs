@@ -24,10 +24,10 @@ public class Ground : Item
         if (Slot != null)
         {
             Slot.GroundBlock = null;
+            // The controller is passed the column and row of this ground after GroundBlock is
+            // cleared.
+            Singleton<GameController>.Instance.CheckRevealTreasures(Slot.Col,Slot.Row);
         }
-        // The controller is passed the column and row of this ground after GroundBlock is cleared;
-        // the Slot property is not null-checked on this line.
-        Singleton<GameController>.Instance.CheckRevealTreasures(Slot.Col,Slot.Row);
         Singleton<GameController>.Instance.Pooler.DestroyItem(this);
     }
 

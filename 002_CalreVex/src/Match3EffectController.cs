@@ -30,11 +30,11 @@ public class Match3EffectController
     }
     
     /// <summary>
-    /// The argument is ignored and objectPooler stays null here, so only methods that reach the
-    /// pooler through GameController work with this constructor.
+    /// The pooler is the level controller's own.
     /// </summary>
     public Match3EffectController(GameController levelController)
     {
+        this.objectPooler = levelController.Pooler;
         this.levelController = Singleton<GameController>.Instance;
         moveEffectTime = SerializedSingleton<GameManager>.Instance.gameConfig.MoveEffectTime;
     }
