@@ -18,5 +18,5 @@ public class LoveParadiseBotInfo
 
 public class LoveParadiseBotInfoData : ScriptableObject
 {
-    public List<FireworkShowBotInfo> loveParadiseBotInfos = new List<FireworkShowBotInfo>();
+    public List<LoveParadiseBotInfo> loveParadiseBotInfos = new List<LoveParadiseBotInfo>();
 }

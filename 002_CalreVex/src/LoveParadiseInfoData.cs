@@ -21,5 +21,5 @@ public class LoveParadiseInfo
 
 public class LoveParadiseInfoData : ScriptableObject
 {
-    public List<FireworkShowInfo> loveParadiseInfos = new List<FireworkShowInfo>();
+    public List<LoveParadiseInfo> loveParadiseInfos = new List<LoveParadiseInfo>();
 }

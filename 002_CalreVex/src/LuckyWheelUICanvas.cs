@@ -566,8 +566,8 @@ public class LuckyWheelUICanvas : BaseUI
 
     /// <summary>
     /// A failed request to google.com is taken as offline: the screen closes with a network
-    /// message. With a connection the ad shows only if ready; otherwise nothing happens and the
-    /// buttons stay locked.
+    /// message. With a connection the ad shows only if ready; otherwise the spin button and the
+    /// close button come back.
     /// </summary>
     IEnumerator checkInternetConnection() {
 		WWW www = new WWW("http://google.com");
@@ -589,6 +589,11 @@ public class LuckyWheelUICanvas : BaseUI
             if (Advertising.IsRewardedAdReady())
             {
                 Advertising.ShowRewardedAd();
+            }
+            else
+            {
+                SetSpinName();
+                closeButton.gameObject.SetActive(true);
             }
 		}
 	}
